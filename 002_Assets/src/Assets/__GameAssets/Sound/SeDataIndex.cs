@@ -2,20 +2,71 @@ using UnityEngine;
 
 // このファイルはEditorサブフォルダにあるCreateAudioDataIndex.csによって自動更新されます。
 // 手動での編集は避けてください
-public class SeDataIndex
+public enum SeDataIndex
 {
-	public const int SE_KETTEI = 0;
-	public const int SE_CANCEL = 1;
-	public const int SE_ERROR = 2;
-	public const int SE_JUMP_1 = 7;
-	public const int SE_JUMP_2 = 8;
-	public const int SE_JUMP_3 = 9;
-	public const int SE_CRASH = 10;
-	public const int SE_RIVAL = 11;
-	public const int SE_ITEM_END = 12;
-	public const int SE_ITEM_JET = 15;
-	public const int SE_TRAMPOLIN = 18;
-	public const int SE_BRIDGE = 20;
-	public const int SE_COIN = 22;
-	public const int SE_COIN_3 = 23;
+	SE_KETTEI = 0,
+	SE_CANCEL = 1,
+	SE_ERROR = 2,
+	SE_COURSE_KETTEI = 3,
+	SE_CURSOR = 4,
+	SE_NEW_OPENING_JINGLE = 5,
+	SE_START_JINGLE = 6,
+	SE_GOAL_JINGLE = 7,
+	SE_SIGNAL_1 = 8,
+	SE_SIGNAL_2 = 9,
+	SE_JUMP_1 = 10,
+	SE_JUMP_2 = 11,
+	SE_JUMP_3 = 12,
+	SE_CRASH = 13,
+	SE_RIVAL = 14,
+	SE_RIVAL_STUMP = 14,
+	SE_ITEM_END = 15,
+	SE_ITEM_JET = 16,
+	SE_ITEM_EQUIP = 17,
+	SE_TRAMPOLIN = 18,
+	SE_TRAMPOLINE = 18,
+	SE_BRIDGE = 19,
+	SE_COIN = 20,
+	SE_COIN_3 = 21,
+	SE_ITEM_WING = 22,
+	SE_ITEM_GLIDER = 23,
+	SE_ITEM_PROPELLER = 24,
+	SE_ITEM_FROG = 25,
+	SE_ITEM_DRILL = 26,
+	SE_DIVE_IN = 27,
+	SE_SWAMP = 28,
+	SE_QUICKSAND = 29,
+	SE_COBWEB = 30,
+	SE_BLOW = 31,
+	SE_WATER_STREAM = 32,
+	SE_CANNON_FIRE = 33,
+	SE_CANNON_IN = 34,
+	SE_MOVING_FLOOR = 35,
+	SE_BLOCK_CRASH = 36,
+	SE_SPLASH = 37,
+	SE_INTERPOSE_BLOCK = 38,
+	SE_BALANCE = 39,
+	SE_LASER = 40,
+	SE_BLAZE = 41,
+	SE_RUMBLE = 42,
+	SE_BIRD = 43,
+	SE_FRAGILE_BLOCK = 44,
+	SE_RIDER_START_JINGLE = 45,
+	SE_RIDER_GOAL_JINGLE = 46,
+	SE_RIDER_JUMP_A = 47,
+	SE_RIDER_JUMP_B = 48,
+	SE_RIDER_JUMP_C = 49,
+	SE_RIDER_ITEM_EQUIP_ON = 50,
+	SE_RIDER_ITEM_EQUIP_OFF = 51,
+	SE_RIDER_ENEMY_DEFEAT = 52,
+	SE_CRAYON_START_JINGLE = 53,
+	SE_CRAYON_GOAL_JINGLE = 54,
+	SE_CRAYON_JUMP = 55,
+	SE_CRAYON_JUMP_2 = 56,
+	SE_CRAYON_JUMP_3 = 57,
+	SE_CRAYON_ITEM_2 = 58,
+	SE_CRAYON_TRANSFORM_ON = 59,
+	SE_CRAYON_TRANSFORM_OFF = 60,
+	SE_CRAYON_GLUE = 61,
+	SE_CRAYON_FART = 62,
 }

@@ -1,0 +1,4 @@
+// FriendListItem・FriendProgressIcon・FriendRankingが参照する名前空間 (中身は使っていない)
+namespace UnityNoise
+{
+}

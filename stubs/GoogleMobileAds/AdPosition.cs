@@ -1,0 +1,14 @@
+// Stand-in for Google Mobile Ads' AdPosition: where a banner would sit on the screen.
+namespace GoogleMobileAds.Api
+{
+	public enum AdPosition
+	{
+		Top,
+		Bottom,
+		TopLeft,
+		TopRight,
+		BottomLeft,
+		BottomRight,
+		Center
+	}
+}

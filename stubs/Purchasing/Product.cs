@@ -1,0 +1,76 @@
+// Stand-in for Unity IAP's products: ProductType, ProductDefinition, Product and ProductCollection, as plain state.
+using System.Collections.Generic;
+
+namespace UnityEngine.Purchasing
+{
+	public enum ProductType
+	{
+		Consumable,
+		NonConsumable,
+		Subscription
+	}
+
+	public class ProductDefinition
+	{
+		public ProductDefinition(string id, ProductType type)
+		{
+			this.id = id;
+			this.type = type;
+		}
+
+		public string id { get; private set; }
+
+		public ProductType type { get; private set; }
+
+		public override bool Equals(object obj)
+		{
+			ProductDefinition other = obj as ProductDefinition;
+			return other != null && other.id == id;
+		}
+
+		public override int GetHashCode()
+		{
+			return id == null ? 0 : id.GetHashCode();
+		}
+	}
+
+	public class Product
+	{
+		internal Product(ProductDefinition definition, bool hasReceipt)
+		{
+			this.definition = definition;
+			this.hasReceipt = hasReceipt;
+			availableToPurchase = true;
+		}
+
+		public ProductDefinition definition { get; private set; }
+
+		public bool availableToPurchase { get; private set; }
+
+		public bool hasReceipt { get; internal set; }
+	}
+
+	public class ProductCollection
+	{
+		readonly Product[] m_all;
+
+		internal ProductCollection(Product[] all)
+		{
+			m_all = all;
+		}
+
+		public Product[] all {
+			get { return m_all; }
+		}
+
+		public Product WithID(string id)
+		{
+			foreach (Product p in m_all) {
+				if (p.definition.id == id) {
+					return p;
+				}
+			}
+			return null;
+		}
+	}
+}

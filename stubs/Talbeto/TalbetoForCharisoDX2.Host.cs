@@ -1,0 +1,337 @@
+// Stand-in for the Talbeto server behind the SDK: its in-memory state and the host's (tests') calls that set it up or read it.
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+
+namespace StandIn.Talbeto {
+
+	public static partial class TalbetoForCharisoDX2 {
+
+		public const string DEFAULT_OBJECT_NAME = "TalbetoController";
+		public const string NEW_ACCOUNT_ID = "10000001";
+
+		// The GameObject carrying TalbetoController, that every answer is sent to (a setting: Reset keeps it).
+		public static string ObjectName = DEFAULT_OBJECT_NAME;
+
+		// The icon of a user who never set one: a 1x1 white PNG.
+		private static readonly byte[] DEFAULT_ICON = Convert.FromBase64String(
+			"iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAAC0lEQVR4nGP4DwQACfsD/fteaysAAAAASUVORK5CYII=");
+
+		/* the account */
+		private static bool initialized;
+		private static bool registered;
+		private static bool loggedIn;
+		private static bool facebookBinded;
+		private static bool twitterBinded;
+		private static User account;
+		private static string inviteCode;
+		private static string registeredInviteCode;
+		private static int playScore;
+		private static string copiedText;
+
+		/* the server */
+		private static readonly List<User> friends = new List<User>();
+		private static readonly List<Present> presents = new List<Present>();
+		private static int presentCount;
+		private static readonly List<RelatedItem> relatedItems = new List<RelatedItem>();
+		private static readonly Dictionary<string, byte[]> banners = new Dictionary<string, byte[]>();
+		private static readonly Dictionary<string, Dictionary<string, Score>> currentScores = new Dictionary<string, Dictionary<string, Score>>();
+		private static readonly Dictionary<string, Dictionary<string, Score>> previousScores = new Dictionary<string, Dictionary<string, Score>>();
+		private static readonly Dictionary<string, Dictionary<string, Score>> allTimeScores = new Dictionary<string, Dictionary<string, Score>>();
+		private static DateTime termEnd;
+		private static readonly List<SentPresent> sentPresents = new List<SentPresent>();
+
+		/* the device: what the last fetches brought back, notifications */
+		private static readonly List<Friend> fetchedFriends = new List<Friend>();
+		private static readonly List<Present> fetchedPresents = new List<Present>();
+		private static readonly List<RelatedItem> fetchedRelatedItems = new List<RelatedItem>();
+		private static readonly Dictionary<string, byte[]> fetchedBanners = new Dictionary<string, byte[]>();
+		private static readonly Dictionary<string, byte[]> fetchedIcons = new Dictionary<string, byte[]>();
+		private static readonly Dictionary<string, List<object>> fetchedCurrentRankings = new Dictionary<string, List<object>>();
+		private static readonly Dictionary<string, List<object>> fetchedPreviousRankings = new Dictionary<string, List<object>>();
+		private static readonly Dictionary<string, List<object>> fetchedStageRankings = new Dictionary<string, List<object>>();
+		private static readonly List<LocalNotification> localNotifications = new List<LocalNotification>();
+		private static NotificationParameters notificationParameters;
+
+		private static readonly List<KeyValuePair<string, string>> failures = new List<KeyValuePair<string, string>>();
+
+		static TalbetoForCharisoDX2() {
+			Reset();
+		}
+
+		/* host calls */
+
+		// Clears everything: not initialized, no account, no friends, presents, items, banners, scores or notifications.
+		public static void Reset() {
+			initialized = false;
+			registered = false;
+			loggedIn = false;
+			facebookBinded = false;
+			twitterBinded = false;
+			account = null;
+			inviteCode = null;
+			registeredInviteCode = null;
+			playScore = 0;
+			copiedText = null;
+
+			friends.Clear();
+			presents.Clear();
+			presentCount = 0;
+			relatedItems.Clear();
+			banners.Clear();
+			currentScores.Clear();
+			previousScores.Clear();
+			allTimeScores.Clear();
+			termEnd = NextMonday(DateTime.Now);
+			sentPresents.Clear();
+
+			fetchedFriends.Clear();
+			fetchedPresents.Clear();
+			fetchedRelatedItems.Clear();
+			fetchedBanners.Clear();
+			fetchedIcons.Clear();
+			fetchedCurrentRankings.Clear();
+			fetchedPreviousRankings.Clear();
+			fetchedStageRankings.Clear();
+			localNotifications.Clear();
+			notificationParameters = new NotificationParameters();
+
+			failures.Clear();
+		}
+
+		// The device already holds a session, as on a later start: registered and logged in.
+		public static void RestoreSession() {
+			Register();
+			loggedIn = true;
+		}
+
+		// The next async call answers with this message (e.g. "ALERT/NetworkFlightMode", "ERROR_asyncFetchBanner/Timeout")
+		// and does nothing else. Calls queue up: each one fails one call.
+		public static void FailNext(string message) {
+			failures.Add(new KeyValuePair<string, string>(null, message));
+		}
+
+		// The same, for the next call of that async method only (e.g. "asyncFetchRelatedItems").
+		public static void FailNext(string method, string message) {
+			failures.Add(new KeyValuePair<string, string>(method, message));
+		}
+
+		// A friend of the account (added again: updated). Friends not using the app stay out of the rankings.
+		public static void AddFriend(string talbetoId, string displayName, bool usingApp = true, byte[] iconPng = null) {
+			if(string.IsNullOrEmpty(talbetoId)) throw new ArgumentException("talbetoId is empty");
+			if(talbetoId == NEW_ACCOUNT_ID) throw new ArgumentException("that is the account's own id: " + talbetoId);
+
+			User friend = friends.Find(f => f.talbetoId == talbetoId);
+			if(friend == null) {
+				friends.Add(new User(talbetoId, displayName, usingApp, iconPng));
+			}else {
+				friend.displayName = displayName;
+				friend.usingApp = usingApp;
+				friend.icon = iconPng;
+			}
+		}
+
+		// A present waiting for the account, from a friend (or from the account itself); returns its id.
+		public static string AddPresent(string category, string content, string fromTalbetoId) {
+			User from = FindUser(fromTalbetoId);
+			if(from == null) throw new ArgumentException("not a friend: " + fromTalbetoId);
+			return AddPresentFrom(from, category, content);
+		}
+
+		// A promotion item; sizeType 2 = large, 3 = small; position 0 = the one shown first; type "app" lists friends.
+		// By default it is not new and shows for 30 days.
+		public static void AddRelatedItem(string url, int sizeType, string bannerUrlPortrait, string bannerUrlLandscape, int position,
+		                                  string type = "app", DateTime? showAsNewUntil = null, DateTime? showUntil = null,
+		                                  string[] friendIds = null) {
+			List<object> itemFriends = new List<object>();
+			if(friendIds != null) {
+				foreach(string id in friendIds) {
+					User friend = friends.Find(f => f.talbetoId == id);
+					if(friend == null) throw new ArgumentException("not a friend: " + id);
+					itemFriends.Add(friend.ToFriend(null));
+				}
+			}
+			DateTime now = DateTime.Now;
+			relatedItems.Add(new RelatedItem(url, sizeType, bannerUrlPortrait, bannerUrlLandscape, position,
+			                                 showAsNewUntil ?? now, showUntil ?? now.AddDays(30), type, itemFriends));
+		}
+
+		// The banner image at that URL (null: none, fetching it fails).
+		public static void SetBanner(string url, byte[] png) {
+			if(png == null) {
+				banners.Remove(url);
+			}else {
+				banners[url] = png;
+			}
+		}
+
+		// A score of a friend (or of the account) in the current term of a stage, kept if it is the player's best.
+		public static void AddScore(string stageId, string talbetoId, int score, string option = "") {
+			if(FindUser(talbetoId) == null) throw new ArgumentException("not a friend: " + talbetoId);
+			PutScore(stageId, talbetoId, score, option);
+		}
+
+		// The ranking term ends: every stage's current scores become the previous term's, the next term runs a week.
+		public static void EndTerm() {
+			previousScores.Clear();
+			foreach(KeyValuePair<string, Dictionary<string, Score>> stage in currentScores) {
+				previousScores[stage.Key] = stage.Value;
+			}
+			currentScores.Clear();
+			termEnd = termEnd.AddDays(7);
+		}
+
+		// When the current term ends (sent as the timeLimit of the ranking messages).
+		public static DateTime TermEnd {
+			get { return termEnd; }
+			set { termEnd = value; }
+		}
+
+		// A push notification reaches the device: sets the notification parameters and sends "receiveNotification".
+		public static void Notify(string category, string present, string stage, string userId, string message) {
+			notificationParameters = new NotificationParameters();
+			notificationParameters.Set("category", category);
+			notificationParameters.Set("present", present);
+			notificationParameters.Set("stage", stage);
+			notificationParameters.Set("userId", userId);
+			notificationParameters.Set("message", message);
+			Send("receiveNotification");
+		}
+
+		// The local notifications set and not cleared.
+		public static IList<LocalNotification> LocalNotifications {
+			get { return new ReadOnlyCollection<LocalNotification>(localNotifications); }
+		}
+
+		// The presents sent to someone other than the account.
+		public static IList<SentPresent> SentPresents {
+			get { return new ReadOnlyCollection<SentPresent>(sentPresents); }
+		}
+
+		// The last invite code registered with asyncRegisterInviteCode.
+		public static string RegisteredInviteCode {
+			get { return registeredInviteCode; }
+		}
+
+		// The last text given to copyText.
+		public static string CopiedText {
+			get { return copiedText; }
+		}
+
+		/* state */
+
+		private static DateTime NextMonday(DateTime now) {
+			DateTime day = now.Date.AddDays(1);
+			while(day.DayOfWeek != DayOfWeek.Monday) {
+				day = day.AddDays(1);
+			}
+			return day;
+		}
+
+		// A new account (once): its id, no display name, the default icon, an invite code.
+		private static void Register() {
+			if(registered) return;
+			registered = true;
+			account = new User(NEW_ACCOUNT_ID, string.Empty, true, null);
+			inviteCode = "CX" + NEW_ACCOUNT_ID;
+		}
+
+		private static string TakeFailure(string method) {
+			for(int i = 0; i < failures.Count; i++) {
+				if(failures[i].Key == null || failures[i].Key == method) {
+					string message = failures[i].Value;
+					failures.RemoveAt(i);
+					return message;
+				}
+			}
+			return null;
+		}
+
+		private static User FindUser(string talbetoId) {
+			if(talbetoId == null) return null;
+			if(registered && talbetoId == account.talbetoId) return account;
+			return friends.Find(f => f.talbetoId == talbetoId);
+		}
+
+		private static string AddPresentFrom(User from, string category, string content) {
+			presentCount++;
+			string id = "present" + presentCount;
+			presents.Add(new Present(id, category, content, from.ToFriend(null)));
+			return id;
+		}
+
+		private static void PutScore(string stageId, string talbetoId, int score, string option) {
+			PutBest(currentScores, stageId, talbetoId, score, option);
+			PutBest(allTimeScores, stageId, talbetoId, score, option);
+		}
+
+		private static void PutBest(Dictionary<string, Dictionary<string, Score>> table, string stageId, string talbetoId, int score, string option) {
+			Dictionary<string, Score> scores;
+			if(!table.TryGetValue(Key(stageId), out scores)) {
+				scores = new Dictionary<string, Score>();
+				table[Key(stageId)] = scores;
+			}
+			Score old;
+			if(scores.TryGetValue(talbetoId, out old) && old.score >= score) return;
+			scores[talbetoId] = new Score(score, option ?? string.Empty);
+		}
+
+		private class User {
+
+			public readonly string talbetoId;
+			public string displayName;
+			public bool usingApp;
+			public byte[] icon;
+
+			public User(string talbetoId, string displayName, bool usingApp, byte[] icon) {
+				this.talbetoId = talbetoId;
+				this.displayName = displayName;
+				this.usingApp = usingApp;
+				this.icon = icon;
+			}
+
+			public Friend ToFriend(string option) {
+				return new Friend(talbetoId, displayName ?? string.Empty, usingApp, option);
+			}
+		}
+
+		private class Score {
+
+			public readonly int score;
+			public readonly string option;
+
+			public Score(int score, string option) {
+				this.score = score;
+				this.option = option;
+			}
+		}
+	}
+
+	// A local notification the game set: its message and date, as given.
+	public class LocalNotification {
+
+		public readonly string message;
+		public readonly string date;
+
+		internal LocalNotification(string message, string date) {
+			this.message = message;
+			this.date = date;
+		}
+	}
+
+	// A present sent to another user.
+	public class SentPresent {
+
+		public readonly string toUserId;
+		public readonly string category;
+		public readonly string content;
+		public readonly string template;
+
+		internal SentPresent(string toUserId, string category, string content, string template) {
+			this.toUserId = toUserId;
+			this.category = category;
+			this.content = content;
+			this.template = template;
+		}
+	}
+}

@@ -1,0 +1,21 @@
+// Stand-in for Unity's JsonUtility: public fields of [Serializable] classes, over System.Text.Json.
+using System;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+	public static class JsonUtility
+	{
+		static readonly JsonSerializerOptions s_Options = new JsonSerializerOptions { IncludeFields = true };
+
+		public static T FromJson<T>(string json)
+		{
+			return JsonSerializer.Deserialize<T>(json, s_Options);
+		}
+
+		public static string ToJson(object obj)
+		{
+			return JsonSerializer.Serialize(obj, obj.GetType(), s_Options);
+		}
+	}
+}
