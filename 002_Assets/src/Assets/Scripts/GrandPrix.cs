@@ -79,6 +79,7 @@ public partial class GrandPrix : MonoBehaviour
 
 			int tableSize = (b0<<24)+(b1<<16)+(b2<<8)+b3;
 			print ("TABLE SIZE: "+tableSize);
+			grandPrixIndex = new int[tableSize][];
 
 			for(int i=0;i<tableSize;i++)
 			{
@@ -127,7 +128,7 @@ public partial class GrandPrix : MonoBehaviour
 	}
 	// Use this for initialization
 	void Start () {
-	
+		StartCoroutine(LoadGrandPrixData());
 	}
 
 	// Update is called once per frame

@@ -397,7 +397,7 @@ public class PartsSet : SimpleSprite
 
   private static int[] PARTS_TABLE_03 =
   {
-    0, 0, 1, 1
+    0, 0, 1, 1,  0, 0, 1, 1,  0, 0, 1, 1,  0, 0, 1, 1,  0, 0, 1, 1,  0, 0, 1, 1,  0, 0, 1, 1,  0, 0, 1, 1
   };
 
   private static int[] PARTS_TABLE_06 =

@@ -652,7 +652,7 @@ public class AppManager : SingletonMonoBehaviour<AppManager>
 
         if(tex.width > 480 || tex.height > 480)
 		{
-			int n = (tex.width < tex.height) ? tex.width : tex.height / 480;
+			int n = ((tex.width < tex.height) ? tex.width : tex.height) / 480;
 
             tex = Helper.ResizeTexture(tex, tex.width / n, tex.height / n, 1);
         }

@@ -236,10 +236,14 @@ public class MainGame : MonoBehaviour {
 	
 	public void ChangeCameraAuto(int endValue, int changeFrames)
 	{
+		endDisplay = endValue;
+		remainFrame = changeFrames;
 	}
 	
 	public void ChangeCameraReset(int changeFrames)
 	{
+		endDisplay = endDisplayBack;
+		remainFrame = changeFrames;
 	}
 
 	private void updateDisplay()

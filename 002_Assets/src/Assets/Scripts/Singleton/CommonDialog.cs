@@ -88,7 +88,7 @@ public class CommonDialog : MonoBehaviour
     }
 
     /// 確認ダイアログを作る
-    public static CommonDialog CreateConfirm( string positiveText, string message, DialogButtonCallback positiveCallback, bool isExistClose = true )
+    public static CommonDialog CreateConfirm( string positiveText, string message, DialogButtonCallback positiveCallback = null, bool isExistClose = true )
     {
         CommonDialog dialog = CreateDialog();
         dialog.SetConfirm( positiveText, message, positiveCallback, isExistClose );

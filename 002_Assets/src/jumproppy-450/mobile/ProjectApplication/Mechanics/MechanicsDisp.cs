@@ -606,7 +606,7 @@ public class MechanicsDisp : MonoBehaviour
 
 		// 100
 		case 100:
-			mechaParts = new GameObject[ 1 ];
+			mechaParts = new GameObject[ 2 ];
 			gposX = ( mecha.topLeft.x + mecha.topRight.x ) * 0.5f;
 			gposY = mecha.topLeft.y;
 			mechaParts[ 0 ] = ( GameObject ) Instantiate( prefabPartsSets[ 0 ], new Vector3( gposX, gposY, distanceZ + 0.1f ), Quaternion.identity );
@@ -856,7 +856,7 @@ public class MechanicsDisp : MonoBehaviour
 					}
 				}
 			} else if ( thisMecha.mechanicsId == 19 ||
-					( thisMecha.mechanicsId >= 101 && thisMecha.mechanicsId <=107 ) ) {
+					( thisMecha.mechanicsId >= 100 && thisMecha.mechanicsId <=107 ) ) {
 				mechaParts[ 0 ].SetActive( false );
 				mechaParts[ 0 ].GetComponent<PartsSet>().Delete();
 				DestroyImmediate( mechaParts[ 0 ] );

@@ -1,0 +1,32 @@
+// The start of the game as the Android player starts it: settings, the scenes of the build, the boot scene.
+using System;
+using StandIn;
+
+public static class Boot
+{
+	// Starts the game on this persistent data folder; the frames are stepped by the caller.
+	public static void Start(string persistentDataPath)
+	{
+		Player.PersistentDataPath = persistentDataPath;
+		foreach (SceneName scene in Enum.GetValues(typeof(SceneName))) {
+			Type root = scene == SceneName.TitleScene ? typeof(Title) : typeof(AppManager).Assembly.GetType(scene.ToString());
+			Player.RegisterScene(scene.ToString(), root, Builder(scene));
+		}
+		Layout.StartPrefabs();
+		Player.LoadScene(SceneName.SceneSplash.ToString());
+	}
+
+	static Action<UnityEngine.GameObject> Builder(SceneName scene)
+	{
+		switch (scene) {
+		case SceneName.SceneSplash:
+			return Layout.BootScene;
+		case SceneName.SceneInitialSetup:
+			return Layout.InitialSetupScene;
+		case SceneName.TitleScene:
+			return Layout.TitleScene;
+		default:
+			return null;
+		}
+	}
+}
