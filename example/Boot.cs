@@ -16,6 +16,13 @@ public static class Boot
 		Player.LoadScene(SceneName.SceneSplash.ToString());
 	}
 
+	// The title scene is shown and its start (theme, login, banner, dialogs) is over.
+	public static bool TitleIsUp()
+	{
+		return AppManager.Instance != null && AppManager.CurrentSceneName == SceneName.TitleScene.ToString()
+			&& !AppManager.IsSceneChanging && !TransactionManager.IsShow;
+	}
+
 	static Action<UnityEngine.GameObject> Builder(SceneName scene)
 	{
 		switch (scene) {

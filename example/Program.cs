@@ -16,23 +16,17 @@ public static class Program
 		Boot.Start(args.Length > 0 ? args[0] : Path.Combine(AppContext.BaseDirectory, "PersistentData"));
 
 		int frames = 0;
-		while (!TitleIsUp() && frames < 3600) {
+		while (!Boot.TitleIsUp() && frames < 3600) {
 			Player.Step();
 			frames++;
 		}
-		Console.WriteLine(TitleIsUp() ? "== the title screen is up after " + frames + " frames ==" : "== no title screen after " + frames + " frames ==");
+		Console.WriteLine(Boot.TitleIsUp() ? "== the title screen is up after " + frames + " frames ==" : "== no title screen after " + frames + " frames ==");
 
 		string line;
 		while ((line = Console.ReadLine()) != null && Command(line.Trim())) {
 		}
 		Player.Quit();
 		return 0;
-	}
-
-	static bool TitleIsUp()
-	{
-		return AppManager.Instance != null && AppManager.CurrentSceneName == SceneName.TitleScene.ToString()
-			&& !AppManager.IsSceneChanging && !TransactionManager.IsShow;
 	}
 
 	static bool Command(string line)

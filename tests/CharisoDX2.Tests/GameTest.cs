@@ -1,13 +1,15 @@
 using System;
 using System.IO;
 using StandIn;
+using StandIn.Talbeto;
+using UnityEngine.Purchasing;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace CharisoDX2.Tests
 {
-	// Every test starts a fresh player with its own persistent data folder.
+	// Every test starts a fresh player, with its own persistent data folder and fresh outside services.
 	public abstract class GameTest : IDisposable
 	{
 		protected readonly string DataPath = Path.Combine(Path.GetTempPath(), "charisodx2-" + Guid.NewGuid().ToString("N"));
@@ -16,14 +18,39 @@ namespace CharisoDX2.Tests
 		{
 			Player.Reset();
 			Player.Echo = false;
+			Player.ResourcesRoot = Path.Combine(AppContext.BaseDirectory, "Resources");
+			Player.ServerRoot = Path.Combine(AppContext.BaseDirectory, "server");
 			Player.PersistentDataPath = DataPath;
+			Player.Reachability = UnityEngine.NetworkReachability.ReachableViaLocalAreaNetwork;
+			TalbetoForCharisoDX2.Reset();
+			StandardPurchasingModule.Reset();
 		}
 
-		// A restart: the game quits (saving what it saves on quit) and a fresh player starts on the same data.
+		// The game starts the way the example starts it.
+		protected void Start()
+		{
+			Boot.Start(DataPath);
+		}
+
+		protected void StartToTitle()
+		{
+			Start();
+			StepUntil(Boot.TitleIsUp);
+		}
+
+		// The game quits (saving what it saves on quit) and the player starts afresh on the same data.
 		protected void Restart()
 		{
 			Player.Quit();
 			Player.Reset();
+		}
+
+		protected static void StepUntil(Func<bool> condition, int maxFrames = 3000)
+		{
+			for (int i = 0; i < maxFrames && !condition(); i++) {
+				Player.Step();
+			}
+			Assert.True(condition(), "not reached in " + maxFrames + " frames");
 		}
 
 		protected static bool Logged(string line)
