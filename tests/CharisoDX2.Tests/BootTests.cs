@@ -1,0 +1,170 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using StandIn;
+using UnityEngine;
+using Xunit;
+
+namespace CharisoDX2.Tests
+{
+	public class BootTests : GameTest
+	{
+		static UILabel Label(string path)
+		{
+			GameObject go = GameObject.Find(path);
+			return go == null ? null : go.GetComponent<UILabel>();
+		}
+
+		static CommonDialog Dialog()
+		{
+			CommonDialog[] dialogs = UnityEngine.Object.FindObjectsOfType<CommonDialog>();
+			return dialogs.Length == 0 ? null : dialogs[0];
+		}
+
+		static string DialogText(string child)
+		{
+			CommonDialog dialog = Dialog();
+			return dialog == null ? null : Helper.FindChildComponent<UILabel>(dialog.gameObject, child).text;
+		}
+
+		// The progress label of the initial setup, frame by frame, until the title is up.
+		static List<string> ProgressUntilTitle()
+		{
+			List<string> progress = new List<string>();
+			StepUntil(() => {
+				UILabel label = Label("SceneInitialSetup/UIPanel/ProgressLabel");
+				if (label != null && label.text != "" && (progress.Count == 0 || progress[progress.Count - 1] != label.text)) {
+					progress.Add(label.text);
+				}
+				return Boot.TitleIsUp();
+			});
+			return progress;
+		}
+
+		[Fact]
+		public void BootPlaysTheSplashJingleAndShowsTheInitialSetupAfterTwoSeconds()
+		{
+			Start();
+			Player.Step();
+
+			Assert.Equal(60, Application.targetFrameRate);
+			Assert.True(Logged("play SE_NEW_OPENING_JINGLE"));
+			Assert.True(Logged("GA screen /Splash"));
+			Assert.NotNull(TransactionManager.Instance);
+			Assert.NotNull(ChariStockButton.Instance);
+			Assert.NotNull(PurchaseManager.Instance);
+
+			Player.Step(110);
+			Assert.Equal("SceneSplash", AppManager.CurrentSceneName);
+			Player.Step(15);
+			Assert.Equal("SceneInitialSetup", AppManager.CurrentSceneName);
+			Assert.NotNull(GameObject.Find("SceneInitialSetup"));
+		}
+
+		[Fact]
+		public void InitialSetupFetchesEveryPackWithItsProgressThenTheBikeReachesTheGoalAndTheTitleLoads()
+		{
+			Start();
+			List<string> progress = ProgressUntilTitle();
+
+			Assert.Equal("100%", progress[progress.Count - 1]);
+			Assert.True(progress.Count > 2);
+			Assert.True(DataManager.IsReadyDatabase);
+			foreach (UIPackInfo info in DataManager.UIPackInfoMap.Values) {
+				Assert.True(AppendUILoader.IsCached(info.Name, info.Version));
+			}
+			foreach (KeyValuePair<int, CourseDataInfo> item in DataManager.CourseDataInfoMap) {
+				Assert.True(AppendCourseDataLoader.IsCached(item.Key, item.Value.Version));
+			}
+			foreach (ThemeInfo info in DataManager.ThemeInfoMap.Values) {
+				Assert.True(AppendThemeLoader.IsCached(info.Name, info.Version));
+			}
+			Assert.Equal("TitleScene", AppManager.CurrentSceneName);
+		}
+
+		[Fact]
+		public void APackMissingFromTheServerShowsTheRetryDialogAndTheRetryCompletesTheSetup()
+		{
+			string server = Path.Combine(DataPath, "server");
+			Copy(Player.ServerRoot, server);
+			string pack = Path.Combine(server, "dx2", "v4", "theme", "android", "Leo_Android.unity3d");
+			Directory.Move(pack, pack + ".gone");
+			Player.ServerRoot = server;
+			Start();
+
+			StepUntil(() => DialogText("PositiveLabel") == "リトライ");
+			Player.Step(10);
+			Assert.Equal("SceneInitialSetup", AppManager.CurrentSceneName);
+
+			Directory.Move(pack + ".gone", pack);
+			Player.Tap("SceneInitialSetup/CommonDialog(Clone)/ButtonPositive");
+			StepUntil(Boot.TitleIsUp);
+			Assert.True(AppendThemeLoader.IsCached("Leo", 1));
+		}
+
+		static void Copy(string from, string to)
+		{
+			Directory.CreateDirectory(to);
+			foreach (string dir in Directory.GetDirectories(from)) {
+				Copy(dir, Path.Combine(to, Path.GetFileName(dir)));
+			}
+			foreach (string file in Directory.GetFiles(from)) {
+				File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
+			}
+		}
+
+		[Fact]
+		public void TitlePlaysItsMusicLogsInShowsTheBannerAndGivesTheDailyBonusOnceThenTheAlertOnce()
+		{
+			StartToTitle();
+			int lives = LifeManager.Life();
+
+			Assert.True(Logged("play TITLE"));
+			Assert.True(TalbetoController.isLoggedinMember());
+			Assert.True(Logged("AdMob banner YOUR_AD_UNIT_ID_HOME show"));
+			Assert.True(Logged("_table" + DataManager.GetThemeInfo(MainGame.thisTheme).Name));
+			Assert.Contains("ログインボーナス", DialogText("MessageLabel"));
+			Assert.Equal(LifeManager.LifeMax() + 5, lives);
+
+			Restart();
+			StartToTitle();
+			Assert.Equal(DataManager.alertInfo.Title.Replace("\\n", "\n"), DialogText("MessageLabel"));
+
+			Restart();
+			StartToTitle();
+			Assert.Null(Dialog());
+
+			Player.Tap("TitleScene/TitleObject/NextButton");
+			Player.Step(3);
+			Assert.True(Logged("play SE_KETTEI"));
+			Assert.Equal("SceneMainMenu", AppManager.CurrentSceneName);
+			Assert.NotNull(GameObject.Find("SceneMainMenu"));
+		}
+
+		[Fact]
+		public void WhatTheGameSavedIsThereAtTheNextStartAndNothingIsFetchedAgain()
+		{
+			StartToTitle();
+			Assert.False(DataManager.SaveData.IsFirstBoot);
+			int lives = LifeManager.Life();
+
+			Restart();
+			Start();
+			List<string> progress = ProgressUntilTitle();
+
+			Assert.Empty(progress);
+			Assert.Equal(lives, LifeManager.Life());
+			Assert.False(DataManager.SaveData.IsFirstBoot);
+		}
+
+		[Fact]
+		public void EscapeOnTheTitleShowsTheInterstitial()
+		{
+			StartToTitle();
+			Player.Key(KeyCode.Escape);
+			Player.Step(2);
+
+			Assert.True(Logged("AdMob interstitial YOUR_AD_UNIT_ID_INTERSTITIAL show"));
+		}
+	}
+}
