@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using StandIn;
 using StandIn.Talbeto;
 using UnityEngine.Purchasing;
@@ -24,6 +25,30 @@ namespace CharisoDX2.Tests
 			Player.Reachability = UnityEngine.NetworkReachability.ReachableViaLocalAreaNetwork;
 			TalbetoForCharisoDX2.Reset();
 			StandardPurchasingModule.Reset();
+			ForgetDeadHandlers();
+			TalbetoController.resetDuplicationMethodProtection();
+		}
+
+		// A new process starts with no handlers in the game's static events: those of destroyed objects go.
+		static void ForgetDeadHandlers()
+		{
+			foreach (Type type in typeof(AppManager).Assembly.GetTypes()) {
+				if (type.ContainsGenericParameters) {
+					continue;
+				}
+				foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)) {
+					Delegate handlers = field.GetValue(null) as Delegate;
+					if (handlers == null) {
+						continue;
+					}
+					foreach (Delegate handler in handlers.GetInvocationList()) {
+						if (handler.Target is UnityEngine.Object && (UnityEngine.Object)handler.Target == null) {
+							handlers = Delegate.Remove(handlers, handler);
+						}
+					}
+					field.SetValue(null, handlers);
+				}
+			}
 		}
 
 		// The game starts the way the example starts it.
@@ -60,7 +85,7 @@ namespace CharisoDX2.Tests
 
 		public void Dispose()
 		{
-			Player.Reset();
+			Restart();
 			if (Directory.Exists(DataPath)) {
 				Directory.Delete(DataPath, true);
 			}

@@ -214,9 +214,15 @@ namespace StandIn
 			Broadcast("OnApplicationPause", paused);
 		}
 
+		// As the player quits: OnApplicationQuit, then every object is destroyed (OnDisable, OnDestroy), then PlayerPrefs saved.
 		public static void Quit()
 		{
 			Broadcast("OnApplicationQuit", null);
+			foreach (GameObject go in s_Objects.ToArray()) {
+				if (!go.m_Destroyed && (object)go.transform.m_Parent == null) {
+					DestroyNow(go);
+				}
+			}
 			PlayerPrefs.Save();
 		}
 

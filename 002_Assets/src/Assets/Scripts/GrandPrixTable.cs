@@ -6,7 +6,7 @@ public partial class GrandPrix
 {
 	static GrandPrix()
 	{
-		// ノーマル : 1 平地, 2 トランポリン, 3 落とし穴
+		// ノーマル : 1 長い平地, 2 トランポリン, 3 落とし穴
 		grandPrixNormal_11 = new int[] { 1, 2, 1, 3 };
 		grandPrixNormal_12 = new int[] { 1, 2, 1, 3 };
 		grandPrixNormal_13 = new int[] { 1, 2, 1, 3 };

@@ -19,9 +19,11 @@ public static class PresentManager
 	// 届いているプレゼント (カテゴリ → Binding.cPresentのリスト)
 	private static Dictionary<string, ArrayList> _presents = new Dictionary<string, ArrayList>();
 
-	// 送信済みのフレンド (Talbeto ID)
-	private static HashSet<string> _lifeSentIds = new HashSet<string>();
-	private static HashSet<string> _requestSentIds = new HashSet<string>();
+	// フレンドごとに送った日 (yyyymmdd) を保存するキー (カテゴリ, Talbeto ID)。送れるのは1日1回
+	private const string SentDateKeyFormat = "PRESENT_SENT_{0}_{1}";
+
+	// 受け取ったプレゼントのID (カンマ区切り)。受け取りがサーバーに届かなくても同じプレゼントを二度渡さない
+	private const string ReceivedIdsKey = "PRESENT_RECEIVED";
 
 	static PresentManager()
 	{
@@ -130,11 +132,11 @@ public static class PresentManager
 	// ----- 送信 -----
 
 	/// <summary>
-	/// このフレンドにチャリを送れるか (送ったら送れない)
+	/// このフレンドにチャリを送れるか (今日送っていなければ送れる)
 	/// </summary>
 	public static bool CheckEnableSendLife(string talbetoId)
 	{
-		return !_lifeSentIds.Contains(talbetoId);
+		return !SentToday(LifeCategory, talbetoId);
 	}
 
 	/// <summary>
@@ -146,16 +148,16 @@ public static class PresentManager
 		{
 			return;
 		}
-		_lifeSentIds.Add(talbetoId);
+		MarkSent(LifeCategory, talbetoId);
 		TalbetoController.asyncSendPresent(talbetoId, LifeCategory, LifeContent, LifeTemplate);
 	}
 
 	/// <summary>
-	/// このフレンドにおねがいを送れるか (送ったら送れない)
+	/// このフレンドにおねがいを送れるか (今日送っていなければ送れる)
 	/// </summary>
 	public static bool CheckEnableRequest(string talbetoId)
 	{
-		return !_requestSentIds.Contains(talbetoId);
+		return !SentToday(RequestCategory, talbetoId);
 	}
 
 	/// <summary>
@@ -167,7 +169,7 @@ public static class PresentManager
 		{
 			return;
 		}
-		_requestSentIds.Add(talbetoId);
+		MarkSent(RequestCategory, talbetoId);
 		TalbetoController.asyncSendPresent(talbetoId, RequestCategory, LifeContent, RequestTemplate);
 	}
 
@@ -203,23 +205,70 @@ public static class PresentManager
 		return list;
 	}
 
+	// 今日このフレンドに送ったか
+	private static bool SentToday(string category, string talbetoId)
+	{
+		return UnityEngine.PlayerPrefs.GetInt(string.Format(SentDateKeyFormat, category, talbetoId), 0) == Today();
+	}
+
+	// 送った日を保存する
+	private static void MarkSent(string category, string talbetoId)
+	{
+		UnityEngine.PlayerPrefs.SetInt(string.Format(SentDateKeyFormat, category, talbetoId), Today());
+		UnityEngine.PlayerPrefs.Save();
+	}
+
+	// 今日の日付 (yyyymmdd)
+	private static int Today()
+	{
+		System.DateTime now = System.DateTime.Now;
+		return now.Year * 10000 + now.Month * 100 + now.Day;
+	}
+
 	// リストのプレゼントを受け取ってリストを空にする
 	private static void Recieve(ArrayList list)
 	{
+		List<string> received = ReceivedIds();
 		foreach (Binding.cPresent present in list)
 		{
+			received.Add(present.presentId);
 			TalbetoController.asyncReceivePresent(present.presentId);
 		}
+		SaveReceivedIds(received);
 		list.Clear();
 	}
 
-	// プレゼントの取得完了
+	// プレゼントの取得完了。受け取ったのにサーバーに残っているもの(受け取りが届かなかった)は数えずに受け取り直す
 	private static void OnFetchPresents()
 	{
 		_presents.Clear();
+		List<string> received = ReceivedIds();
+		List<string> left = new List<string>();
 		foreach (Binding.cPresent present in TalbetoController.getPresentList())
 		{
-			PresentList(present.category).Add(present);
+			if (received.Contains(present.presentId))
+			{
+				left.Add(present.presentId);
+				TalbetoController.asyncReceivePresent(present.presentId);
+			}
+			else
+			{
+				PresentList(present.category).Add(present);
+			}
 		}
+		SaveReceivedIds(left);
+	}
+
+	// 受け取ったプレゼントのID (サーバーから消えるまで保存する)
+	private static List<string> ReceivedIds()
+	{
+		string ids = UnityEngine.PlayerPrefs.GetString(ReceivedIdsKey, string.Empty);
+		return new List<string>(ids.Split(new char[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries));
+	}
+
+	private static void SaveReceivedIds(List<string> ids)
+	{
+		UnityEngine.PlayerPrefs.SetString(ReceivedIdsKey, string.Join(",", ids.ToArray()));
+		UnityEngine.PlayerPrefs.Save();
 	}
 }

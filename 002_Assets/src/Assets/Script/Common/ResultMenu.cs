@@ -153,7 +153,8 @@ public class ResultMenu : MonoBehaviour
 	public void SetFailed(bool isGrandPrix, int score)
 	{
 		if (isGrandPrix) {
-			ShowInfoList(() => SetResultGP(score));
+			// お知らせの後はランキング (閉じたら MainGame が SetResultGP を呼ぶ)
+			ShowInfoList(() => IsGoRankingMode = true);
 		} else {
 			ChariGoogleAnalytics.SendScreen("MissPlay");
 			ShowInfoList(() => ShowResult(MissTitle, string.Empty, null));

@@ -36,6 +36,9 @@ public class AppPurchaseManager : SingletonMonoBehaviour<AppPurchaseManager>, IS
 	// 通知の区切り
 	private const string CallbackSeparator = "<#>";
 
+	// 購入失敗の案内
+	private const string ErrorTextPurchase = "購入できませんでした。";
+
 	/// <summary>
 	/// ストア (初期化が済むまではnull)
 	/// </summary>
@@ -93,6 +96,7 @@ public class AppPurchaseManager : SingletonMonoBehaviour<AppPurchaseManager>, IS
 		if (Controller == null)
 		{
 			PurchaseManager.Instance.ErrorBuyingItem();
+			CommonDialog.CreateConfirm("ＯＫ", ErrorTextPurchase, null);
 			return;
 		}
 
@@ -177,12 +181,16 @@ public class AppPurchaseManager : SingletonMonoBehaviour<AppPurchaseManager>, IS
 	}
 
 	/// <summary>
-	/// 購入失敗
+	/// 購入失敗 (通信中の表示を閉じてから、キャンセル以外は案内を出す)
 	/// </summary>
 	public void OnPurchaseFailed(Product product, PurchaseFailureReason reason)
 	{
 		Debug.Log("AppPurchaseManager OnPurchaseFailed " + product.definition.id + " " + reason);
 
 		PurchaseManager.Instance.ErrorBuyingItem();
+		if (reason != PurchaseFailureReason.UserCancelled)
+		{
+			CommonDialog.CreateConfirm("ＯＫ", ErrorTextPurchase, null);
+		}
 	}
 }

@@ -1,0 +1,608 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using StandIn;
+using StandIn.Talbeto;
+using UnityEngine;
+using Xunit;
+
+namespace CharisoDX2.Tests
+{
+	public class FriendsTests : GameTest
+	{
+		const string Me = TalbetoForCharisoDX2.NEW_ACCOUNT_ID;
+		const string Taro = "20000001";
+		const string Hana = "20000002";
+		const string ChariButton = "AppManager/ChariStockButton/ChariButtonPositionBase/ChariButtonBaseSprite";
+
+		// ---- the player's saved lives and the way to the screens ----
+
+		static void SaveLives(int life, double minutesSinceRecovery, bool bonusTaken = true)
+		{
+			PlayerPrefs.SetInt("LIFE", life);
+			PlayerPrefs.SetString("LIFE_RECOVER_TIME", DateTime.Now.AddMinutes(-minutesSinceRecovery).Ticks.ToString());
+			if (bonusTaken) {
+				PlayerPrefs.SetInt("LIFE_BONUS_DATE", Today(0));
+			}
+			PlayerPrefs.Save();
+		}
+
+		// Time passes: the saved start of the running recovery moves back.
+		static void Wait(double minutes)
+		{
+			long start = long.Parse(PlayerPrefs.GetString("LIFE_RECOVER_TIME"));
+			PlayerPrefs.SetString("LIFE_RECOVER_TIME", (start - TimeSpan.FromMinutes(minutes).Ticks).ToString());
+		}
+
+		static int Today(int daysAgo)
+		{
+			DateTime day = DateTime.Now.AddDays(-daysAgo);
+			return day.Year * 10000 + day.Month * 100 + day.Day;
+		}
+
+		void ToTitle()
+		{
+			Start();
+			Scenes.RegisterFriends();
+			StepUntil(Boot.TitleIsUp);
+		}
+
+		static void ShowScene(SceneName scene)
+		{
+			StepUntil(() => AppManager.CurrentSceneName == scene.ToString() && !AppManager.IsSceneChanging && !TransactionManager.IsShow);
+			Player.Step();
+		}
+
+		// The title's dialog (the daily present or the news) is closed first, as the player must.
+		static void ToAccountScreen()
+		{
+			if (Dialog() != null) {
+				CloseDialog();
+			}
+			Tap("AppManager/ConfigButton/03_TalbetoConfigButton");
+			ShowScene(SceneName.SceneTalbetoConfig);
+		}
+
+		// The main menu's Grand Prix panel shows this screen once the player has a name.
+		static void ToFriendBattle()
+		{
+			if (Dialog() != null) {
+				CloseDialog();
+			}
+			DataManager.SaveData.UserName = "Player";
+			AppManager.ShowScene(SceneName.SceneFriendBattle.ToString(), true);
+			ShowScene(SceneName.SceneFriendBattle);
+			StepUntil(() => !FriendRankingManager.IsFetchingFriendRankingData);
+			Player.Step(3);
+		}
+
+		static void BindTwitter()
+		{
+			Tap("SceneTalbetoConfig/TwitterButton");
+			StepUntil(() => TalbetoController.hasBindedTwitter() && Dialog() == null);
+			Player.Step(3);
+		}
+
+		static void Rename(string name)
+		{
+			TypeInto("SceneTalbetoConfig/PlayerInfo/NameInput", name);
+			Tap("SceneTalbetoConfig/PlayerInfo/NameConfirmButton", 3);
+			CloseDialog();
+		}
+
+		static void TypeInto(string path, string text)
+		{
+			Find(path).GetComponent<UIInput>().value = "";
+			Player.UnitySendMessage(path, "OnInput", text + "\n");
+			Player.Step();
+		}
+
+		// ---- what the player does and sees ----
+
+		static void Tap(string path, int frames = 1)
+		{
+			Player.Tap(path);
+			Player.Step(frames);
+		}
+
+		static void Tap(GameObject go, int frames = 1)
+		{
+			string path = go.name;
+			for (Transform t = go.transform.parent; t != null; t = t.parent) {
+				path = t.gameObject.name + "/" + path;
+			}
+			Tap(path, frames);
+		}
+
+		static GameObject Find(string path)
+		{
+			return GameObject.Find(path);
+		}
+
+		static string Text(string path)
+		{
+			GameObject go = Find(path);
+			return go == null ? null : go.GetComponent<UILabel>().text;
+		}
+
+		static string Sprite(string path)
+		{
+			GameObject go = Find(path);
+			return go == null ? null : go.GetComponent<UISprite>().spriteName;
+		}
+
+		static CommonDialog Dialog()
+		{
+			return UnityEngine.Object.FindObjectsOfType<CommonDialog>().FirstOrDefault();
+		}
+
+		static string DialogMessage()
+		{
+			CommonDialog dialog = Dialog();
+			return dialog == null ? null : Helper.FindChildComponent<UILabel>(dialog.gameObject, "MessageLabel").text;
+		}
+
+		static void CloseDialog()
+		{
+			Tap(Helper.FindChild(Dialog().gameObject, "ButtonPositive"), 2);
+		}
+
+		static T Child<T>(GameObject root, string name) where T : Component
+		{
+			return Helper.FindChildComponent<T>(root, name);
+		}
+
+		static GameObject[] Rows(string listRoot)
+		{
+			return Find("SceneFriendBattle/FriendRanking/" + listRoot).GetComponentsInChildren<RankingListItem>().Select(row => row.gameObject).ToArray();
+		}
+
+		static string[] FriendNames(string listRoot)
+		{
+			return Find(listRoot).GetComponentsInChildren<FriendListItem>().Select(row => row.UserName).ToArray();
+		}
+
+		static void CloseDialogByX()
+		{
+			Tap(Helper.FindChild(Dialog().gameObject, "ButtonClose"), 2);
+		}
+
+		// The minutes and seconds shown as "mm:ss" at the end of a label.
+		static TimeSpan Rest(string text)
+		{
+			string[] parts = text.Substring(text.Length - 5).Split(':');
+			return new TimeSpan(0, int.Parse(parts[0]), int.Parse(parts[1]));
+		}
+
+		// ---- jobs ----
+
+		[Fact]
+		public void WithNoLifeLeftPlayOpensTheEmptyDialogWithTheTimeToTheNextLifeAndALifeStartsTheRace()
+		{
+			SaveLives(0, 3);
+			ToTitle();
+			ToFriendBattle();
+
+			Assert.Equal("LifeNum0", Sprite(ChariButton + "/ChariButtonDigit01Sprite"));
+			Tap("SceneFriendBattle/PlayButton", 3);
+			Assert.True(Logged("play SE_ERROR"));
+			string message = Text("SceneFriendBattle/ChariEmptyDialog(Clone)/MessageLabel");
+			Assert.StartsWith("次の回復までの時間\n", message);
+			Assert.InRange(Rest(message), TimeSpan.FromSeconds(410), TimeSpan.FromSeconds(420));
+			Assert.InRange(Rest(Text(ChariButton + "/ChariButtonLabel")), TimeSpan.FromSeconds(410), TimeSpan.FromSeconds(420));
+
+			Tap("SceneFriendBattle/ChariEmptyDialog(Clone)/ButtonClose", 10);
+			Assert.Null(Find("SceneFriendBattle/ChariEmptyDialog(Clone)"));
+			Assert.Equal(0, LifeManager.Life());
+
+			SaveLives(0, 13);
+			Restart();
+			ToTitle();
+			ToFriendBattle();
+			Assert.Equal("LifeNum1", Sprite(ChariButton + "/ChariButtonDigit01Sprite"));
+			Tap("SceneFriendBattle/PlayButton", 40);
+			Assert.True(Logged("play SE_COURSE_KETTEI"));
+			Assert.Equal(0, LifeManager.Life());
+			Player.Step(30);
+			Assert.Equal("MainGame", AppManager.CurrentSceneName);
+		}
+
+		[Fact]
+		public void AccountScreenRenamesThePlayerBindsTwitterListsAndRefreshesFriendsAndUnbinds()
+		{
+			TalbetoForCharisoDX2.AddFriend(Taro, "Taro");
+			SaveLives(5, 0);
+			ToTitle();
+			ToAccountScreen();
+
+			Assert.NotNull(Find("SceneTalbetoConfig/TwitterButton"));
+			Assert.Null(Find("SceneTalbetoConfig/ConfigType2"));
+			Assert.NotNull(Find("SceneTalbetoConfig/PlayerInfo/ThumbnailTex").GetComponent<UITexture>().mainTexture);
+
+			TypeInto("SceneTalbetoConfig/PlayerInfo/NameInput", "Hanako");
+			Tap("SceneTalbetoConfig/PlayerInfo/NameConfirmButton", 3);
+			Assert.Equal("名前が変更されました", DialogMessage());
+			Assert.Equal("Hanako", Text("SceneTalbetoConfig/PlayerInfo/NameLabel"));
+			CloseDialog();
+			Assert.Equal("Hanako", DataManager.SaveData.UserName);
+
+			BindTwitter();
+			Assert.Null(Find("SceneTalbetoConfig/TwitterButton"));
+			Assert.Equal("ButtonTwitter_Cancel", Sprite("SceneTalbetoConfig/ConfigType2/UnbindButton/UnbindButtonSprite"));
+			Assert.Equal(new[] { "Taro" }, FriendNames("SceneTalbetoConfig/ConfigType2/FriendListRoot"));
+
+			TalbetoForCharisoDX2.AddFriend(Hana, "Hana");
+			Tap("SceneTalbetoConfig/ConfigType2/FriendUpdateButton", 4);
+			Assert.Equal(new[] { "Taro", "Hana" }, FriendNames("SceneTalbetoConfig/ConfigType2/FriendListRoot"));
+
+			Tap("SceneTalbetoConfig/ConfigType2/UnbindButton");
+			StepUntil(() => Find("SceneTalbetoConfig/TwitterButton") != null && Dialog() == null);
+			Player.Step(5);
+			Assert.False(TalbetoController.hasBindedTwitter());
+			Assert.Null(Find("SceneTalbetoConfig/ConfigType2"));
+
+			Texture icon = Find("SceneTalbetoConfig/PlayerInfo/ThumbnailTex").GetComponent<UITexture>().mainTexture;
+			Tap("SceneTalbetoConfig/PlayerInfo/ThumbnailTex");
+			Tap("SceneTalbetoConfig/PickerDialog/FromLibraryButton", 3);
+			Assert.Null(Find("SceneTalbetoConfig/PickerDialog"));
+			Assert.Same(icon, Find("SceneTalbetoConfig/PlayerInfo/ThumbnailTex").GetComponent<UITexture>().mainTexture);
+			Assert.False(Logged("message:asyncUpdateIcon"));
+		}
+
+		[Fact]
+		public void TheLifeButtonShowsArrivedRequestsAndLivesAnswersEveryRequesterThenAddsTheLives()
+		{
+			TalbetoForCharisoDX2.AddFriend(Taro, "Taro");
+			TalbetoForCharisoDX2.AddFriend(Hana, "Hana");
+			TalbetoForCharisoDX2.AddPresent("TalbetoLifeRequest", "1", Taro);
+			TalbetoForCharisoDX2.AddPresent("TalbetoLifeRequest", "1", Hana);
+			TalbetoForCharisoDX2.AddPresent("TalbetoLife", "1", Hana);
+			SaveLives(2, 0);
+			ToTitle();
+			ToAccountScreen();
+			BindTwitter();
+
+			Assert.NotNull(Find(ChariButton + "/ChariButtonNotifySprite"));
+			Assert.Equal("LifeNum2", Sprite(ChariButton + "/ChariButtonDigit01Sprite"));
+			Tap(ChariButton, 3);
+			const string requests = "SceneTalbetoConfig/RequestRecieveDialog(Clone)";
+			Assert.Equal(new[] { "Taro", "Hana" }, FriendNames(requests + "/FriendListRoot"));
+			Tap(requests + "/BroadcastButton", 2);
+			Assert.Equal(new[] { Taro, Hana }, TalbetoForCharisoDX2.SentPresents.Select(p => p.toUserId));
+			Assert.All(TalbetoForCharisoDX2.SentPresents, p => Assert.Equal("TalbetoLife", p.category));
+			Assert.False(Find(requests + "/BroadcastButton").GetComponent<UIButton>().isEnabled);
+
+			Tap(requests + "/ButtonClose", 12);
+			Assert.Null(Find(requests));
+			const string lives = "SceneTalbetoConfig/LifeRecieveDialog(Clone)";
+			Assert.Equal(new[] { "Hana" }, FriendNames(lives + "/FriendListRoot"));
+			Assert.False(Find(lives + "/FriendListRoot/FriendPresentListItem(Clone)/LifeButtonSprite").GetComponent<UIButton>().isEnabled);
+			Player.Step(60);
+			Assert.Equal(3, LifeManager.Life());
+			Assert.Equal("LifeNum3", Sprite(ChariButton + "/ChariButtonDigit01Sprite"));
+			Assert.Null(Find(ChariButton + "/ChariButtonNotifySprite"));
+			Assert.Equal(3, Player.Log.Count(line => line.StartsWith("message:asyncReceivePresent_present")));
+
+			Tap(lives + "/ButtonClose", 12);
+			Assert.Null(Find(lives));
+			Assert.False(AppManager.IsShowingDialog());
+		}
+
+		[Fact]
+		public void BindingFromTheLifeButtonOpensTheFriendListThatSendsEachFriendOneLifeAndOneRequestADay()
+		{
+			TalbetoForCharisoDX2.AddFriend(Taro, "Taro");
+			TalbetoForCharisoDX2.AddFriend(Hana, "Hana");
+			SaveLives(5, 0);
+			ToTitle();
+			ToAccountScreen();
+			Tap(ChariButton, 3);
+			Tap("SceneTalbetoConfig/ChariAnnounceDialog(Clone)/ButtonAskFriend", 12);
+			Tap("SceneTalbetoConfig/FacebookBindDialog(Clone)/ButtonTwitter");
+			StepUntil(() => Find("SceneTalbetoConfig/FriendPresentDialog(Clone)") != null);
+			Player.Step(3);
+			Assert.True(TalbetoController.hasBindedTwitter());
+			Assert.NotNull(Find("SceneTalbetoConfig/ConfigType2"));
+			Assert.Null(Dialog());
+
+			const string row = "SceneTalbetoConfig/FriendPresentDialog(Clone)/FriendListRoot/FriendPresentAndRequestListItem(Clone)";
+			Assert.Equal(new[] { "Taro", "Hana" }, FriendNames("SceneTalbetoConfig/FriendPresentDialog(Clone)/FriendListRoot"));
+			Tap(row + "/LifeButtonSprite", 2);
+			Tap(row + "/LifeRequestSprite", 2);
+			Tap(row + "/LifeButtonSprite", 2);
+			Assert.Equal(new[] { "TalbetoLife", "TalbetoLifeRequest" }, TalbetoForCharisoDX2.SentPresents.Select(p => p.category));
+			Assert.All(TalbetoForCharisoDX2.SentPresents, p => Assert.Equal(Taro, p.toUserId));
+			Tap("SceneTalbetoConfig/FriendPresentDialog(Clone)/ButtonClose", 12);
+
+			Restart();
+			ToTitle();
+			ToAccountScreen();
+			Tap(ChariButton, 3);
+			UIButton[] buttons = Find("SceneTalbetoConfig/FriendPresentDialog(Clone)/FriendListRoot").GetComponentsInChildren<UIButton>();
+			Assert.Equal(new[] { false, false, true, true }, buttons.Select(b => b.isEnabled));
+
+			PlayerPrefs.SetInt("PRESENT_SENT_TalbetoLife_" + Taro, Today(1));
+			PlayerPrefs.SetInt("PRESENT_SENT_TalbetoLifeRequest_" + Taro, Today(1));
+			Restart();
+			ToTitle();
+			ToAccountScreen();
+			Tap(ChariButton, 3);
+			buttons = Find("SceneTalbetoConfig/FriendPresentDialog(Clone)/FriendListRoot").GetComponentsInChildren<UIButton>();
+			Assert.All(buttons, b => Assert.True(b.isEnabled));
+		}
+
+		[Fact]
+		public void FriendBattleRanksThisAndLastWeekWithTheTopAndSelfRowsAndSendsFriendsALifeOnce()
+		{
+			TalbetoForCharisoDX2.RestoreSession();
+			TalbetoForCharisoDX2.AddFriend(Taro, "Taro");
+			TalbetoForCharisoDX2.AddFriend(Hana, "Hana");
+			TalbetoForCharisoDX2.AddScore("friendbattle/", Me, 500);
+			TalbetoForCharisoDX2.AddScore("friendbattle/", Taro, 300);
+			TalbetoForCharisoDX2.EndTerm();
+			TalbetoForCharisoDX2.AddScore("friendbattle/", Hana, 800);
+			TalbetoForCharisoDX2.AddScore("friendbattle/", Me, 100);
+			SaveLives(5, 0);
+			ToTitle();
+			ToAccountScreen();
+			Rename("Player");
+			ToFriendBattle();
+
+			Assert.Null(Find("SceneFriendBattle/FriendRanking/NoticeLabel"));
+			Assert.Null(Find("SceneFriendBattle/FriendRanking/PreviousListRoot"));
+			GameObject[] rows = Rows("CurrentListRoot");
+			Assert.Equal(new[] { "Hana", "Player", "Taro" }, rows.Select(r => Child<UILabel>(r, "NameLabel").text));
+			Assert.Equal(new[] { "800", "100", "0" }, rows.Select(r => Child<UILabel>(r, "ValueLabel").text));
+			Assert.False(Child<UILabel>(rows[0], "RankLabel").gameObject.activeSelf);
+			Assert.NotNull(Child<UISprite>(rows[0], "RankTextSprite"));
+			Assert.Equal("2nd", Child<UILabel>(rows[1], "RankLabel").text);
+			Assert.Equal(Color.yellow, Child<UILabel>(rows[1], "NameLabel").color);
+			Assert.True(Child<UISprite>(rows[1], "SelfFrameSprite").gameObject.activeSelf);
+			Assert.Equal(new[] { true, false, true }, rows.Select(r => Child<LifePresentButton>(r, "LifeButtonSprite") != null));
+			Assert.Null(Child<UISprite>(rows[2], "RankTextSprite"));
+			Assert.Equal("2 nd", Text("SceneFriendBattle/RankingInfo/RankLabel"));
+			Assert.Equal("100", Text("SceneFriendBattle/RankingInfo/ScoreLabel"));
+			Assert.StartsWith("～ " + TalbetoForCharisoDX2.TermEnd.ToString("yyyy/MM/dd HH:mm:ss"), Text("SceneFriendBattle/RankingInfo/TimeLimitLabel"));
+
+			Tap("SceneFriendBattle/TermChangeButtonSprite");
+			Assert.True(Logged("play SE_CURSOR"));
+			Assert.Equal("ButtonRankingLastWeek", Sprite("SceneFriendBattle/TermChangeButtonSprite"));
+			Assert.Null(Find("SceneFriendBattle/FriendRanking/CurrentListRoot"));
+			rows = Rows("PreviousListRoot");
+			Assert.Equal(new[] { "Player", "Taro", "Hana" }, rows.Select(r => Child<UILabel>(r, "NameLabel").text));
+			Assert.Equal(Color.yellow, Child<UISprite>(rows[0], "RankTextSprite").color);
+			Assert.False(Child<UISprite>(rows[0], "SelfFrameSprite").gameObject.activeSelf);
+			Assert.Equal("2nd", Child<UILabel>(rows[1], "RankLabel").text);
+			Assert.Equal("1 st", Text("SceneFriendBattle/RankingInfo/RankLabel"));
+			Assert.Equal("500", Text("SceneFriendBattle/RankingInfo/ScoreLabel"));
+			Assert.Equal("このランキングは終了しました", Text("SceneFriendBattle/RankingInfo/TimeLimitLabel"));
+
+			Tap(Helper.FindChild(rows[1], "LifeButtonSprite"), 3);
+			Assert.Equal(new[] { Taro }, TalbetoForCharisoDX2.SentPresents.Select(p => p.toUserId));
+			Tap("SceneFriendBattle/TermChangeButtonSprite");
+			rows = Rows("CurrentListRoot");
+			Assert.Equal(new[] { true, false }, new[] { rows[0], rows[2] }.Select(r => Child<UIButton>(r, "LifeButtonSprite").isEnabled));
+		}
+
+		[Fact]
+		public void FriendsWorldTourProgressBuildsTheirIconsPerStageAndPerCourse()
+		{
+			TalbetoForCharisoDX2.RestoreSession();
+			TalbetoForCharisoDX2.AddFriend(Taro, "Taro");
+			TalbetoForCharisoDX2.AddFriend(Hana, "Hana");
+			TalbetoForCharisoDX2.AddFriend("20000003", "Jiro");
+			TalbetoForCharisoDX2.AddScore("worldtour/", Taro, 32);
+			TalbetoForCharisoDX2.AddScore("worldtour/", Hana, 35);
+			TalbetoForCharisoDX2.AddScore("worldtour/", Me, 41);
+			SaveLives(5, 0);
+			ToTitle();
+
+			Dictionary<int, FriendProgressIconList> stages = FriendProgressIcon.CreateListForStage(AppTalbetoManager.FriendsProgress);
+			Assert.Equal(new[] { 3 }, stages.Keys);
+			Assert.Equal(new[] { Hana, Taro }, stages[3].List.Select(icon => icon.Ranking.friend.talbetoId));
+			Dictionary<int, FriendProgressIconList> courses = FriendProgressIcon.CreateListForCourse(3, AppTalbetoManager.FriendsProgress);
+			Assert.Equal(new[] { 5, 2 }, courses.Keys);
+			Assert.Equal(Taro, courses[2].List.Single().Ranking.friend.talbetoId);
+			Assert.Equal(2, courses[2].List[0].Course);
+			Player.Step(3);
+			Assert.All(stages[3].List.Concat(courses[5].List), icon => Assert.NotNull(icon.GetComponent<UITexture>().mainTexture));
+			Assert.Empty(FriendProgressIcon.CreateListForCourse(4, AppTalbetoManager.FriendsProgress));
+		}
+
+		[Fact]
+		public void UsingALifeSetsTheFullRecoveryNotificationOnlyWhileTheSwitchIsOn()
+		{
+			const string sw = "AppManager/ConfigButton/02_NotificationButton";
+			SaveLives(3, 4);
+			ToTitle();
+			Tap(sw);
+			Assert.Equal("ButtonSetting_PushNotificationOff", Sprite(sw));
+
+			Restart();
+			ToTitle();
+			Assert.Equal("ButtonSetting_PushNotificationOff", Sprite(sw));
+			ToFriendBattle();
+			Tap("SceneFriendBattle/PlayButton", 40);
+			Assert.Equal(2, LifeManager.Life());
+			Assert.Empty(TalbetoForCharisoDX2.LocalNotifications);
+
+			Restart();
+			ToTitle();
+			Tap(sw);
+			Assert.Equal("ButtonSetting_PushNotificationOn", Sprite(sw));
+			LocalNotification full = TalbetoForCharisoDX2.LocalNotifications.Single();
+			Assert.Equal("チャリが全回復しました！", full.message);
+			DateTime at = DateTime.ParseExact(full.date, "yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+			Assert.InRange(at - DateTime.Now, TimeSpan.FromMinutes(26) - TimeSpan.FromSeconds(5), TimeSpan.FromMinutes(26));
+
+			Tap(sw);
+			Assert.Empty(TalbetoForCharisoDX2.LocalNotifications);
+		}
+
+		[Fact]
+		public void PushNotificationsOfAPresentAndANewRankingReachTheLifeButtonAndTheFriendBattleScreen()
+		{
+			TalbetoForCharisoDX2.RestoreSession();
+			TalbetoForCharisoDX2.AddFriend(Taro, "Taro");
+			TalbetoForCharisoDX2.AddScore("friendbattle/", Me, 100);
+			SaveLives(5, 0);
+			ToTitle();
+			ToFriendBattle();
+			Assert.Equal("1 st", Text("SceneFriendBattle/RankingInfo/RankLabel"));
+			Assert.Null(Find(ChariButton + "/ChariButtonNotifySprite"));
+
+			TalbetoForCharisoDX2.AddPresent("TalbetoLife", "1", Taro);
+			TalbetoForCharisoDX2.Notify("present", "TalbetoLife", "", Taro, "チャリが届きました！");
+			Player.Step(3);
+			Assert.Equal("LifeNoticeChari", Sprite(ChariButton + "/ChariButtonNotifySprite"));
+
+			TalbetoForCharisoDX2.AddScore("friendbattle/", Taro, 300);
+			TalbetoForCharisoDX2.Notify("newRanking", "", "friendbattle/", Taro, "ランキングが更新されました！");
+			Player.Step(3);
+			Assert.Equal("2 nd", Text("SceneFriendBattle/RankingInfo/RankLabel"));
+		}
+
+		[Fact]
+		public void LivesComeBackOneEveryTenMinutesAcrossRestartsUpToTheMaximumAndTheClockRestartsWhenAFullStockIsUsed()
+		{
+			SaveLives(2, 25);
+			ToTitle();
+			Assert.Equal(4, LifeManager.Life());
+			Assert.InRange(Rest(LifeManager.GetLifeIncrementalRestTimeString()), TimeSpan.FromSeconds(290), TimeSpan.FromSeconds(300));
+
+			Wait(100);
+			Restart();
+			ToTitle();
+			Assert.Equal(5, LifeManager.Life());
+			Assert.Equal("FULL", LifeManager.GetLifeIncrementalRestTimeString());
+			ToFriendBattle();
+			Tap("SceneFriendBattle/PlayButton", 40);
+			Assert.Equal(4, LifeManager.Life());
+			Assert.InRange(Rest(LifeManager.GetLifeIncrementalRestTimeString()), TimeSpan.FromSeconds(590), TimeSpan.FromSeconds(600));
+
+			Wait(9);
+			Restart();
+			ToTitle();
+			ToFriendBattle();
+			Assert.InRange(Rest(Text(ChariButton + "/ChariButtonLabel")), TimeSpan.FromSeconds(50), TimeSpan.FromSeconds(60));
+			Tap("SceneFriendBattle/PlayButton", 40);
+			Assert.Equal(3, LifeManager.Life());
+			Assert.InRange(Rest(LifeManager.GetLifeIncrementalRestTimeString()), TimeSpan.FromSeconds(50), TimeSpan.FromSeconds(60));
+		}
+
+		[Fact]
+		public void TheDailyPresentGivesFiveLivesAboveTheMaximumOncePerDay()
+		{
+			ToTitle();
+			Assert.StartsWith("【今日のログインボーナス】", DialogMessage());
+			Assert.Equal(10, LifeManager.Life());
+			CloseDialog();
+			ToAccountScreen();
+			Assert.Equal("LifeNum5", Sprite(ChariButton + "/ChariButtonDigit01Sprite"));
+			Assert.Equal("FULL", Text(ChariButton + "/ChariButtonLabel"));
+
+			Restart();
+			ToTitle();
+			Assert.DoesNotContain("ログインボーナス", DialogMessage() ?? "");
+			Assert.Equal(10, LifeManager.Life());
+
+			PlayerPrefs.SetInt("LIFE_BONUS_DATE", Today(1));
+			Restart();
+			ToTitle();
+			Assert.StartsWith("【今日のログインボーナス】", DialogMessage());
+			Assert.Equal(15, LifeManager.Life());
+		}
+
+		[Fact]
+		public void TwitterBindingThatCannotReachOrIsRefusedByTheServerShowsTheErrorAndLeavesTheAccountUnbound()
+		{
+			SaveLives(5, 0);
+			ToTitle();
+			ToAccountScreen();
+			TalbetoForCharisoDX2.FailNext("asyncBindTwitterAccount", "ALERT/NetworkFlightMode");
+			Tap("SceneTalbetoConfig/TwitterButton", 3);
+			Assert.Equal("エラーが発生しました。\n機内モードの設定をご確認の上、\n再度おためしください。", DialogMessage());
+			Assert.Single(UnityEngine.Object.FindObjectsOfType<CommonDialog>());
+			Assert.Null(Find("AppManager/TalbetoLoadingCover"));
+			CloseDialogByX();
+
+			Restart();
+			ToTitle();
+			ToAccountScreen();
+			Tap(ChariButton, 3);
+			Tap("SceneTalbetoConfig/ChariAnnounceDialog(Clone)/ButtonAskFriend", 12);
+			TalbetoForCharisoDX2.FailNext("asyncBindTwitterAccount", "ERROR_asyncBindTwitterAccount/Timeout");
+			Tap("SceneTalbetoConfig/FacebookBindDialog(Clone)/ButtonTwitter", 12);
+			Assert.Equal("エラーが発生しました。\n通信環境の良い場所で再度おためしください。", DialogMessage());
+			Assert.Single(UnityEngine.Object.FindObjectsOfType<CommonDialog>());
+			Assert.Null(Find("SceneTalbetoConfig/FacebookBindDialog(Clone)"));
+			CloseDialogByX();
+			Assert.False(AppManager.IsShowingDialog());
+			Assert.False(TalbetoController.hasBindedTwitter());
+			Assert.NotNull(Find("SceneTalbetoConfig/TwitterButton"));
+		}
+
+		[Fact]
+		public void NameInputDialogRefusesAnNgWordOrAnEmptyNameAndSendsAGoodOne()
+		{
+			const string dialog = "SceneTalbetoConfig/NameInputDialog";
+			SaveLives(5, 0);
+			ToTitle();
+			ToAccountScreen();
+
+			foreach (string name in new[] { "ﾁﾝｺ王", "ＦＵＣＫ", "" }) {
+				TypeInto(dialog + "/NameInput", name);
+				Tap(dialog + "/ButtonConfirm");
+				Assert.True(Logged("play SE_ERROR"), name);
+				Player.Log.Clear();
+			}
+			Assert.False(Logged("message:asyncUpdateDisplayName"));
+
+			TypeInto(dialog + "/NameInput", "はなこ");
+			Tap(dialog + "/ButtonConfirm", 3);
+			Assert.True(Logged("play SE_KETTEI"));
+			Assert.Equal("はなこ", DataManager.SaveData.UserName);
+		}
+
+		[Fact]
+		public void FriendBattleOfflineShowsTheNoRankingNoticeInBothTerms()
+		{
+			TalbetoForCharisoDX2.RestoreSession();
+			TalbetoForCharisoDX2.AddFriend(Taro, "Taro");
+			TalbetoForCharisoDX2.AddScore("friendbattle/", Taro, 300);
+			SaveLives(5, 0);
+			ToTitle();
+			Player.Reachability = NetworkReachability.NotReachable;
+			ToFriendBattle();
+
+			Assert.NotNull(Find("SceneFriendBattle/FriendRanking/NoticeLabel"));
+			Assert.Empty(Rows("CurrentListRoot"));
+			Tap("SceneFriendBattle/TermChangeButtonSprite");
+			Assert.NotNull(Find("SceneFriendBattle/FriendRanking/NoticeLabel"));
+			Assert.Empty(Rows("PreviousListRoot"));
+		}
+
+		[Fact]
+		public void ALifeWhoseReceiptTheServerMissedIsNotGivenAgainByTheNextFetchNorAfterARestart()
+		{
+			TalbetoForCharisoDX2.AddFriend(Taro, "Taro");
+			TalbetoForCharisoDX2.AddPresent("TalbetoLife", "1", Taro);
+			SaveLives(5, 0);
+			ToTitle();
+			ToAccountScreen();
+			BindTwitter();
+			TalbetoForCharisoDX2.FailNext("asyncReceivePresent", "ERROR_asyncReceivePresent/Timeout");
+			Tap(ChariButton, 63);
+			Assert.Equal(6, LifeManager.Life());
+			Tap("SceneTalbetoConfig/LifeRecieveDialog(Clone)/ButtonClose", 12);
+
+			ToFriendBattle();
+			Assert.Null(Find(ChariButton + "/ChariButtonNotifySprite"));
+			Restart();
+			ToTitle();
+			ToFriendBattle();
+			Assert.Null(Find(ChariButton + "/ChariButtonNotifySprite"));
+			Assert.Equal(6, LifeManager.Life());
+		}
+	}
+}

@@ -1,0 +1,476 @@
+using System;
+using System.Buffers.Binary;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using StandIn;
+using StandIn.Talbeto;
+using UnityEngine;
+using Xunit;
+
+namespace CharisoDX2.Tests
+{
+	public class MainGameTests : GameTest
+	{
+		static MainGame Game {
+			get {
+				GameObject root = GameObject.Find(SceneName.MainGame.ToString());
+				return root == null ? null : root.GetComponent<MainGame>();
+			}
+		}
+
+		static Camera MainCamera {
+			get { return GameObject.Find("Main Camera").GetComponent<Camera>(); }
+		}
+
+		static bool Shown(string name)
+		{
+			return GameObject.Find(name) != null;
+		}
+
+		static string Label(string name)
+		{
+			return GameObject.Find(name).GetComponent<UILabel>().text;
+		}
+
+		static int Count(string line)
+		{
+			return Player.Log.Count(l => l == line);
+		}
+
+		// The menus the ride starts from and goes back to, as blank scenes: the ride needs only their names.
+		void StartToMenus()
+		{
+			StartToTitle();
+			Scenes.RegisterMainGame();
+			foreach (SceneName menu in new[] { SceneName.SceneCourseSelect, SceneName.SceneMainMenu, SceneName.SceneFriendBattle }) {
+				Player.RegisterScene(menu.ToString(), null);
+			}
+			Player.RegisterScene(SceneName.SceneCredit.ToString(), typeof(SceneCredit));
+			OpenMenu(SceneName.SceneCourseSelect);
+		}
+
+		static void OpenMenu(SceneName menu)
+		{
+			AppManager.ChangeScene(menu.ToString());
+			StepUntil(() => !AppManager.IsSceneChanging && AppManager.CurrentSceneName == menu.ToString());
+		}
+
+		// A course chosen as the stage select and the course select's panel choose it.
+		static void PlayCourse(int stage, int course)
+		{
+			MainGame.IsGrandPrix = false;
+			MainGame.IsRider = stage == 102;
+			MainGame.IsCrayon = stage == 103;
+			MainGame.IsAddonStage = stage > 100;
+			MainGame.stageNo = stage;
+			MainGame.courseNo = course;
+			MainGame.thisTheme = DataManager.GetStageInfo(stage).Themes[course - 1];
+			AppManager.StartGameScene();
+			StepUntil(() => Game != null);
+		}
+
+		// The Grand Prix, as the main menu and the friend battle's play button start it.
+		static void PlayGrandPrix()
+		{
+			MainGame.IsAddonStage = false;
+			MainGame.IsGrandPrix = true;
+			MainGame.IsCrayon = false;
+			MainGame.IsRider = false;
+			MainGame.grandPrixTheme = DataManager.CurrentGrandPrixInfo.Theme;
+			MainGame.thisTheme = DataManager.CurrentGrandPrixInfo.Theme;
+			AppManager.StartGameScene();
+			StepUntil(() => Game != null);
+		}
+
+		static void TapBack(SceneName menu)
+		{
+			Player.Tap("ResultBackButton");
+			StepUntil(() => AppManager.CurrentSceneName == menu.ToString() && !AppManager.IsSceneChanging);
+		}
+
+		static void TapRetry()
+		{
+			Player.Tap("ResultRetryButton");
+			StepUntil(() => Game != null && !Shown("ResultDialog"));
+		}
+
+		static void StepUntilResultOrInfo()
+		{
+			StepUntil(() => Shown("ResultDialog") || Shown("InfoDialog"));
+		}
+
+		// Reads each info line, taps it away, and lets the life button's animation give what it promised.
+		static string[] ReadInfoLines()
+		{
+			var lines = new List<string>();
+			while (Shown("InfoDialog")) {
+				lines.Add(Label("InfoMessageLabel"));
+				Player.Tap("InfoOkButton");
+				Player.Step(2);
+			}
+			Player.Step(90);
+			return lines.ToArray();
+		}
+
+		static float CameraSpeed()
+		{
+			float x = MainCamera.transform.position.x;
+			Player.Step();
+			return MainCamera.transform.position.x - x;
+		}
+
+		static void Tap(float x, float y)
+		{
+			Player.Touch(TouchPhase.Began, x, y);
+			Player.Step();
+			Player.Touch(TouchPhase.Ended, x, y);
+			Player.Step();
+		}
+
+		// Where the pause sprite sits once the countdown is over, in screen pixels.
+		static void TapPauseSprite()
+		{
+			float x = -Screen.width * 240 / Screen.height + 37;
+			Tap(x * Screen.height / 480 + Screen.width / 2, 202f * Screen.height / 480 + Screen.height / 2);
+		}
+
+		[Fact]
+		public void RidingACourseCountsDownJumpsCollectsTheMedalsAndSavesTheClearAtTheGoal()
+		{
+			StartToMenus();
+			int ride = Player.Log.Count;
+			PlayCourse(1, 3);
+
+			StepUntil(() => Logged("play SE_ITEM_JET"));
+			StepUntil(() => Logged("play SE_SIGNAL_2"));
+			Assert.Equal(3, Count("play SE_SIGNAL_1"));
+			Assert.True(Logged("play SE_START_JINGLE"));
+			Assert.True(Logged("play STAGE_01"));
+			Assert.True(AudioManager.IsPlayBgm(0));
+
+			GameObject bike = GameObject.Find("Chari(Clone)");
+			float ground = bike.transform.position.y;
+			Tap(480, 320);
+			float tapPeak = ground;
+			for (int i = 0; i < 120; i++) {
+				Player.Step();
+				tapPeak = Math.Max(tapPeak, bike.transform.position.y);
+			}
+			Player.Touch(TouchPhase.Began, 480, 320);
+			float heldPeak = ground;
+			for (int i = 0; i < 120; i++) {
+				Player.Step();
+				heldPeak = Math.Max(heldPeak, bike.transform.position.y);
+			}
+			Player.Touch(TouchPhase.Ended, 480, 320);
+			Assert.True(heldPeak > tapPeak, "held " + heldPeak + " tapped " + tapPeak);
+			Player.Step(60);
+			Tap(480, 320);
+			Tap(480, 320);
+			Tap(480, 320);
+			Assert.Equal(3, Count("play SE_JUMP_1"));
+			Assert.Equal(1, Count("play SE_JUMP_2"));
+			Assert.Equal(1, Count("play SE_JUMP_3"));
+
+			StepUntil(() => Logged("play SE_GOAL_JINGLE"));
+			Assert.False(AudioManager.IsPlayBgm(0));
+			Assert.True(Logged("play SE_COIN") && Logged("play SE_COIN_3"));
+			StepUntilResultOrInfo();
+
+			Assert.Equal("ゴール！", Label("ResultTitleLabel"));
+			Assert.True(Shown("ResultCoin1") && Shown("ResultCoin2") && Shown("ResultCoin3"));
+			Assert.True(Logged("GA screen /GoalCourceDialog/1/3"));
+			Assert.DoesNotContain(Player.Log.Skip(ride), l => l.StartsWith("Exception"));
+			Restart();
+			StartToTitle();
+			Assert.Equal(3, DataManager.SaveData.GetCourseCoinCount(1, 3));
+			Assert.True(DataManager.SaveData.IsGetCrown(1, 3));
+			Assert.True(DataManager.SaveData.IsClear(1, 3));
+			Assert.False(DataManager.SaveData.IsClear(1, 4));
+		}
+
+		[Fact]
+		public void FallingHittingAWallOrCrashingIsAMissThatClearsNothing()
+		{
+			StartToMenus();
+			foreach (int[] ride in new[] { new[] { 1, 4, ChariVehicle.FALL }, new[] { 1, 2, ChariVehicle.WALL }, new[] { 2, 4, ChariVehicle.CRASH } }) {
+				PlayCourse(ride[0], ride[1]);
+				StepUntilResultOrInfo();
+
+				Assert.True(Logged("MISS: " + ride[2]), "course " + ride[0] + "-" + ride[1]);
+				Assert.False(Logged("play SE_GOAL_JINGLE"));
+				Assert.Equal("ミス！", Label("ResultTitleLabel"));
+				Assert.False(Shown("ResultCoin1") || Shown("ResultRankingButton"));
+				Assert.True(Logged("GA screen /MissCourceDialog/" + ride[0] + "/" + ride[1]));
+				Assert.False(DataManager.SaveData.IsClear(ride[0], ride[1]));
+
+				TapBack(SceneName.SceneCourseSelect);
+				Player.Log.Clear();
+			}
+			Assert.Equal(0, DataManager.SaveData.GetTotalCoinCount());
+		}
+
+		[Fact]
+		public void TappingThePauseSpriteOrLeavingTheAppPausesTheRideUntilResumed()
+		{
+			StartToMenus();
+			PlayCourse(1, 3);
+			StepUntil(() => !Game.IsStartWait());
+
+			TapPauseSprite();
+			Assert.True(Logged("play SE_KETTEI"));
+			Assert.True(Shown("PauseMenu"));
+			float x = MainCamera.transform.position.x;
+			Player.Step(30);
+			Assert.Equal(x, MainCamera.transform.position.x);
+
+			Player.Tap("PauseResumeButton");
+			Player.Step(2);
+			Assert.False(Shown("PauseMenu"));
+			Player.Step(10);
+			Assert.True(MainCamera.transform.position.x > x);
+
+			Player.Pause(true);
+			Player.Step();
+			Player.Pause(false);
+			Player.Step();
+			Assert.True(Shown("PauseMenu"));
+			x = MainCamera.transform.position.x;
+			Player.Step(30);
+			Assert.Equal(x, MainCamera.transform.position.x);
+
+			Player.Tap("PauseBackButton");
+			StepUntil(() => AppManager.CurrentSceneName == SceneName.SceneCourseSelect.ToString() && !AppManager.IsSceneChanging);
+			Assert.True(Logged("play SE_CANCEL"));
+			Assert.False(DataManager.SaveData.IsClear(1, 3));
+		}
+
+		[Fact]
+		public void GrandPrixRunsOnUntilTheMissThenRanksTheDistanceAndShowsIt()
+		{
+			TalbetoForCharisoDX2.RestoreSession();
+			StartToMenus();
+			OpenMenu(SceneName.SceneFriendBattle);
+			PlayGrandPrix();
+			var distances = new List<int>();
+			StepUntil(() => {
+				distances.Add(TalbetoController.getScore());
+				return Logged("play SE_CRASH");
+			});
+			int last = distances[distances.Count - 1];
+			int first = distances.FindIndex(d => d > 0);
+			int end = distances.Count - 60;
+			Assert.True(last > 1000, "distance " + last);
+			Assert.True(distances[end] - distances[end - 300] > distances[first + 300] - distances[first], "no faster later");
+
+			StepUntilResultOrInfo();
+			Assert.Equal(new[] { "はじめて1000ｍ突破！　チャリ全回復" }, ReadInfoLines());
+			Assert.Equal(last, DataManager.SaveData.Highscore);
+			Assert.Equal(last, DataManager.SaveData.Totalscore);
+			Assert.True(Logged("Social ReportScore LEADERBOARD_ID_GRANDPRIX " + last));
+			Assert.True(Logged("Social ReportProgress ACHIEVEMENT_ID_FIRST_GRANDPRIX 100"));
+			Assert.True(FriendRanking.IsShowing);
+			Assert.False(Shown("ResultDialog"));
+			StepUntil(() => Shown("ValueLabel"));
+			Assert.Equal(last.ToString(), Label("ValueLabel"));
+
+			Player.Tap("CloseButton");
+			StepUntil(() => Shown("ResultDialog"));
+			Assert.Equal("グランプリ", Label("ResultTitleLabel"));
+			Assert.Equal(last + "m", Label("ResultScoreLabel"));
+			Assert.True(Shown("ResultRankingButton"));
+			TapBack(SceneName.SceneMainMenu);
+		}
+
+		[Fact]
+		public void HelpScreenShowsTheCoursesHelpImageUntilItsTimeIsUp()
+		{
+			string resources = Path.Combine(DataPath, "Resources");
+			foreach (string file in Directory.GetFiles(Player.ResourcesRoot, "*", SearchOption.AllDirectories)) {
+				string copy = Path.Combine(resources, Path.GetRelativePath(Player.ResourcesRoot, file));
+				Directory.CreateDirectory(Path.GetDirectoryName(copy));
+				File.Copy(file, copy);
+			}
+			string glider = Path.Combine(resources, "HelpImage", "HelpGameGlider.bytes");
+			byte[] png = File.ReadAllBytes(glider);
+			BinaryPrimitives.WriteInt32BigEndian(png.AsSpan(16), 640);
+			BinaryPrimitives.WriteInt32BigEndian(png.AsSpan(20), 200);
+			File.WriteAllBytes(glider, png);
+			Player.ResourcesRoot = resources;
+			StartToMenus();
+
+			PlayCourse(1, 2);
+			HelpScreen help = MainCamera.GetComponent<HelpScreen>();
+			int shown = Player.FrameCount;
+			Assert.Equal(640, help.HelpMaterial.mainTexture.width);
+			Assert.Contains(UnityEngine.Object.FindObjectsOfType<SimpleSprite>(), s => s.width == 640 && s.height == 200);
+			Assert.False(Logged("play SE_START_JINGLE"));
+
+			StepUntil(() => help.HelpMaterial.mainTexture == null);
+			Assert.InRange(Player.FrameCount - shown, 55, 65);
+			Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<SimpleSprite>(), s => s.width == 640);
+			StepUntil(() => Logged("play SE_START_JINGLE"));
+		}
+
+		[Fact]
+		public void AchievementsAreReportedOnceEach()
+		{
+			StartToMenus();
+			PlayCourse(1, 1);
+			StepUntilResultOrInfo();
+			Assert.Equal(1, Count("Social ReportProgress ACHIEVEMENT_ID_FIRST_GALAXY_TOUR 100"));
+			Assert.False(Logged("Social ReportProgress ACHIEVEMENT_ID_COMPLETE_GALAXY_TOUR 100"));
+
+			TapRetry();
+			Player.Log.Clear();
+			StepUntilResultOrInfo();
+			Assert.Equal("ゴール！", Label("ResultTitleLabel"));
+			Assert.False(Logged("Social ReportProgress ACHIEVEMENT_ID_FIRST_GALAXY_TOUR 100"));
+
+			foreach (int stage in new[] { 13, 101 }) {
+				TapBack(SceneName.SceneCourseSelect);
+				PlayCourse(stage, 1);
+				StepUntilResultOrInfo();
+			}
+			Assert.Equal(1, Count("Social ReportProgress ACHIEVEMENT_ID_COMPLETE_GALAXY_TOUR 100"));
+			Assert.Equal(1, Count("Social ReportProgress ACHIEVEMENT_ID_FIRST_MOON 100"));
+			Assert.Equal(1, UnityEngine.PlayerPrefs.GetInt("ArchveFirstChallengeMoon", 0));
+		}
+
+		[Fact]
+		public void GoalKeepsTheBestMedalsAlignedAndRewardsTheFirstClearOfAStageOnce()
+		{
+			StartToMenus();
+			SaveData save = DataManager.SaveData;
+			save.NormalCoinFlag[0][4] = 7;
+			save.NormalCrownFlag[0][4] = 1;
+			save.NormalClearFlag[0][4] = 1;
+			DataManager.Save();
+
+			PlayCourse(1, 5);
+			StepUntilResultOrInfo();
+			Assert.False(Shown("InfoDialog"));
+			Assert.True(Shown("ResultCoin3") && !Shown("ResultCoin1") && !Shown("ResultCoin2"));
+			Assert.Equal(3, save.GetCourseCoinCount(1, 5));
+			Assert.True(save.IsGetCrown(1, 5));
+
+			TapBack(SceneName.SceneCourseSelect);
+			PlayCourse(2, 5);
+			StepUntilResultOrInfo();
+			int lives = LifeManager.Life();
+			Assert.Equal(new[] { "はじめて、このステージを制覇！　チャリ＋３" }, ReadInfoLines());
+			Assert.Equal(lives + 3, LifeManager.Life());
+			Assert.Equal(1, save.NormalCoinFlag[1][4]);
+			Assert.False(save.IsGetCrown(2, 5));
+			Assert.True(save.IsClear(2, 5));
+
+			TapRetry();
+			StepUntilResultOrInfo();
+			Assert.False(Shown("InfoDialog"));
+		}
+
+		[Fact]
+		public void JetSpeedsTheBikeUpUntilItsTimeIsUp()
+		{
+			StartToMenus();
+			PlayCourse(1, 3);
+			StepUntil(() => Logged("play SE_ITEM_JET"));
+			int picked = Player.FrameCount;
+			Player.Step(30);
+			Assert.True(CameraSpeed() > 40);
+
+			StepUntil(() => Count("play SE_ITEM_EQUIP") == 2);
+			Assert.InRange(Player.FrameCount - picked, 295, 305);
+			Player.Step(180);
+			Assert.InRange(CameraSpeed(), 15, 25);
+		}
+
+		[Fact]
+		public void TrampolineZoomsTheCameraOutUntilTheBikeLands()
+		{
+			StartToMenus();
+			PlayCourse(1, 1);
+			StepUntil(() => Logged("play SE_TRAMPOLIN"));
+			Assert.Equal(800f, MainCamera.orthographicSize);
+
+			float widest = 0;
+			for (int i = 0; i < 17; i++) {
+				Player.Step();
+				widest = Math.Max(widest, MainCamera.orthographicSize);
+			}
+			Assert.Equal(1000f, MainCamera.orthographicSize);
+			StepUntil(() => MainCamera.orthographicSize == 800f, 120);
+			Assert.Equal(1000f, widest);
+		}
+
+		[Fact]
+		public void GrandPrixBonusesAreGivenOnceWhenTheirThresholdsAreCrossed()
+		{
+			StartToMenus();
+			DataManager.SaveData.Totalscore = 49000;
+			DataManager.Save();
+			while (LifeManager.Life() > 1) {
+				LifeManager.DecrementLife();
+			}
+			OpenMenu(SceneName.SceneFriendBattle);
+			PlayGrandPrix();
+			StepUntil(() => Shown("InfoDialog"));
+
+			Assert.Equal(new[] { "はじめて1000ｍ突破！　チャリ全回復", "たくさん走ったご褒美にチャリを全回復！" }, ReadInfoLines());
+			Assert.Equal(LifeManager.LifeMax(), LifeManager.Life());
+			Assert.True(DataManager.SaveData.Totalscore > 50000);
+
+			Player.Tap("CloseButton");
+			StepUntil(() => Shown("ResultDialog"));
+			TapRetry();
+			StepUntil(() => FriendRanking.IsShowing || Shown("InfoDialog"));
+			Assert.False(Shown("InfoDialog"));
+		}
+
+		[Fact]
+		public void BackAfterTheFirstClearOfTheToursLastCourseShowsTheEndingOnce()
+		{
+			StartToMenus();
+			PlayCourse(AppManager.TourNormalStageNum, 5);
+			StepUntilResultOrInfo();
+			ReadInfoLines();
+
+			TapBack(SceneName.SceneCredit);
+			Assert.True(Logged("play ENDING"));
+			GameObject.Find(SceneName.SceneCredit.ToString()).SendMessage("OnScrollFinished");
+
+			Restart();
+			StartToMenus();
+			Assert.True(DataManager.SaveData.IsSawEnding);
+			PlayCourse(AppManager.TourNormalStageNum, 5);
+			StepUntilResultOrInfo();
+			TapBack(SceneName.SceneCourseSelect);
+		}
+
+		[Fact]
+		public void RetryWithoutLivesOffersTheShopAndLeavesTheGameForIt()
+		{
+			StartToMenus();
+			Scenes.RegisterFriends();
+			Player.RegisterScene(SceneName.SceneShop.ToString(), null);
+			PlayCourse(1, 2);
+			StepUntilResultOrInfo();
+			while (LifeManager.Life() > 0) {
+				LifeManager.DecrementLife();
+			}
+
+			Player.Tap("ResultRetryButton");
+			Player.Step(2);
+			Assert.True(Logged("play SE_ERROR"));
+			Assert.True(Shown("ChariEmptyDialog(Clone)"));
+			Player.Tap("ResultBackButton");
+			Player.Step(30);
+			Assert.Equal(SceneName.MainGame.ToString(), AppManager.CurrentSceneName);
+
+			Player.Tap("ButtonToShop");
+			StepUntil(() => AppManager.CurrentSceneName == SceneName.SceneShop.ToString());
+			Assert.False(Shown("ResultRetryButton") || Shown("ResultBackButton"));
+		}
+	}
+}
