@@ -100,7 +100,12 @@ public static class Layout
 		AppManager manager = app.AddComponent<AppManager>();
 		manager.prefabs = ManagerPrefabs();
 
-		Add(Add(app, "BgWithHeaderFooter"), "CoinLabel", typeof(UILabel));
+		// The back and restore buttons are part of the menus' header and footer, which AppManager hides on the title.
+		GameObject bg = Add(app, "BgWithHeaderFooter");
+		Add(bg, "CoinLabel", typeof(UILabel));
+		Add(bg, "BackButton", typeof(BoxCollider), typeof(MenuBackButton));
+		GameObject restore = Add(bg, "RestoreButton");
+		Clickable(restore, restore.AddComponent<MenuRestoreButton>(), "OnConfigOpenClick_FromNGUI");
 
 		GameObject config = Add(app, "ConfigButton");
 		MenuConfigButton menu = config.AddComponent<MenuConfigButton>();
@@ -109,10 +114,6 @@ public static class Layout
 		Button(config, "02_NotificationButton", menu, "OnNotificationClick_FromNGUI", typeof(UISprite), typeof(TweenPosition));
 		Button(config, "03_TalbetoConfigButton", menu, "OnTalbetoConfigClick_FromNGUI", typeof(UISprite), typeof(TweenPosition));
 		Button(config, "04_GameCenterButton", menu, "OnGameCenterClick_FromNGUI", typeof(UISprite), typeof(TweenPosition));
-
-		Add(app, "BackButton", typeof(BoxCollider), typeof(MenuBackButton));
-		GameObject restore = Add(app, "RestoreButton");
-		Clickable(restore, restore.AddComponent<MenuRestoreButton>(), "OnConfigOpenClick_FromNGUI");
 	}
 
 	public static void InitialSetupScene(GameObject root)

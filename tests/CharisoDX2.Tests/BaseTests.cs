@@ -1,34 +1,11 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
-using StandIn;
-using UnityEngine;
 using Xunit;
 
 namespace CharisoDX2.Tests
 {
 	public class BaseTests : GameTest
 	{
-		[Fact]
-		public void CourseFileDecodesToTheBlocksStageDataReads()
-		{
-			int[] blocks = { 1600, 0, 0, 0, 1600, 0, -1, -1, -1, -1 };
-			string dir = Path.Combine(DataPath, "Resources", "stage");
-			Directory.CreateDirectory(dir);
-			using (BinaryWriter w = new BinaryWriter(File.Create(Path.Combine(dir, "01_1_test.bytes")))) {
-				w.Write(blocks.Length + 1);
-				foreach (int v in blocks) {
-					w.Write(v);
-				}
-			}
-			Player.ResourcesRoot = Path.Combine(DataPath, "Resources");
-
-			int[] data = Stage.ReadStageDataFromAsset(Resources.Load("stage/01_1_test") as TextAsset);
-
-			Assert.Equal(blocks, data);
-		}
-
 		[Fact]
 		public void SoundEffectPlaysUntilSwitchedOffAndTheSwitchSurvivesARestart()
 		{

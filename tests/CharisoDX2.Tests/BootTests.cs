@@ -9,6 +9,8 @@ namespace CharisoDX2.Tests
 {
 	public class BootTests : GameTest
 	{
+		const string BackButton = "AppManager/BgWithHeaderFooter/BackButton";
+
 		static UILabel Label(string path)
 		{
 			GameObject go = GameObject.Find(path);
@@ -132,13 +134,15 @@ namespace CharisoDX2.Tests
 
 			Restart();
 			StartToTitle();
+			Scenes.Menus();
 			Assert.Null(Dialog());
+			Assert.Null(GameObject.Find(BackButton));
 
 			Player.Tap("TitleScene/TitleObject/NextButton");
-			Player.Step(3);
+			StepUntil(() => AppManager.CurrentSceneName == "SceneMainMenu" && !AppManager.IsSceneChanging);
 			Assert.True(Logged("play SE_KETTEI"));
-			Assert.Equal("SceneMainMenu", AppManager.CurrentSceneName);
 			Assert.NotNull(GameObject.Find("SceneMainMenu"));
+			Assert.NotNull(GameObject.Find(BackButton));
 		}
 
 		[Fact]

@@ -35,7 +35,7 @@ namespace CharisoDX2.Tests
 
 		static void Back(string scene)
 		{
-			Player.Tap("AppManager/BackButton");
+			Player.Tap("AppManager/BgWithHeaderFooter/BackButton");
 			StepUntil(() => Showing(scene));
 		}
 
@@ -417,7 +417,7 @@ namespace CharisoDX2.Tests
 			StandardPurchasingModule.MarkPaid("dxlifeup_1");
 			int max = LifeManager.LifeMax();
 			AppManager.ShowRestoreButton();
-			Player.Tap("AppManager/RestoreButton");
+			Player.Tap("AppManager/BgWithHeaderFooter/RestoreButton");
 			Player.Step(3);
 			Assert.Null(Dialog());
 			Assert.Null(GameObject.Find(Specials + "102/StageSelectPanel(Clone)/StageSelectAttachmentSpecial(Clone)"));
@@ -432,7 +432,7 @@ namespace CharisoDX2.Tests
 			Assert.True(DataManager.SaveData.LifeMaxPurchasedFlagMap["dxlifeup_1"]);
 			Assert.Equal(max + 1, LifeManager.LifeMax());
 			AppManager.ShowRestoreButton();
-			Player.Tap("AppManager/RestoreButton");
+			Player.Tap("AppManager/BgWithHeaderFooter/RestoreButton");
 			Player.Step(3);
 			Assert.Equal(max + 1, LifeManager.LifeMax());
 		}
@@ -478,8 +478,8 @@ namespace CharisoDX2.Tests
 			StepUntil(() => Showing("SceneCredit"));
 			Assert.True(Logged("play ENDING"));
 			Assert.Null(GameObject.Find(plus));
-			Assert.Null(GameObject.Find("AppManager/BackButton"));
-			StepUntil(() => GameObject.Find("AppManager/BackButton") != null, 200);
+			Assert.Null(GameObject.Find("AppManager/BgWithHeaderFooter/BackButton"));
+			StepUntil(() => GameObject.Find("AppManager/BgWithHeaderFooter/BackButton") != null, 200);
 			Assert.NotNull(GameObject.Find(plus));
 			Back("SceneMainMenu");
 		}
