@@ -3,11 +3,9 @@ using UnityEngine;
 
 public static class GoogleAnalyticsUtils
 {
-	public static string TrackingId { get; private set; }
-
 	public static void SetTrackingId(string trackingId)
 	{
-		TrackingId = trackingId;
+		Debug.Log("GA tracking id " + trackingId);
 	}
 
 	public static void SendScreen(string screenName)

@@ -1,49 +1,35 @@
-// Stand-in for Google Mobile Ads' BannerView: load, show, hide and destroy are kept as state and logged; no ad is shown.
+// Stand-in for Google Mobile Ads' BannerView: load, show, hide and destroy are written to the log; no ad is shown.
 using UnityEngine;
 
 namespace GoogleMobileAds.Api
 {
 	public class BannerView
 	{
+		readonly string m_adUnitId;
+
 		public BannerView(string adUnitId, AdSize adSize, AdPosition position)
 		{
-			AdUnitId = adUnitId;
+			m_adUnitId = adUnitId;
 		}
-
-		public string AdUnitId { get; private set; }
-
-		public bool Loaded { get; private set; }
-
-		// A loaded banner shows itself, as AdMob's does, until hidden.
-		public bool Visible { get; private set; }
-
-		public bool Destroyed { get; private set; }
 
 		public void LoadAd(AdRequest request)
 		{
-			Loaded = true;
-			Visible = true;
-			Debug.Log("AdMob banner " + AdUnitId + " load");
+			Debug.Log("AdMob banner " + m_adUnitId + " load");
 		}
 
 		public void Show()
 		{
-			Visible = true;
-			Debug.Log("AdMob banner " + AdUnitId + " show");
+			Debug.Log("AdMob banner " + m_adUnitId + " show");
 		}
 
 		public void Hide()
 		{
-			Visible = false;
-			Debug.Log("AdMob banner " + AdUnitId + " hide");
+			Debug.Log("AdMob banner " + m_adUnitId + " hide");
 		}
 
 		public void Destroy()
 		{
-			Loaded = false;
-			Visible = false;
-			Destroyed = true;
-			Debug.Log("AdMob banner " + AdUnitId + " destroy");
+			Debug.Log("AdMob banner " + m_adUnitId + " destroy");
 		}
 	}
 }

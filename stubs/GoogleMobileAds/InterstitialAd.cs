@@ -1,27 +1,22 @@
-// Stand-in for Google Mobile Ads' InterstitialAd: loaded after LoadAd, used up by Show; kept as state and logged, no ad is shown.
+// Stand-in for Google Mobile Ads' InterstitialAd: loaded after LoadAd, used up by Show; written to the log, no ad is shown.
 using UnityEngine;
 
 namespace GoogleMobileAds.Api
 {
 	public class InterstitialAd
 	{
+		readonly string m_adUnitId;
 		bool m_loaded;
 
 		public InterstitialAd(string adUnitId)
 		{
-			AdUnitId = adUnitId;
+			m_adUnitId = adUnitId;
 		}
-
-		public string AdUnitId { get; private set; }
-
-		public int ShowCount { get; private set; }
-
-		public bool Destroyed { get; private set; }
 
 		public void LoadAd(AdRequest request)
 		{
-			m_loaded = !Destroyed;
-			Debug.Log("AdMob interstitial " + AdUnitId + " load");
+			m_loaded = true;
+			Debug.Log("AdMob interstitial " + m_adUnitId + " load");
 		}
 
 		public bool IsLoaded()
@@ -31,18 +26,14 @@ namespace GoogleMobileAds.Api
 
 		public void Show()
 		{
-			if (m_loaded) {
-				m_loaded = false;
-				ShowCount++;
-			}
-			Debug.Log("AdMob interstitial " + AdUnitId + " show");
+			m_loaded = false;
+			Debug.Log("AdMob interstitial " + m_adUnitId + " show");
 		}
 
 		public void Destroy()
 		{
 			m_loaded = false;
-			Destroyed = true;
-			Debug.Log("AdMob interstitial " + AdUnitId + " destroy");
+			Debug.Log("AdMob interstitial " + m_adUnitId + " destroy");
 		}
 	}
 }

@@ -25,9 +25,7 @@ namespace StandIn.Talbeto {
 		private static bool twitterBinded;
 		private static User account;
 		private static string inviteCode;
-		private static string registeredInviteCode;
 		private static int playScore;
-		private static string copiedText;
 
 		/* the server */
 		private static readonly List<User> friends = new List<User>();
@@ -70,9 +68,7 @@ namespace StandIn.Talbeto {
 			twitterBinded = false;
 			account = null;
 			inviteCode = null;
-			registeredInviteCode = null;
 			playScore = 0;
-			copiedText = null;
 
 			friends.Clear();
 			presents.Clear();
@@ -206,16 +202,6 @@ namespace StandIn.Talbeto {
 		// The presents sent to someone other than the account.
 		public static IList<SentPresent> SentPresents {
 			get { return new ReadOnlyCollection<SentPresent>(sentPresents); }
-		}
-
-		// The last invite code registered with asyncRegisterInviteCode.
-		public static string RegisteredInviteCode {
-			get { return registeredInviteCode; }
-		}
-
-		// The last text given to copyText.
-		public static string CopiedText {
-			get { return copiedText; }
 		}
 
 		/* state */

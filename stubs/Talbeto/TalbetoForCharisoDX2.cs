@@ -86,7 +86,6 @@ namespace StandIn.Talbeto {
 				Send(Error(method, "InvalidInviteCode"));
 				return;
 			}
-			registeredInviteCode = code;
 			Send(method);
 		}
 
@@ -389,7 +388,6 @@ namespace StandIn.Talbeto {
 		}
 
 		public static void copyText(string text) {
-			copiedText = text;
 		}
 
 		/* helpers */

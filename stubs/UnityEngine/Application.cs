@@ -6,8 +6,6 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0,
-		WindowsEditor = 7,
 		IPhonePlayer = 8,
 		Android = 11,
 	}
@@ -15,7 +13,6 @@ namespace UnityEngine
 	public enum NetworkReachability
 	{
 		NotReachable,
-		ReachableViaCarrierDataNetwork,
 		ReachableViaLocalAreaNetwork,
 	}
 
@@ -25,10 +22,6 @@ namespace UnityEngine
 
 		public static RuntimePlatform platform {
 			get { return RuntimePlatform.Android; }
-		}
-
-		public static bool isEditor {
-			get { return false; }
 		}
 
 		public static NetworkReachability internetReachability {
@@ -95,11 +88,6 @@ namespace UnityEngine
 		public static void Log(object message)
 		{
 			Player.Write(message == null ? "Null" : message.ToString());
-		}
-
-		public static void Log(object message, Object context)
-		{
-			Log(message);
 		}
 
 		public static void LogWarning(object message)

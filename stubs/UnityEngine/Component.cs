@@ -79,16 +79,6 @@ namespace UnityEngine
 			return Player.StartCoroutine(this, routine);
 		}
 
-		public void StopCoroutine(Coroutine routine)
-		{
-			Player.StopCoroutine(routine);
-		}
-
-		public void StopAllCoroutines()
-		{
-			Player.StopCoroutines(this);
-		}
-
 		public static void print(object message)
 		{
 			Debug.Log(message);

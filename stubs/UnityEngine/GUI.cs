@@ -6,12 +6,7 @@ namespace UnityEngine
 {
 	public enum TextAnchor
 	{
-		UpperLeft,
-		UpperCenter,
-		UpperRight,
-		MiddleLeft,
-		MiddleCenter,
-		MiddleRight,
+		MiddleLeft = 3,
 	}
 
 	public class GUIStyle

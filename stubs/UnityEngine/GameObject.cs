@@ -108,17 +108,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public T[] GetComponents<T>()
-		{
-			List<T> list = new List<T>();
-			foreach (Component c in m_Components) {
-				if (c is T) {
-					list.Add((T)(object)c);
-				}
-			}
-			return list.ToArray();
-		}
-
 		public Component[] GetComponentsInChildren(Type type)
 		{
 			return GetComponentsInChildren(type, false);

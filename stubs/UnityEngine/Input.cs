@@ -34,10 +34,6 @@ namespace UnityEngine
 			get { return Player.s_Touches.ToArray(); }
 		}
 
-		public static int touchCount {
-			get { return Player.s_Touches.Count; }
-		}
-
 		public static bool GetKeyDown(KeyCode key)
 		{
 			return Player.s_KeysDown.Contains(key);

@@ -1,5 +1,4 @@
 // Stand-in for Unity's JsonUtility: public fields of [Serializable] classes, over System.Text.Json.
-using System;
 using System.Text.Json;
 
 namespace UnityEngine

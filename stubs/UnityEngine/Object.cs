@@ -11,9 +11,6 @@ namespace UnityEngine
 	{
 		None = 0,
 		HideInHierarchy = 1,
-		HideInInspector = 2,
-		DontSave = 52,
-		HideAndDontSave = 61,
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]

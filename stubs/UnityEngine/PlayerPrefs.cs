@@ -62,11 +62,6 @@ namespace UnityEngine
 			Set(key, value);
 		}
 
-		public static bool HasKey(string key)
-		{
-			return Values.ContainsKey(key);
-		}
-
 		public static void Save()
 		{
 			Directory.CreateDirectory(Player.PersistentDataPath);

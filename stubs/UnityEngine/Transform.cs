@@ -92,15 +92,6 @@ namespace UnityEngine
 			set { localEulerAngles = (object)m_Parent == null ? value : value - m_Parent.eulerAngles; }
 		}
 
-		public int childCount {
-			get { return m_Children.Count; }
-		}
-
-		public Transform GetChild(int index)
-		{
-			return m_Children[index];
-		}
-
 		public IEnumerator GetEnumerator()
 		{
 			return m_Children.ToArray().GetEnumerator();

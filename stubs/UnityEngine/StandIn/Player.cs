@@ -573,13 +573,6 @@ namespace StandIn
 			return co;
 		}
 
-		internal static void StopCoroutine(Coroutine co)
-		{
-			if (co != null) {
-				co.m_Done = true;
-			}
-		}
-
 		internal static void StopCoroutines(MonoBehaviour owner)
 		{
 			foreach (Coroutine co in s_Coroutines) {
