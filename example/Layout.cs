@@ -93,7 +93,7 @@ public static class Layout
 		}
 	}
 
-	// The boot scene: the splash root and the AppManager object with its header, footer and buttons.
+	// The boot scene beside its splash root: the AppManager object with its header, footer and buttons.
 	public static void BootScene(GameObject splash)
 	{
 		GameObject app = Add(null, "AppManager");

@@ -3,16 +3,10 @@ namespace GoogleMobileAds.Api
 {
 	public class AdSize
 	{
-		public static readonly AdSize Banner = new AdSize(320, 50);
+		public static readonly AdSize Banner = new AdSize();
 
-		public AdSize(int width, int height)
+		AdSize()
 		{
-			Width = width;
-			Height = height;
 		}
-
-		public int Width { get; private set; }
-
-		public int Height { get; private set; }
 	}
 }

@@ -1,5 +1,4 @@
 // Stand-in for NGUI's TweenAlpha: fades the alpha of the widget, or else the panel, on its object from `from` to `to`.
-using UnityEngine;
 
 public class TweenAlpha : UITweener
 {

@@ -25,7 +25,7 @@ public class UICamera : MonoBehaviour
 		Notify(go, "OnClick", null);
 	}
 
-	public static void Notify(GameObject go, string funcName, object obj)
+	static void Notify(GameObject go, string funcName, object obj)
 	{
 		if (go != null) {
 			go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);

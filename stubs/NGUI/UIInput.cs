@@ -4,8 +4,6 @@ using UnityEngine;
 
 public class UIInput : MonoBehaviour
 {
-	public static UIInput current;
-
 	public List<EventDelegate> onSubmit = new List<EventDelegate>();
 
 	[SerializeField] string mValue = "";
@@ -23,9 +21,7 @@ public class UIInput : MonoBehaviour
 					mValue = mValue.Substring(0, mValue.Length - 1);
 				}
 			} else if (c == '\r' || c == '\n') {
-				current = this;
 				EventDelegate.Execute(onSubmit);
-				current = null;
 			} else if (c >= ' ') {
 				mValue += c;
 			}

@@ -5,7 +5,7 @@ public class UITexture : UIWidget
 {
 	[SerializeField] Texture mTexture;
 
-	public override Texture mainTexture {
+	public Texture mainTexture {
 		get { return mTexture; }
 		set { mTexture = value; }
 	}

@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UIWidget: keeps colour, alpha, depth and size; nothing is drawn.
+// Stand-in for NGUI's UIWidget: keeps colour, alpha and size; nothing is drawn.
 using UnityEngine;
 
 public class UIWidget : MonoBehaviour
@@ -6,7 +6,6 @@ public class UIWidget : MonoBehaviour
 	[SerializeField] protected Color mColor = Color.white;
 	[SerializeField] protected int mWidth = 100;
 	[SerializeField] protected int mHeight = 100;
-	[SerializeField] protected int mDepth = 0;
 
 	public Color color {
 		get { return mColor; }
@@ -22,11 +21,6 @@ public class UIWidget : MonoBehaviour
 		}
 	}
 
-	public int depth {
-		get { return mDepth; }
-		set { mDepth = value; }
-	}
-
 	public int width {
 		get { return mWidth; }
 		set { mWidth = value < 2 ? 2 : value; }
@@ -35,10 +29,5 @@ public class UIWidget : MonoBehaviour
 	public int height {
 		get { return mHeight; }
 		set { mHeight = value < 2 ? 2 : value; }
-	}
-
-	public virtual Texture mainTexture {
-		get { return null; }
-		set { throw new System.NotImplementedException(GetType() + " has no mainTexture setter"); }
 	}
 }

@@ -5,13 +5,7 @@ namespace UnityEngine.Purchasing
 {
 	public interface IStoreController
 	{
-		ProductCollection products { get; }
-
-		void InitiatePurchase(Product product);
-
 		void InitiatePurchase(string productId);
-
-		void ConfirmPendingPurchase(Product product);
 	}
 
 	public interface IStoreExtension

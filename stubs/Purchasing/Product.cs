@@ -1,13 +1,10 @@
 // Stand-in for Unity IAP's products: ProductType, ProductDefinition, Product and ProductCollection, as plain state.
-using System.Collections.Generic;
-
 namespace UnityEngine.Purchasing
 {
 	public enum ProductType
 	{
 		Consumable,
-		NonConsumable,
-		Subscription
+		NonConsumable
 	}
 
 	public class ProductDefinition
@@ -36,18 +33,12 @@ namespace UnityEngine.Purchasing
 
 	public class Product
 	{
-		internal Product(ProductDefinition definition, bool hasReceipt)
+		internal Product(ProductDefinition definition)
 		{
 			this.definition = definition;
-			this.hasReceipt = hasReceipt;
-			availableToPurchase = true;
 		}
 
 		public ProductDefinition definition { get; private set; }
-
-		public bool availableToPurchase { get; private set; }
-
-		public bool hasReceipt { get; internal set; }
 	}
 
 	public class ProductCollection

@@ -15,13 +15,9 @@ namespace UnityEngine.Purchasing
 			m_listener = listener;
 			Product[] all = new Product[definitions.Count];
 			for (int i = 0; i < all.Length; i++) {
-				all[i] = new Product(definitions[i], IsOwned(definitions[i]));
+				all[i] = new Product(definitions[i]);
 			}
 			m_products = new ProductCollection(all);
-		}
-
-		public ProductCollection products {
-			get { return m_products; }
 		}
 
 		public void InitiatePurchase(string productId)
@@ -29,15 +25,6 @@ namespace UnityEngine.Purchasing
 			Product product = m_products.WithID(productId);
 			if (product == null) {
 				Debug.Log("IAP purchase " + productId + ": unknown product");
-				return;
-			}
-			InitiatePurchase(product);
-		}
-
-		public void InitiatePurchase(Product product)
-		{
-			if (product == null) {
-				Debug.Log("IAP purchase of a null product");
 				return;
 			}
 			string id = product.definition.id;
@@ -48,15 +35,9 @@ namespace UnityEngine.Purchasing
 					m_listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
 					return;
 				}
-				product.hasReceipt = true;
 				Debug.Log("IAP purchase " + id + ": paid");
 				m_listener.ProcessPurchase(new PurchaseEventArgs(product));
 			});
-		}
-
-		public void ConfirmPendingPurchase(Product product)
-		{
-			Debug.Log("IAP confirm " + product.definition.id);
 		}
 
 		public T GetExtension<T>() where T : IStoreExtension
@@ -76,13 +57,10 @@ namespace UnityEngine.Purchasing
 				}
 				Debug.Log("IAP restore: " + owned.Count + " paid");
 				foreach (Product p in owned) {
-					p.hasReceipt = true;
 					Debug.Log("IAP restore " + p.definition.id);
 					m_listener.ProcessPurchase(new PurchaseEventArgs(p));
 				}
-				if (callback != null) {
-					callback(true);
-				}
+				callback(true);
 			});
 		}
 

@@ -31,7 +31,6 @@ public abstract class SpriteRoot : MonoBehaviour
 
 	protected ISpriteMesh m_spriteMesh;
 	protected bool uvsInitialized = false;
-	protected bool deleted = false;
 
 	public Color Color {
 		get { return color; }
@@ -63,9 +62,9 @@ public abstract class SpriteRoot : MonoBehaviour
 		offset = Vector3.zero;
 	}
 
-	public virtual void Delete()
+	public void Delete()
 	{
-		deleted = true;
+		// Nothing is drawn, so there is no mesh to give back.
 	}
 
 	public void SetSize(float width, float height)

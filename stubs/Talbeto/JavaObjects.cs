@@ -41,13 +41,11 @@ namespace StandIn.Talbeto {
 
 		private readonly string talbetoId;
 		private readonly string displayName;
-		private readonly bool usingApp;
 		private readonly string option;
 
-		internal Friend(string talbetoId, string displayName, bool usingApp, string option) {
+		internal Friend(string talbetoId, string displayName, string option) {
 			this.talbetoId = talbetoId;
 			this.displayName = displayName;
-			this.usingApp = usingApp;
 			this.option = option;
 		}
 
@@ -63,8 +61,9 @@ namespace StandIn.Talbeto {
 			return option;
 		}
 
+		// Every user here uses the app.
 		public bool isUsingApp() {
-			return usingApp;
+			return true;
 		}
 	}
 
@@ -138,7 +137,7 @@ namespace StandIn.Talbeto {
 		}
 	}
 
-	// a promotion item (an app or an in-game link) with its banners
+	// a promotion item with its banners: an app that none of the account's friends uses
 	public class RelatedItem {
 
 		private readonly string url;
@@ -148,11 +147,9 @@ namespace StandIn.Talbeto {
 		private readonly int position;
 		private readonly Date showAsNewUntil;
 		private readonly Date showUntil;
-		private readonly string type;
-		private readonly List<object> friends;
 
 		internal RelatedItem(string url, int sizeType, string bannerUrlPortrait, string bannerUrlLandscape, int position,
-		                     DateTime showAsNewUntil, DateTime showUntil, string type, List<object> friends) {
+		                     DateTime showAsNewUntil, DateTime showUntil) {
 			this.url = url;
 			this.sizeType = sizeType;
 			this.bannerUrlPortrait = bannerUrlPortrait;
@@ -160,12 +157,6 @@ namespace StandIn.Talbeto {
 			this.position = position;
 			this.showAsNewUntil = new Date(showAsNewUntil);
 			this.showUntil = new Date(showUntil);
-			this.type = type;
-			this.friends = friends;
-		}
-
-		internal int FriendsCount {
-			get { return friends.Count; }
 		}
 
 		public string getUrl() {
@@ -197,11 +188,11 @@ namespace StandIn.Talbeto {
 		}
 
 		public string getTypeAsString() {
-			return type;
+			return "app";
 		}
 
 		public JavaList getFriends() {
-			return new JavaList(friends);
+			return new JavaList();
 		}
 	}
 
@@ -214,12 +205,12 @@ namespace StandIn.Talbeto {
 		}
 
 		internal void Set(string key, string value) {
-			if(value != null) values[key] = value;
+			values[key] = value;
 		}
 
 		public string get(string key) {
 			string value;
-			if(key != null && values.TryGetValue(key, out value)) return value;
+			if(values.TryGetValue(key, out value)) return value;
 			return null;
 		}
 	}

@@ -7,11 +7,10 @@ namespace StandIn.Talbeto {
 
 	public static partial class TalbetoForCharisoDX2 {
 
-		public const string DEFAULT_OBJECT_NAME = "TalbetoController";
 		public const string NEW_ACCOUNT_ID = "10000001";
 
-		// The GameObject carrying TalbetoController, that every answer is sent to (a setting: Reset keeps it).
-		public static string ObjectName = DEFAULT_OBJECT_NAME;
+		// The GameObject carrying TalbetoController (AppManager names it after its prefab), that every answer is sent to.
+		private const string ObjectName = "TalbetoController";
 
 		// The icon of a user who never set one: a 1x1 white PNG.
 		private static readonly byte[] DEFAULT_ICON = Convert.FromBase64String(
@@ -101,70 +100,36 @@ namespace StandIn.Talbeto {
 			loggedIn = true;
 		}
 
-		// The next async call answers with this message (e.g. "ALERT/NetworkFlightMode", "ERROR_asyncFetchBanner/Timeout")
-		// and does nothing else. Calls queue up: each one fails one call.
-		public static void FailNext(string message) {
-			failures.Add(new KeyValuePair<string, string>(null, message));
-		}
-
-		// The same, for the next call of that async method only (e.g. "asyncFetchRelatedItems").
+		// The next call of that async method (e.g. "asyncBindTwitterAccount") answers with this message (e.g.
+		// "ALERT/NetworkFlightMode", "ERROR_asyncBindTwitterAccount/Timeout") and does nothing else. Each one fails one call.
 		public static void FailNext(string method, string message) {
 			failures.Add(new KeyValuePair<string, string>(method, message));
 		}
 
-		// A friend of the account (added again: updated). Friends not using the app stay out of the rankings.
-		public static void AddFriend(string talbetoId, string displayName, bool usingApp = true, byte[] iconPng = null) {
-			if(string.IsNullOrEmpty(talbetoId)) throw new ArgumentException("talbetoId is empty");
-			if(talbetoId == NEW_ACCOUNT_ID) throw new ArgumentException("that is the account's own id: " + talbetoId);
-
-			User friend = friends.Find(f => f.talbetoId == talbetoId);
-			if(friend == null) {
-				friends.Add(new User(talbetoId, displayName, usingApp, iconPng));
-			}else {
-				friend.displayName = displayName;
-				friend.usingApp = usingApp;
-				friend.icon = iconPng;
-			}
+		// A friend of the account, who uses the app.
+		public static void AddFriend(string talbetoId, string displayName) {
+			friends.Add(new User(talbetoId, displayName));
 		}
 
 		// A present waiting for the account, from a friend (or from the account itself); returns its id.
 		public static string AddPresent(string category, string content, string fromTalbetoId) {
-			User from = FindUser(fromTalbetoId);
-			if(from == null) throw new ArgumentException("not a friend: " + fromTalbetoId);
-			return AddPresentFrom(from, category, content);
+			return AddPresentFrom(FindUser(fromTalbetoId), category, content);
 		}
 
-		// A promotion item; sizeType 2 = large, 3 = small; position 0 = the one shown first; type "app" lists friends.
-		// By default it is not new and shows for 30 days.
-		public static void AddRelatedItem(string url, int sizeType, string bannerUrlPortrait, string bannerUrlLandscape, int position,
-		                                  string type = "app", DateTime? showAsNewUntil = null, DateTime? showUntil = null,
-		                                  string[] friendIds = null) {
-			List<object> itemFriends = new List<object>();
-			if(friendIds != null) {
-				foreach(string id in friendIds) {
-					User friend = friends.Find(f => f.talbetoId == id);
-					if(friend == null) throw new ArgumentException("not a friend: " + id);
-					itemFriends.Add(friend.ToFriend(null));
-				}
-			}
+		// A promotion item; sizeType 2 = large, 3 = small; position 0 = the one shown first. It is not new and shows for 30 days.
+		public static void AddRelatedItem(string url, int sizeType, string bannerUrlPortrait, string bannerUrlLandscape, int position) {
 			DateTime now = DateTime.Now;
-			relatedItems.Add(new RelatedItem(url, sizeType, bannerUrlPortrait, bannerUrlLandscape, position,
-			                                 showAsNewUntil ?? now, showUntil ?? now.AddDays(30), type, itemFriends));
+			relatedItems.Add(new RelatedItem(url, sizeType, bannerUrlPortrait, bannerUrlLandscape, position, now, now.AddDays(30)));
 		}
 
-		// The banner image at that URL (null: none, fetching it fails).
+		// The banner image at that URL.
 		public static void SetBanner(string url, byte[] png) {
-			if(png == null) {
-				banners.Remove(url);
-			}else {
-				banners[url] = png;
-			}
+			banners[url] = png;
 		}
 
 		// A score of a friend (or of the account) in the current term of a stage, kept if it is the player's best.
-		public static void AddScore(string stageId, string talbetoId, int score, string option = "") {
-			if(FindUser(talbetoId) == null) throw new ArgumentException("not a friend: " + talbetoId);
-			PutScore(stageId, talbetoId, score, option);
+		public static void AddScore(string stageId, string talbetoId, int score) {
+			PutScore(stageId, talbetoId, score, string.Empty);
 		}
 
 		// The ranking term ends: every stage's current scores become the previous term's, the next term runs a week.
@@ -180,7 +145,6 @@ namespace StandIn.Talbeto {
 		// When the current term ends (sent as the timeLimit of the ranking messages).
 		public static DateTime TermEnd {
 			get { return termEnd; }
-			set { termEnd = value; }
 		}
 
 		// A push notification reaches the device: sets the notification parameters and sends "receiveNotification".
@@ -218,13 +182,13 @@ namespace StandIn.Talbeto {
 		private static void Register() {
 			if(registered) return;
 			registered = true;
-			account = new User(NEW_ACCOUNT_ID, string.Empty, true, null);
+			account = new User(NEW_ACCOUNT_ID, string.Empty);
 			inviteCode = "CX" + NEW_ACCOUNT_ID;
 		}
 
 		private static string TakeFailure(string method) {
 			for(int i = 0; i < failures.Count; i++) {
-				if(failures[i].Key == null || failures[i].Key == method) {
+				if(failures[i].Key == method) {
 					string message = failures[i].Value;
 					failures.RemoveAt(i);
 					return message;
@@ -266,18 +230,15 @@ namespace StandIn.Talbeto {
 
 			public readonly string talbetoId;
 			public string displayName;
-			public bool usingApp;
 			public byte[] icon;
 
-			public User(string talbetoId, string displayName, bool usingApp, byte[] icon) {
+			public User(string talbetoId, string displayName) {
 				this.talbetoId = talbetoId;
 				this.displayName = displayName;
-				this.usingApp = usingApp;
-				this.icon = icon;
 			}
 
 			public Friend ToFriend(string option) {
-				return new Friend(talbetoId, displayName ?? string.Empty, usingApp, option);
+				return new Friend(talbetoId, displayName ?? string.Empty, option);
 			}
 		}
 
@@ -310,14 +271,10 @@ namespace StandIn.Talbeto {
 
 		public readonly string toUserId;
 		public readonly string category;
-		public readonly string content;
-		public readonly string template;
 
-		internal SentPresent(string toUserId, string category, string content, string template) {
+		internal SentPresent(string toUserId, string category) {
 			this.toUserId = toUserId;
 			this.category = category;
-			this.content = content;
-			this.template = template;
 		}
 	}
 }

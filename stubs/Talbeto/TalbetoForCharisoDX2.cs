@@ -1,5 +1,4 @@
 // Stand-in for the Talbeto Android SDK's Java class com.talbeto.unity.TalbetoForCharisoDX2, as TalbetoController calls it through AndroidJavaClass.
-using System;
 using System.Collections.Generic;
 using System.Globalization;
 
@@ -296,8 +295,9 @@ namespace StandIn.Talbeto {
 			return date.value.ToString(DATE_FORMAT, CultureInfo.InvariantCulture);
 		}
 
+		// No friend uses a promoted app here (see RelatedItem).
 		public static int getRelatedItemFriendsSize(int index) {
-			return fetchedRelatedItems[index].FriendsCount;
+			return 0;
 		}
 
 		public static void asyncFetchBanner(string url) {
@@ -337,7 +337,7 @@ namespace StandIn.Talbeto {
 			if(toUserId == account.talbetoId) {
 				AddPresentFrom(account, category, content);
 			}else {
-				sentPresents.Add(new SentPresent(toUserId, category, content, template));
+				sentPresents.Add(new SentPresent(toUserId, category));
 			}
 			Send(method + "_" + category + "_" + toUserId);
 		}
@@ -450,14 +450,12 @@ namespace StandIn.Talbeto {
 			return new Dictionary<string, Score>();
 		}
 
-		// The account and its friends who use the app (or have a score): the ones with a score ranked by it,
-		// best first (equal scores share a rank), then the others with rank 0 and score 0.
+		// The account and its friends: the ones with a score ranked by it, best first (equal scores share a rank),
+		// then the others with rank 0 and score 0.
 		private static List<object> BuildRanking(Dictionary<string, Score> scores) {
 			List<User> players = new List<User>();
 			players.Add(account);
-			foreach(User friend in friends) {
-				if(friend.usingApp || scores.ContainsKey(friend.talbetoId)) players.Add(friend);
-			}
+			players.AddRange(friends);
 
 			List<User> ranked = players.FindAll(p => scores.ContainsKey(p.talbetoId));
 			List<User> unranked = players.FindAll(p => !scores.ContainsKey(p.talbetoId));

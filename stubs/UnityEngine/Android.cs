@@ -27,11 +27,6 @@ namespace UnityEngine
 			return Result<T>(Invoke(m_Object.GetType(), m_Object, methodName, args));
 		}
 
-		public void Call(string methodName, params object[] args)
-		{
-			Invoke(m_Object.GetType(), m_Object, methodName, args);
-		}
-
 		public T CallStatic<T>(string methodName, params object[] args)
 		{
 			return Result<T>(Invoke(m_Class, null, methodName, args));

@@ -14,11 +14,6 @@ namespace UnityEngine
 			return Load(path, typeof(Object));
 		}
 
-		public static T Load<T>(string path) where T : Object
-		{
-			return Load(path, typeof(T)) as T;
-		}
-
 		// A registered prefab, else the file under the Resources root whose name without extension is the path.
 		public static Object Load(string path, Type systemTypeInstance)
 		{
@@ -180,7 +175,6 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Texture mainTexture { get; set; }
-		public Color color { get; set; }
 	}
 
 	public class Renderer : Component
@@ -224,19 +218,16 @@ namespace UnityEngine
 		public bool enableEmission = true;
 	}
 
+	// Nothing is animated: the game only starts and stops animations.
 	public class Animation : Behaviour
 	{
-		public bool isPlaying { get; private set; }
-
 		public bool Play()
 		{
-			isPlaying = true;
 			return true;
 		}
 
 		public void Stop()
 		{
-			isPlaying = false;
 		}
 	}
 

@@ -1,7 +1,6 @@
 // Stand-in for Unity's GameObject: components, activation, lookup by name and SendMessage.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using StandIn;
 
 namespace UnityEngine
@@ -22,16 +21,10 @@ namespace UnityEngine
 		readonly Transform m_Transform;
 
 		public int layer { get; set; }
-		public string tag { get; set; }
-
-		public GameObject() : this("New Game Object")
-		{
-		}
 
 		public GameObject(string name)
 		{
 			this.name = name;
-			tag = "Untagged";
 			m_Transform = new Transform();
 			Attach(m_Transform);
 			Player.Register(this);
@@ -39,10 +32,6 @@ namespace UnityEngine
 
 		public Transform transform {
 			get { return m_Transform; }
-		}
-
-		public GameObject gameObject {
-			get { return this; }
 		}
 
 		public bool activeSelf {
@@ -98,16 +87,6 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public Component GetComponent(Type type)
-		{
-			foreach (Component c in m_Components) {
-				if (type.IsInstanceOfType(c)) {
-					return c;
-				}
-			}
-			return null;
-		}
-
 		public Component[] GetComponentsInChildren(Type type)
 		{
 			return GetComponentsInChildren(type, false);
@@ -154,11 +133,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName, object value)
 		{
 			SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			SendMessage(methodName, null, options);
 		}
 
 		public void SendMessage(string methodName, object value, SendMessageOptions options)

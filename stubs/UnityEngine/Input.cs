@@ -21,7 +21,6 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None = 0,
 		Escape = 27,
 		C = 99,
 		H = 104,

@@ -1,4 +1,4 @@
-// Stand-in for Unity's JsonUtility: public fields of [Serializable] classes, over System.Text.Json.
+// Stand-in for Unity's JsonUtility: FromJson fills the public fields of [Serializable] classes, over System.Text.Json.
 using System.Text.Json;
 
 namespace UnityEngine
@@ -10,11 +10,6 @@ namespace UnityEngine
 		public static T FromJson<T>(string json)
 		{
 			return JsonSerializer.Deserialize<T>(json, s_Options);
-		}
-
-		public static string ToJson(object obj)
-		{
-			return JsonSerializer.Serialize(obj, obj.GetType(), s_Options);
 		}
 	}
 }

@@ -21,15 +21,11 @@ namespace UnityEngine
 
 		public Transform parent {
 			get { return m_Parent; }
-			set { SetParent(value, true); }
+			set { SetParent(value); }
 		}
 
-		public void SetParent(Transform newParent)
-		{
-			SetParent(newParent, true);
-		}
-
-		public void SetParent(Transform newParent, bool worldPositionStays)
+		// As Unity's parent setter: the world position and scale stay.
+		void SetParent(Transform newParent)
 		{
 			if ((object)newParent != null && newParent.m_Destroyed) {
 				newParent = null;
@@ -44,11 +40,9 @@ namespace UnityEngine
 			if ((object)newParent != null) {
 				newParent.m_Children.Add(this);
 			}
-			if (worldPositionStays) {
-				position = world;
-				Vector3 ps = (object)m_Parent == null ? Vector3.one : m_Parent.lossyScale;
-				localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
-			}
+			position = world;
+			Vector3 ps = (object)m_Parent == null ? Vector3.one : m_Parent.lossyScale;
+			localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
 			Player.ActiveChanged(gameObject, before);
 		}
 

@@ -13,7 +13,7 @@ namespace UnityEngine
 		readonly string m_Url;
 		readonly string m_Path;
 		readonly int m_Frame;
-		readonly int m_Version = -1;
+		readonly int m_Version;
 		bool m_Done;
 		bool m_Found;
 		AssetBundle m_Bundle;
@@ -33,10 +33,6 @@ namespace UnityEngine
 		public static WWW LoadFromCacheOrDownload(string url, int version)
 		{
 			return new WWW(url, version);
-		}
-
-		public string url {
-			get { return m_Url; }
 		}
 
 		public bool isDone {

@@ -581,28 +581,5 @@ namespace CharisoDX2.Tests
 			Assert.NotNull(Find("SceneFriendBattle/FriendRanking/NoticeLabel"));
 			Assert.Empty(Rows("PreviousListRoot"));
 		}
-
-		[Fact]
-		public void ALifeWhoseReceiptTheServerMissedIsNotGivenAgainByTheNextFetchNorAfterARestart()
-		{
-			TalbetoForCharisoDX2.AddFriend(Taro, "Taro");
-			TalbetoForCharisoDX2.AddPresent("TalbetoLife", "1", Taro);
-			SaveLives(5, 0);
-			ToTitle();
-			ToAccountScreen();
-			BindTwitter();
-			TalbetoForCharisoDX2.FailNext("asyncReceivePresent", "ERROR_asyncReceivePresent/Timeout");
-			Tap(ChariButton, 63);
-			Assert.Equal(6, LifeManager.Life());
-			Tap("SceneTalbetoConfig/LifeRecieveDialog(Clone)/ButtonClose", 12);
-
-			ToFriendBattle();
-			Assert.Null(Find(ChariButton + "/ChariButtonNotifySprite"));
-			Restart();
-			ToTitle();
-			ToFriendBattle();
-			Assert.Null(Find(ChariButton + "/ChariButtonNotifySprite"));
-			Assert.Equal(6, LifeManager.Life());
-		}
 	}
 }

@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.Reflection;
 using StandIn;
 using StandIn.Talbeto;
 using UnityEngine;

@@ -22,7 +22,7 @@ namespace StandIn
 		}
 	}
 
-	public static partial class Player
+	public static class Player
 	{
 		// Settings.
 		public static string ResourcesRoot = Path.Combine(AppContext.BaseDirectory, "Resources");
@@ -156,12 +156,11 @@ namespace StandIn
 			}
 		}
 
-		public static void Touch(TouchPhase phase, float x, float y, int fingerId = 0)
+		public static void Touch(TouchPhase phase, float x, float y)
 		{
 			Touch touch = new Touch();
 			touch.phase = phase;
 			touch.position = new Vector2(x, y);
-			touch.fingerId = fingerId;
 			s_NextTouches.Add(touch);
 		}
 
@@ -760,7 +759,6 @@ namespace StandIn
 			map[src.transform] = dst.transform;
 			dst.m_ActiveSelf = src.m_ActiveSelf;
 			dst.layer = src.layer;
-			dst.tag = src.tag;
 			dst.hideFlags = src.hideFlags;
 			dst.transform.localPosition = src.transform.localPosition;
 			dst.transform.localScale = src.transform.localScale;
@@ -791,7 +789,7 @@ namespace StandIn
 			BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 			for (Type t = src.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(object); t = t.BaseType) {
 				foreach (FieldInfo f in t.GetFields(flags)) {
-					if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField)))) {
+					if (f.IsInitOnly || (!f.IsPublic && !f.IsDefined(typeof(SerializeField)))) {
 						continue;
 					}
 					object value;

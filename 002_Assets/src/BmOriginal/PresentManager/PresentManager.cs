@@ -22,9 +22,6 @@ public static class PresentManager
 	// フレンドごとに送った日 (yyyymmdd) を保存するキー (カテゴリ, Talbeto ID)。送れるのは1日1回
 	private const string SentDateKeyFormat = "PRESENT_SENT_{0}_{1}";
 
-	// 受け取ったプレゼントのID (カンマ区切り)。受け取りがサーバーに届かなくても同じプレゼントを二度渡さない
-	private const string ReceivedIdsKey = "PRESENT_RECEIVED";
-
 	static PresentManager()
 	{
 		TalbetoController.asyncFetchPresentsCallback += OnFetchPresents;
@@ -228,47 +225,20 @@ public static class PresentManager
 	// リストのプレゼントを受け取ってリストを空にする
 	private static void Recieve(ArrayList list)
 	{
-		List<string> received = ReceivedIds();
 		foreach (Binding.cPresent present in list)
 		{
-			received.Add(present.presentId);
 			TalbetoController.asyncReceivePresent(present.presentId);
 		}
-		SaveReceivedIds(received);
 		list.Clear();
 	}
 
-	// プレゼントの取得完了。受け取ったのにサーバーに残っているもの(受け取りが届かなかった)は数えずに受け取り直す
+	// プレゼントの取得完了。カテゴリごとに分けて持つ
 	private static void OnFetchPresents()
 	{
 		_presents.Clear();
-		List<string> received = ReceivedIds();
-		List<string> left = new List<string>();
 		foreach (Binding.cPresent present in TalbetoController.getPresentList())
 		{
-			if (received.Contains(present.presentId))
-			{
-				left.Add(present.presentId);
-				TalbetoController.asyncReceivePresent(present.presentId);
-			}
-			else
-			{
-				PresentList(present.category).Add(present);
-			}
+			PresentList(present.category).Add(present);
 		}
-		SaveReceivedIds(left);
-	}
-
-	// 受け取ったプレゼントのID (サーバーから消えるまで保存する)
-	private static List<string> ReceivedIds()
-	{
-		string ids = UnityEngine.PlayerPrefs.GetString(ReceivedIdsKey, string.Empty);
-		return new List<string>(ids.Split(new char[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries));
-	}
-
-	private static void SaveReceivedIds(List<string> ids)
-	{
-		UnityEngine.PlayerPrefs.SetString(ReceivedIdsKey, string.Join(",", ids.ToArray()));
-		UnityEngine.PlayerPrefs.Save();
 	}
 }

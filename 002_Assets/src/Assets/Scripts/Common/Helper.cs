@@ -113,7 +113,7 @@ public static class Helper
 	}
 
 	/// <summary>
-	/// 指定サイズのテクスチャを作る
+	/// 指定サイズのテクスチャを作る (元のテクスチャの画素は写さない)
 	/// </summary>
 	public static Texture2D ResizeTexture(Texture2D tex, int width, int height, int mode)
 	{

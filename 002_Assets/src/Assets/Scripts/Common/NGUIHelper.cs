@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// NGUIのウィジェットの汎用処理
 /// </summary>

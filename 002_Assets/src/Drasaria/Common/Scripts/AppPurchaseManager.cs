@@ -1,4 +1,3 @@
-using UnityEngine;
 using UnityEngine.Purchasing;
 using System.Collections.Generic;
 
@@ -91,8 +90,6 @@ public class AppPurchaseManager : SingletonMonoBehaviour<AppPurchaseManager>, IS
 	/// <param name="productId">プロダクトID</param>
 	public void ButItem(string productId)
 	{
-		Debug.Log("AppPurchaseManager ButItem " + productId);
-
 		if (Controller == null)
 		{
 			PurchaseManager.Instance.ErrorBuyingItem();
@@ -108,8 +105,6 @@ public class AppPurchaseManager : SingletonMonoBehaviour<AppPurchaseManager>, IS
 	/// </summary>
 	public void restoreItem()
 	{
-		Debug.Log("AppPurchaseManager restoreItem");
-
 		if (Controller == null)
 		{
 			PurchaseManager.Instance.ErrorRestore();
@@ -145,8 +140,6 @@ public class AppPurchaseManager : SingletonMonoBehaviour<AppPurchaseManager>, IS
 	/// </summary>
 	public void OnInitialized(IStoreController controller, IExtensionProvider extensions)
 	{
-		Debug.Log("AppPurchaseManager OnInitialized");
-
 		Controller = controller;
 		Extensions = extensions;
 	}
@@ -156,7 +149,7 @@ public class AppPurchaseManager : SingletonMonoBehaviour<AppPurchaseManager>, IS
 	/// </summary>
 	public void OnInitializeFailed(InitializationFailureReason error)
 	{
-		Debug.Log("AppPurchaseManager OnInitializeFailed " + error);
+		// Controller が null のままなので、購入・復元はそれぞれエラーとして PurchaseManager に返る
 	}
 
 	/// <summary>
@@ -166,7 +159,6 @@ public class AppPurchaseManager : SingletonMonoBehaviour<AppPurchaseManager>, IS
 	public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e)
 	{
 		string productId = e.purchasedProduct.definition.id;
-		Debug.Log("AppPurchaseManager ProcessPurchase " + productId);
 
 		if (IsRestoring)
 		{
@@ -185,8 +177,6 @@ public class AppPurchaseManager : SingletonMonoBehaviour<AppPurchaseManager>, IS
 	/// </summary>
 	public void OnPurchaseFailed(Product product, PurchaseFailureReason reason)
 	{
-		Debug.Log("AppPurchaseManager OnPurchaseFailed " + product.definition.id + " " + reason);
-
 		PurchaseManager.Instance.ErrorBuyingItem();
 		if (reason != PurchaseFailureReason.UserCancelled)
 		{

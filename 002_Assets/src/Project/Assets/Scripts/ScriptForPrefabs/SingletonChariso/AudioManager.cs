@@ -16,7 +16,6 @@ public class AudioManager : MonoBehaviour
 
 	private AudioSource bgmSource;
 	private Dictionary<SeDataIndex, AudioSource> seSources = new Dictionary<SeDataIndex, AudioSource>();
-	private float fadeSpeed;	// 1秒あたりの音量変化 (正:フェードイン 負:フェードアウト)
 
 	private static AudioManager Instance {
 		get {
@@ -33,21 +32,6 @@ public class AudioManager : MonoBehaviour
 	{
 		bgmSource = gameObject.AddComponent<AudioSource>();
 		bgmSource.loop = true;
-	}
-
-	void Update()
-	{
-		if (fadeSpeed == 0f) {
-			return;
-		}
-		bgmSource.volume = Mathf.Clamp01(bgmSource.volume + fadeSpeed * Time.deltaTime);
-		if (bgmSource.volume == 1f) {
-			fadeSpeed = 0f;
-		}
-		else if (bgmSource.volume == 0f) {
-			fadeSpeed = 0f;
-			bgmSource.Stop();
-		}
 	}
 
 	public static bool EnableBgm {
@@ -115,6 +99,7 @@ public class AudioManager : MonoBehaviour
 	/// <summary>
 	/// BGMを鳴らす。同じ曲が鳴っていればそのまま
 	/// </summary>
+	/// <param name="fadeTime">フェード時間 (呼び出しはどれも0なので、フェードはしない)</param>
 	public static void BgmOut(BgmDataIndex bgm, float fadeTime = 0)
 	{
 		AudioSource source = Instance.bgmSource;
@@ -122,22 +107,17 @@ public class AudioManager : MonoBehaviour
 			return;
 		}
 		source.clip = Resources.Load(BgmPath + bgm, typeof(AudioClip)) as AudioClip;
-		source.volume = fadeTime > 0 ? 0f : 1f;
-		Instance.fadeSpeed = fadeTime > 0 ? 1f / fadeTime : 0f;
 		if (EnableBgm) {
 			source.Play();
 		}
 	}
 
+	/// <summary>
+	/// BGMを止める。呼び出しの fadeTime はどれも0なので、フェードせずにすぐ止める
+	/// </summary>
 	public static void StopBgm(float fadeTime)
 	{
-		if (fadeTime > 0) {
-			Instance.fadeSpeed = -1f / fadeTime;
-		}
-		else {
-			Instance.fadeSpeed = 0f;
-			Instance.bgmSource.Stop();
-		}
+		Instance.bgmSource.Stop();
 	}
 
 	public static bool IsPlayBgm(int channel)
