@@ -12,7 +12,11 @@ public static class Boot
 			Type root = scene == SceneName.TitleScene ? typeof(Title) : typeof(AppManager).Assembly.GetType(scene.ToString());
 			Player.RegisterScene(scene.ToString(), root, Builder(scene));
 		}
+		Layout.HideTestScenes();
 		Layout.StartPrefabs();
+		Layout.MenuPrefabs();
+		Layout.FriendPrefabs();
+		Layout.MainGamePrefabs();
 		Player.LoadScene(SceneName.SceneSplash.ToString());
 	}
 
@@ -32,8 +36,24 @@ public static class Boot
 			return Layout.InitialSetupScene;
 		case SceneName.TitleScene:
 			return Layout.TitleScene;
+		case SceneName.SceneMainMenu:
+			return Layout.MainMenu;
+		case SceneName.SceneStageSelect:
+			return Layout.StageSelect;
+		case SceneName.SceneCourseSelect:
+			return Layout.CourseSelect;
+		case SceneName.SceneSpecialStage:
+			return Layout.SpecialStage;
+		case SceneName.SceneShop:
+			return Layout.Shop;
+		case SceneName.SceneFriendBattle:
+			return Layout.FriendBattleScene;
+		case SceneName.SceneCredit:
+			return Layout.Credit;
+		case SceneName.SceneTalbetoConfig:
+			return Layout.TalbetoConfigScene;
 		default:
-			return null;
+			return Layout.MainGameScene;
 		}
 	}
 }

@@ -4,7 +4,7 @@ using System;
 using StandIn;
 using UnityEngine;
 
-public static class Layout
+public static partial class Layout
 {
 	// A child of parent (a root when parent is null) with these components.
 	public static GameObject Add(GameObject parent, string name, params Type[] components)

@@ -1,7 +1,10 @@
 // The host's part (design.md section 5): sets the engine stand-in up, boots the game to the title screen, then reads
-// commands from standard input, one a line: wait N, tap PATH, touch, key NAME, gui LABEL, type TEXT, screen, quit.
+// commands from standard input, one a line: wait N, tap [N] PATH, input PATH TEXT, touch, key NAME, gui LABEL,
+// type TEXT, open NAME, screen, quit.
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using StandIn;
 using UnityEngine;
 
@@ -40,7 +43,18 @@ public static class Program
 			Player.Step(int.Parse(arg));
 			break;
 		case "tap":
-			Player.Tap(arg);
+			string[] nth = arg.Split(new[] { ' ' }, 2);
+			int n;
+			if (nth.Length == 2 && int.TryParse(nth[0], out n)) {
+				Player.Tap(nth[1], n);
+			} else {
+				Player.Tap(arg);
+			}
+			Player.Step();
+			break;
+		case "input":
+			string[] input = arg.Split(new[] { ' ' }, 2);
+			Player.Input(input[0], input.Length > 1 ? input[1] : "");
 			Player.Step();
 			break;
 		case "touch":
@@ -61,6 +75,10 @@ public static class Program
 			Player.TypeText(arg);
 			Player.Step();
 			break;
+		case "open":
+			new GameObject(arg).AddComponent(typeof(AppManager).Assembly.GetType(arg));
+			Player.Step();
+			break;
 		case "screen":
 			PrintScreen();
 			break;
@@ -73,7 +91,8 @@ public static class Program
 		return true;
 	}
 
-	// The current scene, its active labels and buttons, and the OnGUI controls of the last frame.
+	// The current scene, its active labels, the active objects that take a tap (with N where several share a path),
+	// the inputs, and the OnGUI controls of the last frame.
 	static void PrintScreen()
 	{
 		Console.WriteLine("scene: " + AppManager.CurrentSceneName);
@@ -82,15 +101,38 @@ public static class Program
 				Console.WriteLine("  label " + PathOf(label.gameObject) + ": " + label.text.Replace("\n", " "));
 			}
 		}
-		foreach (UIButton button in UnityEngine.Object.FindObjectsOfType<UIButton>()) {
-			Console.WriteLine("  button " + PathOf(button.gameObject));
+		string[] paths = UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => PathOf(t.gameObject)).ToArray();
+		foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>()) {
+			if (TakesTap(t.gameObject)) {
+				string path = PathOf(t.gameObject);
+				Console.WriteLine("  tap " + (paths.Count(p => p == path) > 1 ? Nth(t.gameObject) + " " : "") + path);
+			}
+		}
+		foreach (UIInput input in UnityEngine.Object.FindObjectsOfType<UIInput>()) {
+			Console.WriteLine("  input " + PathOf(input.gameObject) + ": " + input.value);
 		}
 		foreach (string control in Player.GuiControls) {
 			Console.WriteLine("  gui " + control);
 		}
 	}
 
-	static string PathOf(GameObject go)
+	// An enabled collider with a script that NGUI's tap reaches (OnClick or OnPress).
+	static bool TakesTap(GameObject go)
+	{
+		Collider collider = go.GetComponent<Collider>();
+		return collider != null && collider.enabled && UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Any(mb => mb.gameObject == go
+			&& (mb.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null
+			|| mb.GetType().GetMethod("OnPress", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null));
+	}
+
+	// Which of the active objects at its path the object is (from 1), as `tap N PATH` counts them.
+	public static int Nth(GameObject go)
+	{
+		string path = PathOf(go);
+		return UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => PathOf(t.gameObject) == path).ToList().FindIndex(t => t.gameObject == go) + 1;
+	}
+
+	public static string PathOf(GameObject go)
 	{
 		Transform parent = go.transform.parent;
 		return parent == null ? go.name : PathOf(parent.gameObject) + "/" + go.name;

@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UIInput: keeps the typed value; typed text arrives as NGUI's OnInput message and Enter submits it.
+// Stand-in for NGUI's UIInput: keeps the value that the on-screen keyboard types, and submits it on Enter.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -13,18 +13,10 @@ public class UIInput : MonoBehaviour
 		set { mValue = value ?? ""; }
 	}
 
-	void OnInput(string input)
+	// The on-screen keyboard: the text typed replaces the value, and Enter submits it.
+	internal void HostKeyboard(string text)
 	{
-		foreach (char c in input) {
-			if (c == '\b') {
-				if (mValue.Length > 0) {
-					mValue = mValue.Substring(0, mValue.Length - 1);
-				}
-			} else if (c == '\r' || c == '\n') {
-				EventDelegate.Execute(onSubmit);
-			} else if (c >= ' ') {
-				mValue += c;
-			}
-		}
+		value = text;
+		EventDelegate.Execute(onSubmit);
 	}
 }

@@ -1,6 +1,7 @@
 // Stand-in for Unity's GameObject: components, activation, lookup by name and SendMessage.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using StandIn;
 
 namespace UnityEngine
@@ -152,13 +153,14 @@ namespace UnityEngine
 
 		public static GameObject Find(string name)
 		{
+			return FindAll(name).FirstOrDefault();
+		}
+
+		// Every active object at that path, oldest first (the host taps the Nth of them).
+		internal static IEnumerable<GameObject> FindAll(string name)
+		{
 			string[] path = name.TrimStart('/').Split('/');
-			foreach (GameObject go in Player.LiveObjects()) {
-				if (go.activeInHierarchy && Matches(go, path, name.StartsWith("/"))) {
-					return go;
-				}
-			}
-			return null;
+			return Player.LiveObjects().Where(go => go.activeInHierarchy && Matches(go, path, name.StartsWith("/")));
 		}
 
 		static bool Matches(GameObject go, string[] path, bool fromRoot)

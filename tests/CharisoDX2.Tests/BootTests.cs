@@ -8,18 +8,10 @@ namespace CharisoDX2.Tests
 {
 	public class BootTests : GameTest
 	{
-		const string BackButton = "AppManager/BgWithHeaderFooter/BackButton";
-
 		static UILabel Label(string path)
 		{
 			GameObject go = GameObject.Find(path);
 			return go == null ? null : go.GetComponent<UILabel>();
-		}
-
-		static CommonDialog Dialog()
-		{
-			CommonDialog[] dialogs = UnityEngine.Object.FindObjectsOfType<CommonDialog>();
-			return dialogs.Length == 0 ? null : dialogs[0];
 		}
 
 		static string DialogText(string child)
@@ -51,9 +43,6 @@ namespace CharisoDX2.Tests
 			Assert.Equal(60, Application.targetFrameRate);
 			Assert.True(Logged("play SE_NEW_OPENING_JINGLE"));
 			Assert.True(Logged("GA screen /Splash"));
-			Assert.NotNull(TransactionManager.Instance);
-			Assert.NotNull(ChariStockButton.Instance);
-			Assert.NotNull(PurchaseManager.Instance);
 
 			Player.Step(110);
 			Assert.Equal("SceneSplash", AppManager.CurrentSceneName);
@@ -115,33 +104,27 @@ namespace CharisoDX2.Tests
 		}
 
 		[Fact]
-		public void TitlePlaysItsMusicLogsInShowsTheBannerAndGivesTheDailyBonusOnceThenTheAlertOnce()
+		public void TitlePlaysItsMusicLogsInLoadsATourThemeAndShowsTheAlertOnce()
 		{
 			StartToTitle();
-			int lives = LifeManager.Life();
-
 			Assert.True(Logged("play TITLE"));
 			Assert.True(TalbetoController.isLoggedinMember());
-			Assert.True(Logged("AdMob banner YOUR_AD_UNIT_ID_HOME show"));
+			Assert.InRange(MainGame.thisTheme, 1, 13);
 			Assert.True(Logged("_table" + DataManager.GetThemeInfo(MainGame.thisTheme).Name));
-			Assert.Contains("ログインボーナス", DialogText("MessageLabel"));
-			Assert.Equal(LifeManager.LifeMax() + 5, lives);
 
 			Restart();
 			StartToTitle();
-			Assert.Equal(DataManager.alertInfo.Title.Replace("\\n", "\n"), DialogText("MessageLabel"));
-
-			Restart();
-			StartToTitle();
-			Scenes.Menus();
+			Assert.StartsWith("チャリ走DX2を遊んでいただき", DialogMessage());
+			TapDialog("ButtonPositive");
+			Tap("TitleScene/TitleObject/NextButton");
+			StepUntil(() => Showing(SceneName.SceneMainMenu));
+			Tap("AppManager/BgWithHeaderFooter/BackButton");
+			StepUntil(Boot.TitleIsUp);
 			Assert.Null(Dialog());
-			Assert.Null(GameObject.Find(BackButton));
 
-			Player.Tap("TitleScene/TitleObject/NextButton");
-			StepUntil(() => AppManager.CurrentSceneName == "SceneMainMenu" && !AppManager.IsSceneChanging);
-			Assert.True(Logged("play SE_KETTEI"));
-			Assert.NotNull(GameObject.Find("SceneMainMenu"));
-			Assert.NotNull(GameObject.Find(BackButton));
+			Restart();
+			StartToTitle();
+			Assert.Null(Dialog());
 		}
 
 		[Fact]

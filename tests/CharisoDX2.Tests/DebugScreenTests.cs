@@ -121,7 +121,6 @@ namespace CharisoDX2.Tests
 		public void SceneHideTestKeysAskAppManagerToShowTheHideAndStackTestScenes()
 		{
 			StartToTitle();
-			Scenes.HideTestScenes();
 			new GameObject("HideTestScreen").AddComponent<SceneHideTest>();
 			GameObject title = GameObject.Find("TitleScene");
 
@@ -186,8 +185,6 @@ namespace CharisoDX2.Tests
 			TalbetoForCharisoDX2.AddFriend("debug-friend", "Debug Friend");
 			TalbetoForCharisoDX2.AddPresent("TalbetoLife", "1", "debug-friend");
 			StartToTitle();
-			Scenes.Menus();
-			Scenes.FriendRankingPrefabs();
 			GameObject title = GameObject.Find("TitleScene");
 			SceneTalbeToTest screen = new GameObject("TalbetoTestScreen").AddComponent<SceneTalbeToTest>();
 			try {
@@ -254,7 +251,6 @@ namespace CharisoDX2.Tests
 			TalbetoForCharisoDX2.AddFriend("sandbox-friend", "Sandbox Friend");
 			TalbetoForCharisoDX2.AddScore(TalbetoController.FRIEND_BATTLE, "sandbox-friend", 800);
 			StartToTitle();
-			Scenes.FriendRankingPrefabs();
 			new GameObject("SandBox").AddComponent<SandBox>();
 			StepUntil(() => RankingShown(2), 10);
 

@@ -40,16 +40,9 @@ namespace CharisoDX2.Tests
 			return day.Year * 10000 + day.Month * 100 + day.Day;
 		}
 
-		void ToTitle()
-		{
-			Start();
-			Scenes.RegisterFriends();
-			StepUntil(Boot.TitleIsUp);
-		}
-
 		static void ShowScene(SceneName scene)
 		{
-			StepUntil(() => AppManager.CurrentSceneName == scene.ToString() && !AppManager.IsSceneChanging && !TransactionManager.IsShow);
+			StepUntil(() => Showing(scene));
 			Player.Step();
 		}
 
@@ -57,23 +50,17 @@ namespace CharisoDX2.Tests
 		static void ToAccountScreen()
 		{
 			if (Dialog() != null) {
-				CloseDialog();
+				TapDialog("ButtonPositive");
 			}
 			Tap("AppManager/ConfigButton/03_TalbetoConfigButton");
 			ShowScene(SceneName.SceneTalbetoConfig);
 		}
 
-		// The main menu's Grand Prix panel shows this screen once the player has a name.
-		static void ToFriendBattle()
+		// The main menu's Grand Prix panel opens this screen once the player has a name.
+		static void ToFriendBattleAsPlayer()
 		{
-			if (Dialog() != null) {
-				CloseDialog();
-			}
 			DataManager.SaveData.UserName = "Player";
-			AppManager.ShowScene(SceneName.SceneFriendBattle.ToString(), true);
-			ShowScene(SceneName.SceneFriendBattle);
-			StepUntil(() => !FriendRankingManager.IsFetchingFriendRankingData);
-			Player.Step(3);
+			ToFriendBattle();
 		}
 
 		static void BindTwitter()
@@ -87,31 +74,13 @@ namespace CharisoDX2.Tests
 		{
 			TypeInto("SceneTalbetoConfig/PlayerInfo/NameInput", name);
 			Tap("SceneTalbetoConfig/PlayerInfo/NameConfirmButton", 3);
-			CloseDialog();
+			TapDialog("ButtonPositive");
 		}
 
 		static void TypeInto(string path, string text)
 		{
-			Find(path).GetComponent<UIInput>().value = "";
-			Player.UnitySendMessage(path, "OnInput", text + "\n");
+			Player.Input(path, text);
 			Player.Step();
-		}
-
-		// ---- what the player does and sees ----
-
-		static void Tap(string path, int frames = 1)
-		{
-			Player.Tap(path);
-			Player.Step(frames);
-		}
-
-		static void Tap(GameObject go, int frames = 1)
-		{
-			string path = go.name;
-			for (Transform t = go.transform.parent; t != null; t = t.parent) {
-				path = t.gameObject.name + "/" + path;
-			}
-			Tap(path, frames);
 		}
 
 		static GameObject Find(string path)
@@ -131,22 +100,6 @@ namespace CharisoDX2.Tests
 			return go == null ? null : go.GetComponent<UISprite>().spriteName;
 		}
 
-		static CommonDialog Dialog()
-		{
-			return UnityEngine.Object.FindObjectsOfType<CommonDialog>().FirstOrDefault();
-		}
-
-		static string DialogMessage()
-		{
-			CommonDialog dialog = Dialog();
-			return dialog == null ? null : Helper.FindChildComponent<UILabel>(dialog.gameObject, "MessageLabel").text;
-		}
-
-		static void CloseDialog()
-		{
-			Tap(Helper.FindChild(Dialog().gameObject, "ButtonPositive"), 2);
-		}
-
 		static T Child<T>(GameObject root, string name) where T : Component
 		{
 			return Helper.FindChildComponent<T>(root, name);
@@ -162,11 +115,6 @@ namespace CharisoDX2.Tests
 			return Find(listRoot).GetComponentsInChildren<FriendListItem>().Select(row => row.UserName).ToArray();
 		}
 
-		static void CloseDialogByX()
-		{
-			Tap(Helper.FindChild(Dialog().gameObject, "ButtonClose"), 2);
-		}
-
 		// The minutes and seconds shown as "mm:ss" at the end of a label.
 		static TimeSpan Rest(string text)
 		{
@@ -180,8 +128,8 @@ namespace CharisoDX2.Tests
 		public void WithNoLifeLeftPlayOpensTheEmptyDialogWithTheTimeToTheNextLifeAndALifeStartsTheRace()
 		{
 			SaveLives(0, 3);
-			ToTitle();
-			ToFriendBattle();
+			StartToTitle();
+			ToFriendBattleAsPlayer();
 
 			Assert.Equal("LifeNum0", Sprite(ChariButton + "/ChariButtonDigit01Sprite"));
 			Tap("SceneFriendBattle/PlayButton", 3);
@@ -197,8 +145,8 @@ namespace CharisoDX2.Tests
 
 			SaveLives(0, 13);
 			Restart();
-			ToTitle();
-			ToFriendBattle();
+			StartToTitle();
+			ToFriendBattleAsPlayer();
 			Assert.Equal("LifeNum1", Sprite(ChariButton + "/ChariButtonDigit01Sprite"));
 			Tap("SceneFriendBattle/PlayButton", 40);
 			Assert.True(Logged("play SE_COURSE_KETTEI"));
@@ -212,7 +160,7 @@ namespace CharisoDX2.Tests
 		{
 			TalbetoForCharisoDX2.AddFriend(Taro, "Taro");
 			SaveLives(5, 0);
-			ToTitle();
+			StartToTitle();
 			ToAccountScreen();
 
 			Assert.NotNull(Find("SceneTalbetoConfig/TwitterButton"));
@@ -223,7 +171,7 @@ namespace CharisoDX2.Tests
 			Tap("SceneTalbetoConfig/PlayerInfo/NameConfirmButton", 3);
 			Assert.Equal("名前が変更されました", DialogMessage());
 			Assert.Equal("Hanako", Text("SceneTalbetoConfig/PlayerInfo/NameLabel"));
-			CloseDialog();
+			TapDialog("ButtonPositive");
 			Assert.Equal("Hanako", DataManager.SaveData.UserName);
 
 			BindTwitter();
@@ -258,7 +206,7 @@ namespace CharisoDX2.Tests
 			TalbetoForCharisoDX2.AddPresent("TalbetoLifeRequest", "1", Hana);
 			TalbetoForCharisoDX2.AddPresent("TalbetoLife", "1", Hana);
 			SaveLives(2, 0);
-			ToTitle();
+			StartToTitle();
 			ToAccountScreen();
 			BindTwitter();
 
@@ -294,7 +242,7 @@ namespace CharisoDX2.Tests
 			TalbetoForCharisoDX2.AddFriend(Taro, "Taro");
 			TalbetoForCharisoDX2.AddFriend(Hana, "Hana");
 			SaveLives(5, 0);
-			ToTitle();
+			StartToTitle();
 			ToAccountScreen();
 			Tap(ChariButton, 3);
 			Tap("SceneTalbetoConfig/ChariAnnounceDialog(Clone)/ButtonAskFriend", 12);
@@ -315,7 +263,7 @@ namespace CharisoDX2.Tests
 			Tap("SceneTalbetoConfig/FriendPresentDialog(Clone)/ButtonClose", 12);
 
 			Restart();
-			ToTitle();
+			StartToTitle();
 			ToAccountScreen();
 			Tap(ChariButton, 3);
 			UIButton[] buttons = Find("SceneTalbetoConfig/FriendPresentDialog(Clone)/FriendListRoot").GetComponentsInChildren<UIButton>();
@@ -324,7 +272,7 @@ namespace CharisoDX2.Tests
 			PlayerPrefs.SetInt("PRESENT_SENT_TalbetoLife_" + Taro, Today(1));
 			PlayerPrefs.SetInt("PRESENT_SENT_TalbetoLifeRequest_" + Taro, Today(1));
 			Restart();
-			ToTitle();
+			StartToTitle();
 			ToAccountScreen();
 			Tap(ChariButton, 3);
 			buttons = Find("SceneTalbetoConfig/FriendPresentDialog(Clone)/FriendListRoot").GetComponentsInChildren<UIButton>();
@@ -343,10 +291,10 @@ namespace CharisoDX2.Tests
 			TalbetoForCharisoDX2.AddScore("friendbattle/", Hana, 800);
 			TalbetoForCharisoDX2.AddScore("friendbattle/", Me, 100);
 			SaveLives(5, 0);
-			ToTitle();
+			StartToTitle();
 			ToAccountScreen();
 			Rename("Player");
-			ToFriendBattle();
+			ToFriendBattleAsPlayer();
 
 			Assert.Null(Find("SceneFriendBattle/FriendRanking/NoticeLabel"));
 			Assert.Null(Find("SceneFriendBattle/FriendRanking/PreviousListRoot"));
@@ -395,7 +343,7 @@ namespace CharisoDX2.Tests
 			TalbetoForCharisoDX2.AddScore("worldtour/", Hana, 35);
 			TalbetoForCharisoDX2.AddScore("worldtour/", Me, 41);
 			SaveLives(5, 0);
-			ToTitle();
+			StartToTitle();
 
 			Dictionary<int, FriendProgressIconList> stages = FriendProgressIcon.CreateListForStage(AppTalbetoManager.FriendsProgress);
 			Assert.Equal(new[] { 3 }, stages.Keys);
@@ -414,20 +362,20 @@ namespace CharisoDX2.Tests
 		{
 			const string sw = "AppManager/ConfigButton/02_NotificationButton";
 			SaveLives(3, 4);
-			ToTitle();
+			StartToTitle();
 			Tap(sw);
 			Assert.Equal("ButtonSetting_PushNotificationOff", Sprite(sw));
 
 			Restart();
-			ToTitle();
+			StartToTitle();
 			Assert.Equal("ButtonSetting_PushNotificationOff", Sprite(sw));
-			ToFriendBattle();
+			ToFriendBattleAsPlayer();
 			Tap("SceneFriendBattle/PlayButton", 40);
 			Assert.Equal(2, LifeManager.Life());
 			Assert.Empty(TalbetoForCharisoDX2.LocalNotifications);
 
 			Restart();
-			ToTitle();
+			StartToTitle();
 			Tap(sw);
 			Assert.Equal("ButtonSetting_PushNotificationOn", Sprite(sw));
 			LocalNotification full = TalbetoForCharisoDX2.LocalNotifications.Single();
@@ -446,8 +394,8 @@ namespace CharisoDX2.Tests
 			TalbetoForCharisoDX2.AddFriend(Taro, "Taro");
 			TalbetoForCharisoDX2.AddScore("friendbattle/", Me, 100);
 			SaveLives(5, 0);
-			ToTitle();
-			ToFriendBattle();
+			StartToTitle();
+			ToFriendBattleAsPlayer();
 			Assert.Equal("1 st", Text("SceneFriendBattle/RankingInfo/RankLabel"));
 			Assert.Null(Find(ChariButton + "/ChariButtonNotifySprite"));
 
@@ -466,24 +414,24 @@ namespace CharisoDX2.Tests
 		public void LivesComeBackOneEveryTenMinutesAcrossRestartsUpToTheMaximumAndTheClockRestartsWhenAFullStockIsUsed()
 		{
 			SaveLives(2, 25);
-			ToTitle();
+			StartToTitle();
 			Assert.Equal(4, LifeManager.Life());
 			Assert.InRange(Rest(LifeManager.GetLifeIncrementalRestTimeString()), TimeSpan.FromSeconds(290), TimeSpan.FromSeconds(300));
 
 			Wait(100);
 			Restart();
-			ToTitle();
+			StartToTitle();
 			Assert.Equal(5, LifeManager.Life());
 			Assert.Equal("FULL", LifeManager.GetLifeIncrementalRestTimeString());
-			ToFriendBattle();
+			ToFriendBattleAsPlayer();
 			Tap("SceneFriendBattle/PlayButton", 40);
 			Assert.Equal(4, LifeManager.Life());
 			Assert.InRange(Rest(LifeManager.GetLifeIncrementalRestTimeString()), TimeSpan.FromSeconds(590), TimeSpan.FromSeconds(600));
 
 			Wait(9);
 			Restart();
-			ToTitle();
-			ToFriendBattle();
+			StartToTitle();
+			ToFriendBattleAsPlayer();
 			Assert.InRange(Rest(Text(ChariButton + "/ChariButtonLabel")), TimeSpan.FromSeconds(50), TimeSpan.FromSeconds(60));
 			Tap("SceneFriendBattle/PlayButton", 40);
 			Assert.Equal(3, LifeManager.Life());
@@ -493,22 +441,22 @@ namespace CharisoDX2.Tests
 		[Fact]
 		public void TheDailyPresentGivesFiveLivesAboveTheMaximumOncePerDay()
 		{
-			ToTitle();
+			StartToTitle();
 			Assert.StartsWith("【今日のログインボーナス】", DialogMessage());
 			Assert.Equal(10, LifeManager.Life());
-			CloseDialog();
+			TapDialog("ButtonPositive");
 			ToAccountScreen();
 			Assert.Equal("LifeNum5", Sprite(ChariButton + "/ChariButtonDigit01Sprite"));
 			Assert.Equal("FULL", Text(ChariButton + "/ChariButtonLabel"));
 
 			Restart();
-			ToTitle();
+			StartToTitle();
 			Assert.DoesNotContain("ログインボーナス", DialogMessage() ?? "");
 			Assert.Equal(10, LifeManager.Life());
 
 			PlayerPrefs.SetInt("LIFE_BONUS_DATE", Today(1));
 			Restart();
-			ToTitle();
+			StartToTitle();
 			Assert.StartsWith("【今日のログインボーナス】", DialogMessage());
 			Assert.Equal(15, LifeManager.Life());
 		}
@@ -517,17 +465,17 @@ namespace CharisoDX2.Tests
 		public void TwitterBindingThatCannotReachOrIsRefusedByTheServerShowsTheErrorAndLeavesTheAccountUnbound()
 		{
 			SaveLives(5, 0);
-			ToTitle();
+			StartToTitle();
 			ToAccountScreen();
 			TalbetoForCharisoDX2.FailNext("asyncBindTwitterAccount", "ALERT/NetworkFlightMode");
 			Tap("SceneTalbetoConfig/TwitterButton", 3);
 			Assert.Equal("エラーが発生しました。\n機内モードの設定をご確認の上、\n再度おためしください。", DialogMessage());
 			Assert.Single(UnityEngine.Object.FindObjectsOfType<CommonDialog>());
 			Assert.Null(Find("AppManager/TalbetoLoadingCover"));
-			CloseDialogByX();
+			TapDialog("ButtonClose");
 
 			Restart();
-			ToTitle();
+			StartToTitle();
 			ToAccountScreen();
 			Tap(ChariButton, 3);
 			Tap("SceneTalbetoConfig/ChariAnnounceDialog(Clone)/ButtonAskFriend", 12);
@@ -536,7 +484,7 @@ namespace CharisoDX2.Tests
 			Assert.Equal("エラーが発生しました。\n通信環境の良い場所で再度おためしください。", DialogMessage());
 			Assert.Single(UnityEngine.Object.FindObjectsOfType<CommonDialog>());
 			Assert.Null(Find("SceneTalbetoConfig/FacebookBindDialog(Clone)"));
-			CloseDialogByX();
+			TapDialog("ButtonClose");
 			Assert.False(AppManager.IsShowingDialog());
 			Assert.False(TalbetoController.hasBindedTwitter());
 			Assert.NotNull(Find("SceneTalbetoConfig/TwitterButton"));
@@ -547,7 +495,7 @@ namespace CharisoDX2.Tests
 		{
 			const string dialog = "SceneTalbetoConfig/NameInputDialog";
 			SaveLives(5, 0);
-			ToTitle();
+			StartToTitle();
 			ToAccountScreen();
 
 			foreach (string name in new[] { "ﾁﾝｺ王", "ＦＵＣＫ", "" }) {
@@ -571,9 +519,9 @@ namespace CharisoDX2.Tests
 			TalbetoForCharisoDX2.AddFriend(Taro, "Taro");
 			TalbetoForCharisoDX2.AddScore("friendbattle/", Taro, 300);
 			SaveLives(5, 0);
-			ToTitle();
+			StartToTitle();
 			Player.Reachability = NetworkReachability.NotReachable;
-			ToFriendBattle();
+			ToFriendBattleAsPlayer();
 
 			Assert.NotNull(Find("SceneFriendBattle/FriendRanking/NoticeLabel"));
 			Assert.Empty(Rows("CurrentListRoot"));

@@ -1,8 +1,10 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using StandIn;
 using StandIn.Talbeto;
+using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
@@ -61,6 +63,94 @@ namespace CharisoDX2.Tests
 		{
 			Start();
 			StepUntil(Boot.TitleIsUp);
+		}
+
+		protected void ToMainMenu()
+		{
+			StartToTitle();
+			BackToMainMenu();
+		}
+
+		// To the main menu, as the player goes: the dialogs closed, the title's button, the header's back button.
+		protected static void BackToMainMenu()
+		{
+			while (!Showing(SceneName.SceneMainMenu)) {
+				if (Dialog() != null) {
+					TapDialog("ButtonPositive");
+				} else {
+					Tap(Showing(SceneName.TitleScene) ? "TitleScene/TitleObject/NextButton" : "AppManager/BgWithHeaderFooter/BackButton");
+				}
+				StepUntil(() => !AppManager.IsSceneChanging && !TransactionManager.IsShow);
+			}
+		}
+
+		// The main menu's panel of this action (e.g. "GalaxyTour", "Stage/101"), as the player taps the picture of that mode.
+		protected static void TapMainMenu(string action, int frames = 1)
+		{
+			Tap(UnityEngine.Object.FindObjectsOfType<MainMenuPanel>().First(panel => panel.Info.url.EndsWith("://" + action)).gameObject, frames);
+		}
+
+		// From the main menu, the tour (or the special stages), the stage and the course that start the ride.
+		protected static void PlayCourse(int stage, int course)
+		{
+			BackToMainMenu();
+			TapMainMenu(stage > 100 ? "Special" : "GalaxyTour");
+			StepUntil(() => Showing(stage > 100 ? SceneName.SceneSpecialStage : SceneName.SceneStageSelect) && GameObject.Find("StageOpenFx(Clone)") == null);
+			Tap(GameObject.Find("item_" + stage + "/StageSelectPanel(Clone)"));
+			StepUntil(() => Showing(SceneName.SceneCourseSelect));
+			Tap(GameObject.Find("item" + course + "/CourseButtonPane"));
+			StepUntil(() => GameObject.Find(SceneName.MainGame.ToString()) != null);
+		}
+
+		// The main menu's Grand Prix (the player has a name), then the friend battle's play button.
+		protected static void PlayGrandPrix()
+		{
+			ToFriendBattle();
+			Tap("SceneFriendBattle/PlayButton");
+			StepUntil(() => GameObject.Find(SceneName.MainGame.ToString()) != null);
+		}
+
+		protected static void ToFriendBattle()
+		{
+			BackToMainMenu();
+			TapMainMenu("GrandPrix");
+			StepUntil(() => Showing(SceneName.SceneFriendBattle) && !FriendRankingManager.IsFetchingFriendRankingData);
+			Player.Step(3);
+		}
+
+		protected static bool Showing(SceneName scene)
+		{
+			return AppManager.CurrentSceneName == scene.ToString() && !AppManager.IsSceneChanging && !TransactionManager.IsShow;
+		}
+
+		protected static void Tap(string path, int frames = 1)
+		{
+			Player.Tap(path);
+			Player.Step(frames);
+		}
+
+		// The example's `tap N PATH` on this object.
+		protected static void Tap(GameObject go, int frames = 1)
+		{
+			Player.Tap(Program.PathOf(go), Program.Nth(go));
+			Player.Step(frames);
+		}
+
+		// The dialog in front, or null.
+		protected static CommonDialog Dialog()
+		{
+			return UnityEngine.Object.FindObjectsOfType<CommonDialog>().OrderBy(dialog => dialog.GetComponent<UIPanel>().depth).LastOrDefault();
+		}
+
+		protected static string DialogMessage()
+		{
+			CommonDialog dialog = Dialog();
+			return dialog == null ? null : Helper.FindChildComponent<UILabel>(dialog.gameObject, "MessageLabel").text;
+		}
+
+		protected static void TapDialog(string button)
+		{
+			Tap(Helper.FindChild(Dialog().gameObject, button), 2);
 		}
 
 		// The game quits (saving what it saves on quit) and the player starts afresh on the same data.

@@ -38,49 +38,29 @@ namespace CharisoDX2.Tests
 			return Player.Log.Count(l => l == line);
 		}
 
-		// The menus the ride starts from and goes back to, as blank scenes: the ride needs only their names.
-		void StartToMenus()
+		// The courses before this one cleared and the stages up to it open (a special stage bought), as a player who played them has.
+		static void Opened(int stage, int course)
 		{
-			StartToTitle();
-			Scenes.RegisterMainGame();
-			foreach (SceneName menu in new[] { SceneName.SceneCourseSelect, SceneName.SceneMainMenu, SceneName.SceneFriendBattle }) {
-				Player.RegisterScene(menu.ToString(), null);
+			SaveData save = DataManager.SaveData;
+			int[] clear = stage > 100 ? save.SpecialClearFlag[stage - 101] : save.NormalClearFlag[stage - 1];
+			for (int i = 0; i < course - 1; i++) {
+				clear[i] = 1;
 			}
-			Player.RegisterScene(SceneName.SceneCredit.ToString(), typeof(SceneCredit));
-			OpenMenu(SceneName.SceneCourseSelect);
+			if (stage > 100) {
+				save.SpecialUnlockFlag[stage - 101] = 1;
+				save.StagePurchasedFlagMap[DataManager.GetShopItemInfoFromSpecialStageID(stage).ProductID] = true;
+			} else {
+				for (int i = 0; i < stage; i++) {
+					save.NormalUnlockFlag[i] = 1;
+				}
+			}
+			DataManager.Save();
 		}
 
-		static void OpenMenu(SceneName menu)
+		static void StartRide(int stage, int course)
 		{
-			AppManager.ChangeScene(menu.ToString());
-			StepUntil(() => !AppManager.IsSceneChanging && AppManager.CurrentSceneName == menu.ToString());
-		}
-
-		// A course chosen as the stage select and the course select's panel choose it.
-		static void PlayCourse(int stage, int course)
-		{
-			MainGame.IsGrandPrix = false;
-			MainGame.IsRider = stage == 102;
-			MainGame.IsCrayon = stage == 103;
-			MainGame.IsAddonStage = stage > 100;
-			MainGame.stageNo = stage;
-			MainGame.courseNo = course;
-			MainGame.thisTheme = DataManager.GetStageInfo(stage).Themes[course - 1];
-			AppManager.StartGameScene();
-			StepUntil(() => Game != null);
-		}
-
-		// The Grand Prix, as the main menu and the friend battle's play button start it.
-		static void PlayGrandPrix()
-		{
-			MainGame.IsAddonStage = false;
-			MainGame.IsGrandPrix = true;
-			MainGame.IsCrayon = false;
-			MainGame.IsRider = false;
-			MainGame.grandPrixTheme = DataManager.CurrentGrandPrixInfo.Theme;
-			MainGame.thisTheme = DataManager.CurrentGrandPrixInfo.Theme;
-			AppManager.StartGameScene();
-			StepUntil(() => Game != null);
+			Opened(stage, course);
+			PlayCourse(stage, course);
 		}
 
 		static void TapBack(SceneName menu)
@@ -138,9 +118,9 @@ namespace CharisoDX2.Tests
 		[Fact]
 		public void RidingACourseCountsDownJumpsCollectsTheMedalsAndSavesTheClearAtTheGoal()
 		{
-			StartToMenus();
+			ToMainMenu();
 			int ride = Player.Log.Count;
-			PlayCourse(1, 3);
+			StartRide(1, 3);
 
 			StepUntil(() => Logged("play SE_ITEM_JET"));
 			StepUntil(() => Logged("play SE_SIGNAL_2"));
@@ -193,9 +173,9 @@ namespace CharisoDX2.Tests
 		[Fact]
 		public void FallingHittingAWallOrCrashingIsAMissThatClearsNothing()
 		{
-			StartToMenus();
-			foreach (int[] ride in new[] { new[] { 1, 4, ChariVehicle.FALL }, new[] { 1, 2, ChariVehicle.WALL }, new[] { 2, 4, ChariVehicle.CRASH } }) {
-				PlayCourse(ride[0], ride[1]);
+			ToMainMenu();
+			foreach (int[] ride in new[] { new[] { 1, 2, ChariVehicle.WALL }, new[] { 1, 4, ChariVehicle.FALL }, new[] { 2, 4, ChariVehicle.CRASH } }) {
+				StartRide(ride[0], ride[1]);
 				StepUntilResultOrInfo();
 
 				Assert.True(Logged("MISS: " + ride[2]), "course " + ride[0] + "-" + ride[1]);
@@ -214,8 +194,8 @@ namespace CharisoDX2.Tests
 		[Fact]
 		public void TappingThePauseSpriteOrLeavingTheAppPausesTheRideUntilResumed()
 		{
-			StartToMenus();
-			PlayCourse(1, 3);
+			ToMainMenu();
+			StartRide(1, 3);
 			StepUntil(() => !Game.IsStartWait());
 
 			TapPauseSprite();
@@ -250,8 +230,8 @@ namespace CharisoDX2.Tests
 		public void GrandPrixRunsOnUntilTheMissThenRanksTheDistanceAndShowsIt()
 		{
 			TalbetoForCharisoDX2.RestoreSession();
-			StartToMenus();
-			OpenMenu(SceneName.SceneFriendBattle);
+			ToMainMenu();
+			DataManager.SaveData.UserName = "Player";
 			PlayGrandPrix();
 			var distances = new List<int>();
 			StepUntil(() => {
@@ -298,9 +278,9 @@ namespace CharisoDX2.Tests
 			BinaryPrimitives.WriteInt32BigEndian(png.AsSpan(20), 200);
 			File.WriteAllBytes(glider, png);
 			Player.ResourcesRoot = resources;
-			StartToMenus();
+			ToMainMenu();
 
-			PlayCourse(1, 2);
+			StartRide(1, 2);
 			HelpScreen help = MainCamera.GetComponent<HelpScreen>();
 			int shown = Player.FrameCount;
 			Assert.Equal(640, help.HelpMaterial.mainTexture.width);
@@ -316,8 +296,8 @@ namespace CharisoDX2.Tests
 		[Fact]
 		public void AchievementsAreReportedOnceEach()
 		{
-			StartToMenus();
-			PlayCourse(1, 1);
+			ToMainMenu();
+			StartRide(1, 1);
 			StepUntilResultOrInfo();
 			Assert.Equal(1, Count("Social ReportProgress ACHIEVEMENT_ID_FIRST_GALAXY_TOUR 100"));
 			Assert.False(Logged("Social ReportProgress ACHIEVEMENT_ID_COMPLETE_GALAXY_TOUR 100"));
@@ -330,7 +310,7 @@ namespace CharisoDX2.Tests
 
 			foreach (int stage in new[] { 13, 101 }) {
 				TapBack(SceneName.SceneCourseSelect);
-				PlayCourse(stage, 1);
+				StartRide(stage, 1);
 				StepUntilResultOrInfo();
 			}
 			Assert.Equal(1, Count("Social ReportProgress ACHIEVEMENT_ID_COMPLETE_GALAXY_TOUR 100"));
@@ -341,14 +321,14 @@ namespace CharisoDX2.Tests
 		[Fact]
 		public void GoalKeepsTheBestMedalsAlignedAndRewardsTheFirstClearOfAStageOnce()
 		{
-			StartToMenus();
+			ToMainMenu();
 			SaveData save = DataManager.SaveData;
 			save.NormalCoinFlag[0][4] = 7;
 			save.NormalCrownFlag[0][4] = 1;
 			save.NormalClearFlag[0][4] = 1;
 			DataManager.Save();
 
-			PlayCourse(1, 5);
+			StartRide(1, 5);
 			StepUntilResultOrInfo();
 			Assert.False(Shown("InfoDialog"));
 			Assert.True(Shown("ResultCoin3") && !Shown("ResultCoin1") && !Shown("ResultCoin2"));
@@ -356,7 +336,7 @@ namespace CharisoDX2.Tests
 			Assert.True(save.IsGetCrown(1, 5));
 
 			TapBack(SceneName.SceneCourseSelect);
-			PlayCourse(2, 5);
+			StartRide(2, 5);
 			StepUntilResultOrInfo();
 			int lives = LifeManager.Life();
 			Assert.Equal(new[] { "はじめて、このステージを制覇！　チャリ＋３" }, ReadInfoLines());
@@ -373,8 +353,8 @@ namespace CharisoDX2.Tests
 		[Fact]
 		public void JetSpeedsTheBikeUpUntilItsTimeIsUp()
 		{
-			StartToMenus();
-			PlayCourse(1, 3);
+			ToMainMenu();
+			StartRide(1, 3);
 			StepUntil(() => Logged("play SE_ITEM_JET"));
 			int picked = Player.FrameCount;
 			Player.Step(30);
@@ -389,8 +369,8 @@ namespace CharisoDX2.Tests
 		[Fact]
 		public void TrampolineZoomsTheCameraOutUntilTheBikeLands()
 		{
-			StartToMenus();
-			PlayCourse(1, 1);
+			ToMainMenu();
+			StartRide(1, 1);
 			StepUntil(() => Logged("play SE_TRAMPOLIN"));
 			Assert.Equal(800f, MainCamera.orthographicSize);
 
@@ -407,13 +387,13 @@ namespace CharisoDX2.Tests
 		[Fact]
 		public void GrandPrixBonusesAreGivenOnceWhenTheirThresholdsAreCrossed()
 		{
-			StartToMenus();
+			ToMainMenu();
 			DataManager.SaveData.Totalscore = 49000;
 			DataManager.Save();
 			while (LifeManager.Life() > 1) {
 				LifeManager.DecrementLife();
 			}
-			OpenMenu(SceneName.SceneFriendBattle);
+			DataManager.SaveData.UserName = "Player";
 			PlayGrandPrix();
 			StepUntil(() => Shown("InfoDialog"));
 
@@ -431,19 +411,23 @@ namespace CharisoDX2.Tests
 		[Fact]
 		public void BackAfterTheFirstClearOfTheToursLastCourseShowsTheEndingOnce()
 		{
-			StartToMenus();
-			PlayCourse(AppManager.TourNormalStageNum, 5);
+			ToMainMenu();
+			StartRide(AppManager.TourNormalStageNum, 5);
 			StepUntilResultOrInfo();
 			ReadInfoLines();
 
+			const string plus = "AppManager/ChariStockButton/ChariButtonPositionBase/ChariButtonBaseSprite/ChariButtonPlusSprite";
 			TapBack(SceneName.SceneCredit);
 			Assert.True(Logged("play ENDING"));
-			GameObject.Find(SceneName.SceneCredit.ToString()).SendMessage("OnScrollFinished");
+			Assert.False(Shown(plus) || Shown("AppManager/BgWithHeaderFooter/BackButton"));
+			StepUntil(() => Shown("AppManager/BgWithHeaderFooter/BackButton"), 200);
+			Assert.True(Shown(plus));
+			BackToMainMenu();
 
 			Restart();
-			StartToMenus();
+			ToMainMenu();
 			Assert.True(DataManager.SaveData.IsSawEnding);
-			PlayCourse(AppManager.TourNormalStageNum, 5);
+			StartRide(AppManager.TourNormalStageNum, 5);
 			StepUntilResultOrInfo();
 			TapBack(SceneName.SceneCourseSelect);
 		}
@@ -451,10 +435,8 @@ namespace CharisoDX2.Tests
 		[Fact]
 		public void RetryWithoutLivesOffersTheShopAndLeavesTheGameForIt()
 		{
-			StartToMenus();
-			Scenes.RegisterFriends();
-			Player.RegisterScene(SceneName.SceneShop.ToString(), null);
-			PlayCourse(1, 2);
+			ToMainMenu();
+			StartRide(1, 2);
 			StepUntilResultOrInfo();
 			while (LifeManager.Life() > 0) {
 				LifeManager.DecrementLife();

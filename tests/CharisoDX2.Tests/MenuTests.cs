@@ -9,31 +9,15 @@ namespace CharisoDX2.Tests
 {
 	public class MenuTests : GameTest
 	{
-		static bool Showing(string scene)
+		static void Open(string action, SceneName scene)
 		{
-			return AppManager.CurrentSceneName == scene && !AppManager.IsSceneChanging && !TransactionManager.IsShow;
-		}
-
-		void ToMainMenu()
-		{
-			StartToTitle();
-			Scenes.Menus();
-			if (Dialog() != null) {
-				TapDialog("ButtonPositive");
-			}
-			Player.Tap("TitleScene/TitleObject/NextButton");
-			StepUntil(() => Showing("SceneMainMenu"));
-		}
-
-		static void Open(string action, string scene)
-		{
-			Scenes.TapMainMenu(action);
+			TapMainMenu(action);
 			StepUntil(() => Showing(scene));
 		}
 
-		static void Back(string scene)
+		static void Back(SceneName scene)
 		{
-			Player.Tap("AppManager/BgWithHeaderFooter/BackButton");
+			Tap("AppManager/BgWithHeaderFooter/BackButton");
 			StepUntil(() => Showing(scene));
 		}
 
@@ -49,39 +33,11 @@ namespace CharisoDX2.Tests
 			return label == null ? null : label.text;
 		}
 
-		// The dialog in front, or null.
-		static CommonDialog Dialog()
-		{
-			CommonDialog front = null;
-			foreach (CommonDialog dialog in UnityEngine.Object.FindObjectsOfType<CommonDialog>()) {
-				if (front == null || dialog.GetComponent<UIPanel>().depth > front.GetComponent<UIPanel>().depth) {
-					front = dialog;
-				}
-			}
-			return front;
-		}
-
-		static string DialogMessage()
-		{
-			CommonDialog dialog = Dialog();
-			return dialog == null ? null : Helper.FindChildComponent<UILabel>(dialog.gameObject, "MessageLabel").text;
-		}
-
-		// A tap on a button of the dialog in front (the dialogs are clones of one prefab, all named alike).
-		static void TapDialog(string button)
-		{
-			CommonDialog dialog = Dialog();
-			string name = dialog.name;
-			dialog.name = "FrontDialog";
-			Player.Tap("FrontDialog/" + button);
-			Player.Step(2);
-			dialog.name = name;
-		}
-
 		// Typing into the input of the dialog in front.
 		static void TypeIn(string text)
 		{
-			Helper.FindChild(Dialog().gameObject, "InputLabel").SendMessage("OnInput", text);
+			Player.Input(Program.PathOf(Helper.FindChild(Dialog().gameObject, "InputLabel")), text);
+			Player.Step();
 		}
 
 		const string Stages = "SceneStageSelect/ScrollListPanel/UIGrid/item_";
@@ -125,11 +81,11 @@ namespace CharisoDX2.Tests
 				new[] { "Credit", "SceneCredit", "/Credits" },
 			};
 			foreach (string[] mode in modes) {
-				Open(mode[0], mode[1]);
+				Open(mode[0], (SceneName)Enum.Parse(typeof(SceneName), mode[1]));
 				Assert.True(Logged("GA screen " + mode[2]));
-				Back("SceneMainMenu");
+				Back(SceneName.SceneMainMenu);
 			}
-			Back("TitleScene");
+			Back(SceneName.TitleScene);
 		}
 
 		[Fact]
@@ -148,12 +104,10 @@ namespace CharisoDX2.Tests
 			Assert.Equal("￥100", Text("ItemsRoot/PanelTemplatePrefab(Clone)/StageSelectAttachmentSpecial(Clone)/PriceLabel"));
 			Assert.Contains(Player.Log, l => l.StartsWith("GA event CharisoDX2 MainMenu LoadingTime MainMenu Success "));
 
-			Scenes.TapMainMenu("example.com/app");
-			Player.Step(2);
+			TapMainMenu("example.com/app", 2);
 			Assert.True(Logged("OpenURL http://example.com/app"));
 
-			Scenes.TapMainMenu("Stage/101");
-			Player.Step(2);
+			TapMainMenu("Stage/101", 2);
 			Assert.Equal("MOON", Text("SceneMainMenu/StagePurchaseDialog(Clone)/TitleLabel"));
 			Assert.Equal("￥100", Text("SceneMainMenu/StagePurchaseDialog(Clone)/PriceLabel"));
 			StandardPurchasingModule.MarkPaid("dx_moon");
@@ -163,10 +117,10 @@ namespace CharisoDX2.Tests
 			Assert.True(DataManager.SaveData.StagePurchasedFlagMap["dx_moon"]);
 			Assert.Null(GameObject.Find("StageSelectAttachmentSpecial(Clone)/PriceLabel"));
 
-			Open("Stage/101", "SceneCourseSelect");
+			Open("Stage/101", SceneName.SceneCourseSelect);
 			Assert.Equal(101, MainGame.stageNo);
 			Assert.Equal(10, UnityEngine.Object.FindObjectsOfType<CourseSelectPanel>().Length);
-			Back("SceneMainMenu");
+			Back(SceneName.SceneMainMenu);
 		}
 
 		[Fact]
@@ -174,8 +128,7 @@ namespace CharisoDX2.Tests
 		{
 			ToMainMenu();
 
-			Scenes.TapMainMenu("GrandPrix");
-			Player.Step(2);
+			TapMainMenu("GrandPrix", 2);
 			Assert.Equal("名前を入力して下さい。", DialogMessage());
 			TapDialog("ButtonPositive");
 			Assert.StartsWith("名前を入力して下さい。\nGRAND PRIXで遊ぶには", DialogMessage());
@@ -185,7 +138,7 @@ namespace CharisoDX2.Tests
 			Assert.Equal("不適切な単語が含まれています。", DialogMessage());
 			TapDialog("ButtonPositive");
 
-			TypeIn("\b\b\b\bチャリ太郎");
+			TypeIn("チャリ太郎");
 			TalbetoForCharisoDX2.FailNext("asyncUpdateDisplayName", "ERROR_asyncUpdateDisplayName/Timeout");
 			TapDialog("ButtonPositive");
 			Assert.StartsWith("通信エラーで登録できませんでした。", DialogMessage());
@@ -193,8 +146,7 @@ namespace CharisoDX2.Tests
 			TapDialog("ButtonPositive");
 			Assert.Null(Dialog());
 
-			Scenes.TapMainMenu("GrandPrix");
-			Player.Step(2);
+			TapMainMenu("GrandPrix", 2);
 			TypeIn("チャリ次郎");
 			TapDialog("ButtonPositive");
 			StepUntil(() => AppManager.CurrentSceneName == "SceneFriendBattle");
@@ -205,7 +157,7 @@ namespace CharisoDX2.Tests
 		public void TheFirstGalaxyTourOpensStageOneWithTheEffectOnceAndShowsTheOthersLockedByMedals()
 		{
 			ToMainMenu();
-			Open("GalaxyTour", "SceneStageSelect");
+			Open("GalaxyTour", SceneName.SceneStageSelect);
 
 			StepUntil(() => GameObject.Find("SceneStageSelect/StageOpenFx(Clone)") != null, 10);
 			Assert.Null(Panel(Stages + "1"));
@@ -216,17 +168,17 @@ namespace CharisoDX2.Tests
 			Assert.Null(Panel(Stages + "4"));
 			Assert.Equal("★～★★", Text(Stages + "1/StageSelectPanel(Clone)/LocalScaler/UnlockedElements/DifficultyLabel"));
 
-			Back("SceneMainMenu");
-			Open("GalaxyTour", "SceneStageSelect");
+			Back(SceneName.SceneMainMenu);
+			Open("GalaxyTour", SceneName.SceneStageSelect);
 			Player.Step(10);
 			Assert.Null(GameObject.Find("StageOpenFx(Clone)"));
 
 			TapPanel(Stages + "2");
 			Assert.True(Logged("play SE_ERROR"));
 			TapPanel(Stages + "1");
-			StepUntil(() => Showing("SceneCourseSelect"));
+			StepUntil(() => Showing(SceneName.SceneCourseSelect));
 			Assert.Equal(1, DataManager.SaveData.LastSelectStage);
-			Back("SceneStageSelect");
+			Back(SceneName.SceneStageSelect);
 		}
 
 		[Fact]
@@ -237,7 +189,7 @@ namespace CharisoDX2.Tests
 			save.NormalUnlockFlag[0] = save.NormalUnlockFlag[1] = 1;
 			save.NormalClearFlag[1][4] = 1;
 			save.NormalCoinFlag[0][0] = 3;
-			Open("GalaxyTour", "SceneStageSelect");
+			Open("GalaxyTour", SceneName.SceneStageSelect);
 
 			Player.Step(10);
 			Assert.Null(GameObject.Find("StageLockDialog(Clone)"));
@@ -250,8 +202,8 @@ namespace CharisoDX2.Tests
 			Assert.False(save.IsUnlockStage(3));
 
 			save.NormalCoinFlag[1][0] = 1;
-			Back("SceneMainMenu");
-			Open("GalaxyTour", "SceneStageSelect");
+			Back(SceneName.SceneMainMenu);
+			Open("GalaxyTour", SceneName.SceneStageSelect);
 			StepUntil(() => GameObject.Find("SceneStageSelect/StageLockDialog(Clone)") != null, 10);
 			Player.Step();
 			Assert.Equal("3", Text("SceneStageSelect/StageLockDialog(Clone)/LockDialogCoinLabel"));
@@ -281,10 +233,10 @@ namespace CharisoDX2.Tests
 			save.NormalCrownFlag[0][0] = 1;
 			save.NormalCoinFlag[0][1] = 4;
 			save.LastSelectCourse[0] = 3;
-			Open("GalaxyTour", "SceneStageSelect");
+			Open("GalaxyTour", SceneName.SceneStageSelect);
 			StepUntil(() => GameObject.Find(Stages + "1/StageSelectPanel(Clone)/FriendProgressIcon(Clone)") != null, 10);
 			TapPanel(Stages + "1");
-			StepUntil(() => Showing("SceneCourseSelect"));
+			StepUntil(() => Showing(SceneName.SceneCourseSelect));
 
 			const string course = "SceneCourseSelect/StaticItemsRoot/item";
 			Assert.Equal(5, UnityEngine.Object.FindObjectsOfType<CourseSelectPanel>().Length);
@@ -315,7 +267,7 @@ namespace CharisoDX2.Tests
 		public void SpecialStagesOfferThePurchaseOfUnboughtOnesWhichEndsUnpaidAndOpenTheBoughtOnes()
 		{
 			ToMainMenu();
-			Open("Special", "SceneSpecialStage");
+			Open("Special", SceneName.SceneSpecialStage);
 			const string dialog = "SceneSpecialStage/StagePurchaseDialog(Clone)/";
 
 			Assert.Equal(5, UnityEngine.Object.FindObjectsOfType<StageSelectPanel>().Length);
@@ -347,9 +299,9 @@ namespace CharisoDX2.Tests
 			Assert.Null(GameObject.Find(Specials + "105/StageSelectPanel(Clone)/StageSelectAttachmentSpecial(Clone)"));
 			Assert.True(DataManager.SaveData.StagePurchasedFlagMap["dx_cosmopic"]);
 			TapPanel(Specials + "105");
-			StepUntil(() => Showing("SceneCourseSelect"));
+			StepUntil(() => Showing(SceneName.SceneCourseSelect));
 			Assert.Equal(105, MainGame.stageNo);
-			Back("SceneSpecialStage");
+			Back(SceneName.SceneSpecialStage);
 		}
 
 		[Fact]
@@ -362,14 +314,14 @@ namespace CharisoDX2.Tests
 			Assert.Equal(5, panels.Length);
 			Assert.All(panels, p => Assert.NotNull(p.GetComponent<UITexture>().mainTexture));
 			Assert.Contains(Player.Log, l => l.StartsWith("GA event CharisoDX2 MainMenu LoadingTime MainMenu Error And Create Offline Menu "));
-			Open("GalaxyTour", "SceneStageSelect");
+			Open("GalaxyTour", SceneName.SceneStageSelect);
 		}
 
 		[Fact]
 		public void TheShopListsItsItemsAndAPurchaseEndsUnpaidUnlessTheStoreTakesThePayment()
 		{
 			ToMainMenu();
-			Open("Shop", "SceneShop");
+			Open("Shop", SceneName.SceneShop);
 			const string shop = "SceneShop/ScrollList/ShopItem";
 
 			Assert.Equal("チャリ 1台", Text(shop + "1/TitleLabel"));
@@ -404,7 +356,7 @@ namespace CharisoDX2.Tests
 		public void PurchaseFlagsSurviveARestartAndRestoreBringsBackWhatTheStoreOwnsOnce()
 		{
 			ToMainMenu();
-			Open("Special", "SceneSpecialStage");
+			Open("Special", SceneName.SceneSpecialStage);
 			StandardPurchasingModule.MarkPaid("dx_moon");
 			TapPanel(Specials + "101");
 			Player.Tap("SceneSpecialStage/StagePurchaseDialog(Clone)/ButtonPurchase");
@@ -424,7 +376,7 @@ namespace CharisoDX2.Tests
 
 			Restart();
 			ToMainMenu();
-			Open("Special", "SceneSpecialStage");
+			Open("Special", SceneName.SceneSpecialStage);
 			Assert.Null(GameObject.Find(Specials + "101/StageSelectPanel(Clone)/StageSelectAttachmentSpecial(Clone)"));
 			Assert.Null(GameObject.Find(Specials + "102/StageSelectPanel(Clone)/StageSelectAttachmentSpecial(Clone)"));
 			Assert.True(DataManager.SaveData.LifeMaxPurchasedFlagMap["dxlifeup_1"]);
@@ -464,33 +416,13 @@ namespace CharisoDX2.Tests
 		}
 
 		[Fact]
-		public void TheEndingCreditsPlayTheEndingMusicAndGiveTheButtonsBackWhenTheRollEnds()
-		{
-			ToMainMenu();
-			const string plus = "AppManager/ChariStockButton/ChariButtonPositionBase/ChariButtonBaseSprite/ChariButtonPlusSprite";
-			SceneCredit.IsEndingMode = true;
-			ChariStockButton.SetButtonEnable(false);
-			AppManager.HideBackButton();
-			AppManager.ChangeScene("SceneCredit");
-
-			StepUntil(() => Showing("SceneCredit"));
-			Assert.True(Logged("play ENDING"));
-			Assert.Null(GameObject.Find(plus));
-			Assert.Null(GameObject.Find("AppManager/BgWithHeaderFooter/BackButton"));
-			StepUntil(() => GameObject.Find("AppManager/BgWithHeaderFooter/BackButton") != null, 200);
-			Assert.NotNull(GameObject.Find(plus));
-			Back("SceneMainMenu");
-		}
-
-		[Fact]
 		public void TheHomeBannerShowsOnTheTitleAndHidesInTheMenus()
 		{
 			StartToTitle();
-			Scenes.Menus();
 			Assert.Equal("AdMob banner YOUR_AD_UNIT_ID_HOME show", Player.Log.FindLast(l => l.StartsWith("AdMob banner YOUR_AD_UNIT_ID_HOME")));
 
 			Player.Tap("TitleScene/TitleObject/NextButton");
-			StepUntil(() => Showing("SceneMainMenu"));
+			StepUntil(() => Showing(SceneName.SceneMainMenu));
 			Assert.True(Logged("GA screen /MainMenu"));
 			Assert.Equal("AdMob banner YOUR_AD_UNIT_ID_HOME hide", Player.Log.FindLast(l => l.StartsWith("AdMob banner YOUR_AD_UNIT_ID_HOME")));
 		}

@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -170,16 +171,27 @@ namespace StandIn
 			s_NextKeys.Add(key);
 		}
 
-		// An NGUI tap on the active object at that path, delivered by UICamera in the next frame.
-		public static void Tap(string path)
+		// An NGUI tap on the Nth (from 1) active object at that path, delivered by UICamera in the next frame.
+		public static void Tap(string path, int n = 1)
+		{
+			AtPath(path, n, UICamera.HostTap);
+		}
+
+		// Text typed into the NGUI input at that path with the on-screen keyboard, ending with Enter, in the next frame.
+		public static void Input(string path, string text)
+		{
+			AtPath(path, 1, go => go.GetComponent<UIInput>().HostKeyboard(text));
+		}
+
+		static void AtPath(string path, int n, Action<GameObject> action)
 		{
 			s_Pending.Add(() => {
-				GameObject go = GameObject.Find(path);
+				GameObject go = GameObject.FindAll(path).ElementAtOrDefault(n - 1);
 				if (go == null) {
-					Debug.LogError("tap: no active object " + path);
+					Debug.LogError("no active object " + path);
 					return;
 				}
-				UICamera.HostTap(go);
+				action(go);
 			});
 		}
 
