@@ -5,12 +5,24 @@ namespace Prime31
 {
 	public static class EtceteraAndroidManager
 	{
-#pragma warning disable 0067 // the succeeded events need a chooser that picks something; there is none here
 		public static event Action<string> albumChooserSucceededEvent;
 		public static event Action<string> photoChooserSucceededEvent;
-#pragma warning restore 0067
 		public static event Action albumChooserCancelledEvent;
 		public static event Action photoChooserCancelledEvent;
+
+		internal static void albumChooserSucceeded(string path)
+		{
+			if (albumChooserSucceededEvent != null) {
+				albumChooserSucceededEvent(path);
+			}
+		}
+
+		internal static void photoChooserSucceeded(string path)
+		{
+			if (photoChooserSucceededEvent != null) {
+				photoChooserSucceededEvent(path);
+			}
+		}
 
 		internal static void albumChooserCancelled()
 		{

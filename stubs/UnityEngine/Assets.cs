@@ -1,8 +1,9 @@
-// Stand-in for Unity's assets and plain components: Resources, TextAsset, textures (size only, no pixels),
+// Stand-in for Unity's assets and plain components: Resources, TextAsset, textures (pixels decoded and encoded with stb),
 // materials, renderers, cameras, colliders and the like, kept as state; nothing is drawn.
 using System;
 using System.IO;
-using System.IO.Compression;
+using StbImageSharp;
+using StbImageWriteSharp;
 using StandIn;
 
 namespace UnityEngine
@@ -90,85 +91,89 @@ namespace UnityEngine
 		public int anisoLevel { get; set; }
 	}
 
-	// Keeps a PNG's bytes and reads its size from the header; no pixels are decoded.
+	// RGBA32 pixels, kept in the image's order (top row first); Unity's pixel coordinates count from the bottom left.
 	public class Texture2D : Texture
 	{
-		byte[] m_Png;
+		byte[] m_Pixels;
 
 		public Texture2D(int width, int height)
 		{
 			this.width = width;
 			this.height = height;
+			m_Pixels = new byte[width * height * 4];
 		}
 
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height)
 		{
 		}
 
+		// Decodes a PNG or JPEG and takes its size; bytes that do not decode leave the texture as it was.
 		public bool LoadImage(byte[] data)
 		{
-			if (data == null || data.Length < 24 || data[1] != 'P' || data[2] != 'N' || data[3] != 'G') {
+			ImageResult image;
+			try {
+				image = ImageResult.FromMemory(data, StbImageSharp.ColorComponents.RedGreenBlueAlpha);
+			} catch (Exception) {
 				return false;
 			}
-			width = data[16] << 24 | data[17] << 16 | data[18] << 8 | data[19];
-			height = data[20] << 24 | data[21] << 16 | data[22] << 8 | data[23];
-			m_Png = data;
+			width = image.Width;
+			height = image.Height;
+			m_Pixels = image.Data;
 			return true;
 		}
 
 		public byte[] EncodeToPNG()
 		{
-			if (m_Png == null) {
-				m_Png = BlankPng(width, height);
-			}
-			return m_Png;
-		}
-
-		static byte[] BlankPng(int w, int h)
-		{
-			MemoryStream raw = new MemoryStream();
-			using (ZLibStream z = new ZLibStream(raw, CompressionLevel.Fastest, true)) {
-				z.Write(new byte[(w * 4 + 1) * h], 0, (w * 4 + 1) * h);
-			}
 			MemoryStream png = new MemoryStream();
-			png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
-			byte[] ihdr = new byte[13];
-			Put(ihdr, 0, w);
-			Put(ihdr, 4, h);
-			ihdr[8] = 8;
-			ihdr[9] = 6;
-			Chunk(png, "IHDR", ihdr);
-			Chunk(png, "IDAT", raw.ToArray());
-			Chunk(png, "IEND", new byte[0]);
+			new ImageWriter().WritePng(m_Pixels, width, height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, png);
 			return png.ToArray();
 		}
 
-		static void Put(byte[] b, int at, int v)
+		public void SetPixel(int x, int y, Color color)
 		{
-			b[at] = (byte)(v >> 24);
-			b[at + 1] = (byte)(v >> 16);
-			b[at + 2] = (byte)(v >> 8);
-			b[at + 3] = (byte)v;
+			int at = Offset(x, y);
+			m_Pixels[at] = ToByte(color.r);
+			m_Pixels[at + 1] = ToByte(color.g);
+			m_Pixels[at + 2] = ToByte(color.b);
+			m_Pixels[at + 3] = ToByte(color.a);
 		}
 
-		static void Chunk(MemoryStream s, string type, byte[] data)
+		// u, v from 0 to 1 over the texture, pixel centres at (x + 0.5) / width; past the edges the edge pixels are taken.
+		public Color GetPixelBilinear(float u, float v)
 		{
-			byte[] body = new byte[4 + data.Length];
-			System.Text.Encoding.ASCII.GetBytes(type, 0, 4, body, 0);
-			data.CopyTo(body, 4);
-			byte[] head = new byte[4];
-			Put(head, 0, data.Length);
-			s.Write(head, 0, 4);
-			s.Write(body, 0, body.Length);
-			uint crc = 0xFFFFFFFF;
-			foreach (byte b in body) {
-				crc ^= b;
-				for (int k = 0; k < 8; k++) {
-					crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1;
-				}
+			float x = u * width - 0.5f;
+			float y = v * height - 0.5f;
+			int x0 = Mathf.FloorToInt(x);
+			int y0 = Mathf.FloorToInt(y);
+			float fx = x - x0;
+			float fy = y - y0;
+			float[] c = new float[4];
+			for (int i = 0; i < 4; i++) {
+				float below = Channel(x0, y0, i) * (1f - fx) + Channel(x0 + 1, y0, i) * fx;
+				float above = Channel(x0, y0 + 1, i) * (1f - fx) + Channel(x0 + 1, y0 + 1, i) * fx;
+				c[i] = (below * (1f - fy) + above * fy) / 255f;
 			}
-			Put(head, 0, (int)~crc);
-			s.Write(head, 0, 4);
+			return new Color(c[0], c[1], c[2], c[3]);
+		}
+
+		// No GPU copy to update here: the pixels set are the ones read.
+		public void Apply()
+		{
+		}
+
+		byte Channel(int x, int y, int i)
+		{
+			return m_Pixels[Offset(Mathf.Clamp(x, 0, width - 1), Mathf.Clamp(y, 0, height - 1)) + i];
+		}
+
+		int Offset(int x, int y)
+		{
+			return ((height - 1 - y) * width + x) * 4;
+		}
+
+		static byte ToByte(float f)
+		{
+			return (byte)(Mathf.Clamp01(f) * 255f + 0.5f);
 		}
 	}
 

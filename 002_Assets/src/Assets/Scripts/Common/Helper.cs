@@ -113,11 +113,18 @@ public static class Helper
 	}
 
 	/// <summary>
-	/// 指定サイズのテクスチャを作る (元のテクスチャの画素は写さない)
+	/// テクスチャの画素をバイリニア補間で width x height に縮小・拡大した新しいテクスチャを作る (mode は補間方法: 1 のバイリニアのみ)
 	/// </summary>
 	public static Texture2D ResizeTexture(Texture2D tex, int width, int height, int mode)
 	{
-		return new Texture2D(width, height, TextureFormat.ARGB32, false);
+		Texture2D resized = new Texture2D(width, height, TextureFormat.ARGB32, false);
+		for (int y = 0; y < height; y++) {
+			for (int x = 0; x < width; x++) {
+				resized.SetPixel(x, y, tex.GetPixelBilinear((x + 0.5f) / width, (y + 0.5f) / height));
+			}
+		}
+		resized.Apply();
+		return resized;
 	}
 
 	public static void SetPos(GameObject go, float x, float y)
