@@ -1,6 +1,6 @@
 // The host's part (design.md section 5): sets the engine stand-in up, boots the game to the title screen, then reads
 // commands from standard input, one a line: wait N, tap [N] PATH, input PATH TEXT, touch, key NAME, gui LABEL,
-// type TEXT, open NAME, screen, quit.
+// type TEXT, open NAME, pick FILE, screen, quit.
 using System;
 using System.IO;
 using System.Linq;
@@ -75,6 +75,9 @@ public static class Program
 			Player.TypeText(arg);
 			Player.Step();
 			break;
+		case "pick":
+			Prime31.EtceteraAndroid.Pick(arg);
+			break;
 		case "open":
 			new GameObject(arg).AddComponent(typeof(AppManager).Assembly.GetType(arg));
 			Player.Step();
@@ -92,7 +95,7 @@ public static class Program
 	}
 
 	// The current scene, its active labels, the active objects that take a tap (with N where several share a path),
-	// the inputs, and the OnGUI controls of the last frame.
+	// the pictures' sizes, the inputs, and the OnGUI controls of the last frame.
 	static void PrintScreen()
 	{
 		Console.WriteLine("scene: " + AppManager.CurrentSceneName);
@@ -106,6 +109,11 @@ public static class Program
 			if (TakesTap(t.gameObject)) {
 				string path = PathOf(t.gameObject);
 				Console.WriteLine("  tap " + (paths.Count(p => p == path) > 1 ? Nth(t.gameObject) + " " : "") + path);
+			}
+		}
+		foreach (UITexture texture in UnityEngine.Object.FindObjectsOfType<UITexture>()) {
+			if (texture.mainTexture != null) {
+				Console.WriteLine("  texture " + PathOf(texture.gameObject) + ": " + texture.mainTexture.width + "x" + texture.mainTexture.height);
 			}
 		}
 		foreach (UIInput input in UnityEngine.Object.FindObjectsOfType<UIInput>()) {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using StandIn;
 using StandIn.Talbeto;
@@ -195,6 +196,45 @@ namespace CharisoDX2.Tests
 			Assert.Null(Find("SceneTalbetoConfig/PickerDialog"));
 			Assert.Same(icon, Find("SceneTalbetoConfig/PlayerInfo/ThumbnailTex").GetComponent<UITexture>().mainTexture);
 			Assert.False(Logged("message:asyncUpdateIcon"));
+		}
+
+		static readonly Color Blue = new Color(0f, 0f, 1f, 1f);
+
+		// A picture, white on its left half and blue on its right, chosen from the album as the profile icon.
+		void PickIcon(int width, int height)
+		{
+			Texture2D picture = new Texture2D(width, height);
+			for (int y = 0; y < height; y++) {
+				for (int x = 0; x < width; x++) {
+					picture.SetPixel(x, y, x < width / 2 ? Color.white : Blue);
+				}
+			}
+			string file = Path.Combine(DataPath, "picture.png");
+			File.WriteAllBytes(file, picture.EncodeToPNG());
+			Prime31.EtceteraAndroid.Pick(file);
+			Tap("SceneTalbetoConfig/PlayerInfo/ThumbnailTex");
+			Tap("SceneTalbetoConfig/PickerDialog/FromLibraryButton");
+			StepUntil(() => Logged("message:asyncFetchIconForcibly_" + Me));
+			Player.Step(2);
+		}
+
+		[Fact]
+		public void APictureFromTheAlbumBecomesTheIconShrunkToFourHundredEightyOnItsShortSide()
+		{
+			SaveLives(5, 0);
+			StartToTitle();
+			ToAccountScreen();
+
+			PickIcon(1920, 1440);
+			Texture2D icon = (Texture2D)Find("SceneTalbetoConfig/PlayerInfo/ThumbnailTex").GetComponent<UITexture>().mainTexture;
+			Assert.Equal(new[] { 640, 480 }, new[] { icon.width, icon.height });
+			Assert.Equal(Color.white, icon.GetPixelBilinear(0.25f, 0.5f));
+			Assert.Equal(Blue, icon.GetPixelBilinear(0.75f, 0.5f));
+
+			Player.Log.Clear();
+			PickIcon(300, 300);
+			icon = (Texture2D)Find("SceneTalbetoConfig/PlayerInfo/ThumbnailTex").GetComponent<UITexture>().mainTexture;
+			Assert.Equal(new[] { 300, 300 }, new[] { icon.width, icon.height });
 		}
 
 		[Fact]

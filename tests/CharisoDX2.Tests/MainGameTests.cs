@@ -1,5 +1,4 @@
 using System;
-using System.Buffers.Binary;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -272,11 +271,7 @@ namespace CharisoDX2.Tests
 				Directory.CreateDirectory(Path.GetDirectoryName(copy));
 				File.Copy(file, copy);
 			}
-			string glider = Path.Combine(resources, "HelpImage", "HelpGameGlider.bytes");
-			byte[] png = File.ReadAllBytes(glider);
-			BinaryPrimitives.WriteInt32BigEndian(png.AsSpan(16), 640);
-			BinaryPrimitives.WriteInt32BigEndian(png.AsSpan(20), 200);
-			File.WriteAllBytes(glider, png);
+			File.WriteAllBytes(Path.Combine(resources, "HelpImage", "HelpGameGlider.bytes"), new Texture2D(640, 200).EncodeToPNG());
 			Player.ResourcesRoot = resources;
 			ToMainMenu();
 
