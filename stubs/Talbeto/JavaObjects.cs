@@ -190,10 +190,6 @@ namespace StandIn.Talbeto {
 		public string getTypeAsString() {
 			return "app";
 		}
-
-		public JavaList getFriends() {
-			return new JavaList();
-		}
 	}
 
 	// the parameters of the last notification the device received (keys category, present, stage, userId, message)

@@ -10,7 +10,7 @@ namespace StandIn.Talbeto {
 	[StandIn.JavaClass("com.talbeto.unity.TalbetoForCharisoDX2")]
 	public static partial class TalbetoForCharisoDX2 {
 
-		public const string DATE_FORMAT = "yyyy/MM/dd HH:mm:ss";
+		private const string DATE_FORMAT = "yyyy/MM/dd HH:mm:ss";
 
 		/* setup */
 
@@ -71,10 +71,6 @@ namespace StandIn.Talbeto {
 			Register();
 			loggedIn = true;
 			Send(method);
-		}
-
-		public static string getInviteCode() {
-			return registered ? inviteCode : null;
 		}
 
 		public static void asyncRegisterInviteCode(string code) {
@@ -342,10 +338,6 @@ namespace StandIn.Talbeto {
 			Send(method + "_" + category + "_" + toUserId);
 		}
 
-		public static bool checkPresentListEmpty() {
-			return fetchedPresents.Count == 0;
-		}
-
 		public static JavaList getPresentList() {
 			return new JavaList(fetchedPresents);
 		}
@@ -385,9 +377,6 @@ namespace StandIn.Talbeto {
 
 		public static void setScore(int score) {
 			playScore = score;
-		}
-
-		public static void copyText(string text) {
 		}
 
 		/* helpers */
