@@ -1,13 +1,19 @@
-// Stand-in for the Talbeto server behind the SDK: its in-memory state and the host's (tests') calls that set it up or read it.
+// Stand-in for the Talbeto server behind the SDK: its in-memory state, which starts from the server folder's data file
+// talbeto/server.json, and the host's (tests') calls that set it up or read it.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.IO;
+using System.Text.Json;
 
 namespace StandIn.Talbeto {
 
 	public static partial class TalbetoForCharisoDX2 {
 
 		public const string NEW_ACCOUNT_ID = "10000001";
+
+		// The server's data file, under the server folder (Player.ServerRoot).
+		private const string DataFile = "talbeto/server.json";
 
 		// The GameObject carrying TalbetoController (AppManager names it after its prefab), that every answer is sent to.
 		private const string ObjectName = "TalbetoController";
@@ -27,6 +33,8 @@ namespace StandIn.Talbeto {
 		private static int playScore;
 
 		/* the server */
+		// the other players of the data file: the account's friends once it is bound to Twitter
+		private static readonly List<User> players = new List<User>();
 		private static readonly List<User> friends = new List<User>();
 		private static readonly List<Present> presents = new List<Present>();
 		private static int presentCount;
@@ -58,7 +66,8 @@ namespace StandIn.Talbeto {
 
 		/* host calls */
 
-		// Clears everything: not initialized, no account, no friends, presents, items, banners, scores or notifications.
+		// Clears everything: not initialized, no account, no friends, presents, items, banners, scores or notifications;
+		// then the other players, their scores and presents, and the related items of the data file are there.
 		public static void Reset() {
 			initialized = false;
 			registered = false;
@@ -69,6 +78,7 @@ namespace StandIn.Talbeto {
 			inviteCode = null;
 			playScore = 0;
 
+			players.Clear();
 			friends.Clear();
 			presents.Clear();
 			presentCount = 0;
@@ -92,6 +102,8 @@ namespace StandIn.Talbeto {
 			notificationParameters = new NotificationParameters();
 
 			failures.Clear();
+
+			Load(Path.Combine(Player.ServerRoot, DataFile));
 		}
 
 		// The device already holds a session, as on a later start: registered and logged in.
@@ -122,7 +134,7 @@ namespace StandIn.Talbeto {
 			relatedItems.Add(new RelatedItem(url, sizeType, bannerUrlPortrait, bannerUrlLandscape, position, now, now.AddDays(30)));
 		}
 
-		// The banner image at that URL.
+		// The banner image at that URL, instead of the file that its path names in the server folder.
 		public static void SetBanner(string url, byte[] png) {
 			banners[url] = png;
 		}
@@ -197,10 +209,52 @@ namespace StandIn.Talbeto {
 			return null;
 		}
 
+		// The players of the data file (no file, no players), with their scores of this and last week per stage id and the
+		// presents they have sent the account; the related items.
+		private static void Load(string path) {
+			if(!File.Exists(path)) return;
+			ServerData data = JsonSerializer.Deserialize<ServerData>(File.ReadAllText(path), new JsonSerializerOptions { IncludeFields = true });
+			foreach(PlayerData player in data.players) {
+				User user = new User(player.id, player.name);
+				if(player.icon != null) user.icon = File.ReadAllBytes(Path.Combine(Player.ServerRoot, player.icon));
+				players.Add(user);
+				foreach(KeyValuePair<string, int> score in player.scores) {
+					PutScore(score.Key, player.id, score.Value, string.Empty);
+				}
+				foreach(KeyValuePair<string, int> score in player.lastWeekScores) {
+					PutBest(previousScores, score.Key, player.id, score.Value, string.Empty);
+				}
+				user.waitingPresents = player.presents;
+			}
+			foreach(ItemData item in data.relatedItems) {
+				AddRelatedItem(item.url, item.sizeType, item.bannerUrlPortrait, item.bannerUrlLandscape, item.position);
+			}
+		}
+
+		// Binding Twitter: the players become the account's friends (its SNS friends who play the game), and the presents
+		// they have sent it are delivered.
+		private static void BefriendPlayers() {
+			foreach(User player in players) {
+				if(friends.Contains(player)) continue;
+				friends.Add(player);
+				foreach(string category in player.waitingPresents) {
+					AddPresentFrom(player, category, "1");
+				}
+			}
+		}
+
 		private static User FindUser(string talbetoId) {
 			if(talbetoId == null) return null;
 			if(registered && talbetoId == account.talbetoId) return account;
-			return friends.Find(f => f.talbetoId == talbetoId);
+			return friends.Find(f => f.talbetoId == talbetoId) ?? players.Find(p => p.talbetoId == talbetoId);
+		}
+
+		// The banner image at that URL: the one the host set, else the file its path names in the server folder, or null.
+		private static byte[] FindBanner(string url) {
+			byte[] png;
+			if(banners.TryGetValue(url, out png)) return png;
+			string path = Path.Combine(Player.ServerRoot, new Uri(url).AbsolutePath.TrimStart('/'));
+			return File.Exists(path) ? File.ReadAllBytes(path) : null;
 		}
 
 		private static string AddPresentFrom(User from, string category, string content) {
@@ -231,6 +285,8 @@ namespace StandIn.Talbeto {
 			public readonly string talbetoId;
 			public string displayName;
 			public byte[] icon;
+			// the categories of the presents a player has sent the account, delivered once they are friends
+			public string[] waitingPresents;
 
 			public User(string talbetoId, string displayName) {
 				this.talbetoId = talbetoId;
@@ -240,6 +296,29 @@ namespace StandIn.Talbeto {
 			public Friend ToFriend(string option) {
 				return new Friend(talbetoId, displayName ?? string.Empty, option);
 			}
+		}
+
+		// the data file
+		private class ServerData {
+			public PlayerData[] players;
+			public ItemData[] relatedItems;
+		}
+
+		private class PlayerData {
+			public string id;
+			public string name;
+			public string icon;
+			public Dictionary<string, int> scores = new Dictionary<string, int>();
+			public Dictionary<string, int> lastWeekScores = new Dictionary<string, int>();
+			public string[] presents = new string[0];
+		}
+
+		private class ItemData {
+			public string url;
+			public int sizeType;
+			public string bannerUrlPortrait;
+			public string bannerUrlLandscape;
+			public int position;
 		}
 
 		private class Score {

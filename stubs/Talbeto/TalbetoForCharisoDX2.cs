@@ -105,6 +105,7 @@ namespace StandIn.Talbeto {
 			if(!Begin(method, true)) return;
 
 			twitterBinded = true;
+			BefriendPlayers();
 			Send(method);
 		}
 
@@ -118,7 +119,7 @@ namespace StandIn.Talbeto {
 
 		/* friends */
 
-		// There is no social graph here: the friends are the ones the host added.
+		// There is no social graph here: the friends are the data file's players once Twitter is bound, and the ones the host added.
 		public static void asyncUpdateGraphDiff() {
 			string method = "asyncUpdateGraphDiff";
 			if(!Begin(method, true)) return;
@@ -300,8 +301,8 @@ namespace StandIn.Talbeto {
 			string method = "asyncFetchBanner";
 			if(!Begin(method, false)) return;
 
-			byte[] png;
-			if(url == null || !banners.TryGetValue(url, out png)) {
+			byte[] png = url == null ? null : FindBanner(url);
+			if(png == null) {
 				Send(Error(method, "BannerNotFound"));
 				return;
 			}
