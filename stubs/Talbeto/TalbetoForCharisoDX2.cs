@@ -10,7 +10,7 @@ namespace StandIn.Talbeto {
 	[StandIn.JavaClass("com.talbeto.unity.TalbetoForCharisoDX2")]
 	public static partial class TalbetoForCharisoDX2 {
 
-		public const string DATE_FORMAT = "yyyy/MM/dd HH:mm:ss";
+		private const string DATE_FORMAT = "yyyy/MM/dd HH:mm:ss";
 
 		/* setup */
 
@@ -73,10 +73,6 @@ namespace StandIn.Talbeto {
 			Send(method);
 		}
 
-		public static string getInviteCode() {
-			return registered ? inviteCode : null;
-		}
-
 		public static void asyncRegisterInviteCode(string code) {
 			string method = "asyncRegisterInviteCode";
 			if(!Begin(method, true)) return;
@@ -109,6 +105,7 @@ namespace StandIn.Talbeto {
 			if(!Begin(method, true)) return;
 
 			twitterBinded = true;
+			BefriendPlayers();
 			Send(method);
 		}
 
@@ -122,7 +119,7 @@ namespace StandIn.Talbeto {
 
 		/* friends */
 
-		// There is no social graph here: the friends are the ones the host added.
+		// There is no social graph here: the friends are the data file's players once Twitter is bound, and the ones the host added.
 		public static void asyncUpdateGraphDiff() {
 			string method = "asyncUpdateGraphDiff";
 			if(!Begin(method, true)) return;
@@ -304,8 +301,8 @@ namespace StandIn.Talbeto {
 			string method = "asyncFetchBanner";
 			if(!Begin(method, false)) return;
 
-			byte[] png;
-			if(url == null || !banners.TryGetValue(url, out png)) {
+			byte[] png = url == null ? null : FindBanner(url);
+			if(png == null) {
 				Send(Error(method, "BannerNotFound"));
 				return;
 			}
@@ -340,10 +337,6 @@ namespace StandIn.Talbeto {
 				sentPresents.Add(new SentPresent(toUserId, category));
 			}
 			Send(method + "_" + category + "_" + toUserId);
-		}
-
-		public static bool checkPresentListEmpty() {
-			return fetchedPresents.Count == 0;
 		}
 
 		public static JavaList getPresentList() {
@@ -385,9 +378,6 @@ namespace StandIn.Talbeto {
 
 		public static void setScore(int score) {
 			playScore = score;
-		}
-
-		public static void copyText(string text) {
 		}
 
 		/* helpers */
