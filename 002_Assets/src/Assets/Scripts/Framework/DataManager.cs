@@ -130,6 +130,18 @@ public class DataManager : MonoBehaviour
 	}
 
 	/// <summary>
+	/// 表示したお知らせを消す.
+	/// Title はお知らせを出すと ID を保存するので、次に開いた時は出さない。
+	/// </summary>
+	void Update()
+	{
+		if( alertInfo != null && alertInfo.Id == PlayerPrefs.GetInt( AlertInfoIdKey, 0 ) )
+		{
+			alertInfo = null;
+		}
+	}
+
+	/// <summary>
 	/// データベースの中身を各マップに展開する.
 	/// </summary>
 	static void SetDataBase( DataBase db )
