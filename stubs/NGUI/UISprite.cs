@@ -9,4 +9,9 @@ public class UISprite : UIWidget
 		get { return mSpriteName; }
 		set { mSpriteName = value ?? ""; }
 	}
+
+	// NGUI sizes the widget to its atlas sprite's pixel size; with no atlas the size stays.
+	public void MakePixelPerfect()
+	{
+	}
 }

@@ -4,7 +4,7 @@
 public static class NGUIHelper
 {
 	/// <summary>
-	/// ウィジェットの大きさを、差し替えたテクスチャの元のピクセルサイズに合わせる
+	/// ウィジェットの大きさを、差し替えたテクスチャやスプライトの元のピクセルサイズに合わせる
 	/// </summary>
 	public static void CorrectDimensions(UIWidget widget)
 	{
@@ -12,6 +12,10 @@ public static class NGUIHelper
 		if (texture != null) {
 			widget.width = texture.mainTexture.width;
 			widget.height = texture.mainTexture.height;
+		}
+		UISprite sprite = widget as UISprite;
+		if (sprite != null) {
+			sprite.MakePixelPerfect();
 		}
 	}
 }
