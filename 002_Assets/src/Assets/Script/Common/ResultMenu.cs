@@ -152,11 +152,11 @@ public class ResultMenu : MonoBehaviour
 	// --------------------------------------------------------------------------
 	public void SetFailed(bool isGrandPrix, int score)
 	{
+		ChariGoogleAnalytics.SendScreen("MissPlay");
 		if (isGrandPrix) {
 			// お知らせの後はランキング (閉じたら MainGame が SetResultGP を呼ぶ)
 			ShowInfoList(() => IsGoRankingMode = true);
 		} else {
-			ChariGoogleAnalytics.SendScreen("MissPlay");
 			ShowInfoList(() => ShowResult(MissTitle, string.Empty, null));
 		}
 	}
@@ -187,7 +187,6 @@ public class ResultMenu : MonoBehaviour
 	// --------------------------------------------------------------------------
 	public void SetResultGP(int score)
 	{
-		ChariGoogleAnalytics.SendScreen("MissPlay");
 		ShowResult(GrandPrixTitle, string.Format(ScoreFormat, score), null);
 		RankingButtonObj.SetActive(true);
 	}
