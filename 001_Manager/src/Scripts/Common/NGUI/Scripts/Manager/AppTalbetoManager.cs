@@ -37,8 +37,8 @@ public static class AppTalbetoManager
 	static AppTalbetoManager()
 	{
 		TalbetoController.promptMessageCallback += OnPromptMessage;
-		TalbetoController.alertMessageCallback += OnAlertMessage;
-		TalbetoController.errorMessageCallback += OnErrorMessage;
+		TalbetoController.alertMessageCallback += OnFailureMessage;
+		TalbetoController.errorMessageCallback += OnFailureMessage;
 		TalbetoController.asyncFetchRankingStageCallback += OnFetchRankingStage;
 	}
 
@@ -88,16 +88,13 @@ public static class AppTalbetoManager
 		}
 	}
 
-	// 通信できない等の警告 (通信中の処理は失敗)
-	private static void OnAlertMessage(string message)
+	// 警告・通信エラー (失敗したのがフレンドランキングの取得なら取得を終える)
+	private static void OnFailureMessage(string message)
 	{
-		FriendRankingManager.CancelFetching();
-	}
-
-	// 通信エラー (通信中の処理は失敗)
-	private static void OnErrorMessage(string message)
-	{
-		FriendRankingManager.CancelFetching();
+		if (message.Contains("asyncFetchRankingCurrentWithStage") || message.Contains("asyncFetchRankingPreviousWithStage"))
+		{
+			FriendRankingManager.CancelFetching();
+		}
 	}
 
 	// ステージのランキング取得完了
