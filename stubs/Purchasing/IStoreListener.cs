@@ -13,7 +13,6 @@ namespace UnityEngine.Purchasing
 
 	public enum PurchaseFailureReason
 	{
-		UserCancelled,
 		PaymentDeclined
 	}
 

@@ -35,9 +35,6 @@ public class AppPurchaseManager : SingletonMonoBehaviour<AppPurchaseManager>, IS
 	// 通知の区切り
 	private const string CallbackSeparator = "<#>";
 
-	// 購入失敗の案内
-	private const string ErrorTextPurchase = "購入できませんでした。";
-
 	/// <summary>
 	/// ストア (初期化が済むまではnull)
 	/// </summary>
@@ -93,7 +90,6 @@ public class AppPurchaseManager : SingletonMonoBehaviour<AppPurchaseManager>, IS
 		if (Controller == null)
 		{
 			PurchaseManager.Instance.ErrorBuyingItem();
-			CommonDialog.CreateConfirm("ＯＫ", ErrorTextPurchase, null);
 			return;
 		}
 
@@ -173,14 +169,10 @@ public class AppPurchaseManager : SingletonMonoBehaviour<AppPurchaseManager>, IS
 	}
 
 	/// <summary>
-	/// 購入失敗 (通信中の表示を閉じてから、キャンセル以外は案内を出す)
+	/// 購入失敗 (通信中の表示は PurchaseManager の呼び出し側が閉じる)
 	/// </summary>
 	public void OnPurchaseFailed(Product product, PurchaseFailureReason reason)
 	{
 		PurchaseManager.Instance.ErrorBuyingItem();
-		if (reason != PurchaseFailureReason.UserCancelled)
-		{
-			CommonDialog.CreateConfirm("ＯＫ", ErrorTextPurchase, null);
-		}
 	}
 }

@@ -11,17 +11,12 @@ public class MainMenuPanel : MonoBehaviour
 	private const string SpecialAttachmentPath = "Prefabs/TourSelect/StageSelectAttachmentSpecial";
 
 	/// <summary>
-	/// パネルの動作 (URL charDX2://～ の種類。それ以外は外部URL)
+	/// パネルの動作 (Stage は URL charDX2://Stage/～。それ以外は Link)
 	/// </summary>
 	public enum ActionType
 	{
 		Link,
-		GalaxyTour,
-		GrandPrix,
-		Shop,
-		Special,
 		Stage,
-		Credit,
 	}
 
 	/// <summary>
@@ -85,13 +80,8 @@ public class MainMenuPanel : MonoBehaviour
 		string[] actionUrls = item.url.Split(new string[] { "://" }, StringSplitOptions.None);
 		if (actionUrls[0].Contains("charDX2")) {
 			string[] mainUrls = actionUrls[1].Split(new string[] { "/" }, StringSplitOptions.None);
-			foreach (ActionType type in Enum.GetValues(typeof(ActionType))) {
-				if (type.ToString() == mainUrls[0]) {
-					Type = type;
-				}
-			}
-
-			if (Type == ActionType.Stage) {
+			if (mainUrls[0] == ActionType.Stage.ToString()) {
+				Type = ActionType.Stage;
 				StageId = int.Parse(mainUrls[1]);
 				UpdateStatus();
 			}
