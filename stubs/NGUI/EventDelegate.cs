@@ -15,10 +15,6 @@ public class EventDelegate
 	Callback mCachedCallback;
 	bool mRawDelegate;
 
-	public EventDelegate()
-	{
-	}
-
 	public EventDelegate(Callback call)
 	{
 		mCachedCallback = call;
@@ -57,17 +53,15 @@ public class EventDelegate
 		return mCachedCallback;
 	}
 
-	public bool Execute()
+	void Execute()
 	{
 		Callback call = Get();
-		if (call == null) {
-			return false;
+		if (call != null) {
+			call();
 		}
-		call();
-		return true;
 	}
 
-	public static void Execute(List<EventDelegate> list)
+	internal static void Execute(List<EventDelegate> list)
 	{
 		if (list == null) {
 			return;

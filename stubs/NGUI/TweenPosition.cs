@@ -1,13 +1,5 @@
-// Stand-in for NGUI's TweenPosition: moves its object's local position from `from` to `to`.
-using UnityEngine;
+// Stand-in for NGUI's TweenPosition: a tween (UITweener) of its object's position; nothing is moved here.
 
 public class TweenPosition : UITweener
 {
-	public Vector3 from;
-	public Vector3 to;
-
-	protected override void OnUpdate(float factor, bool isFinished)
-	{
-		transform.localPosition = from * (1f - factor) + to * factor;
-	}
 }

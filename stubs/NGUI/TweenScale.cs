@@ -1,13 +1,5 @@
-// Stand-in for NGUI's TweenScale: scales its object's local scale from `from` to `to`.
-using UnityEngine;
+// Stand-in for NGUI's TweenScale: a tween (UITweener) of its object's scale; nothing is scaled here.
 
 public class TweenScale : UITweener
 {
-	public Vector3 from = Vector3.one;
-	public Vector3 to = Vector3.one;
-
-	protected override void OnUpdate(float factor, bool isFinished)
-	{
-		transform.localScale = from * (1f - factor) + to * factor;
-	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UIButton: an enabled flag mirrored on the collider, and the onClick delegates run when the object is clicked.
+// Stand-in for NGUI's UIButton: an enabled flag, and the onClick delegates run when the object is clicked.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -9,20 +9,8 @@ public class UIButton : MonoBehaviour
 	[SerializeField] bool mIsEnabled = true;
 
 	public bool isEnabled {
-		get {
-			if (!enabled || !mIsEnabled) {
-				return false;
-			}
-			Collider col = GetComponent<Collider>();
-			return col == null || col.enabled;
-		}
-		set {
-			mIsEnabled = value;
-			Collider col = GetComponent<Collider>();
-			if (col != null) {
-				col.enabled = value;
-			}
-		}
+		get { return enabled && mIsEnabled; }
+		set { mIsEnabled = value; }
 	}
 
 	void OnClick()

@@ -15,11 +15,6 @@ public class UICamera : MonoBehaviour
 			Debug.Log("UICamera: tap on " + go.name + " ignored: button disabled");
 			return;
 		}
-		Collider col = go.GetComponent<Collider>();
-		if (col != null && !col.enabled) {
-			Debug.Log("UICamera: tap on " + go.name + " ignored: collider disabled");
-			return;
-		}
 		Notify(go, "OnPress", true);
 		Notify(go, "OnPress", false);
 		Notify(go, "OnClick", null);

@@ -7,8 +7,6 @@ public abstract class UITweener : MonoBehaviour
 {
 	public float duration = 1f;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
-	public GameObject eventReceiver;
-	public string callWhenFinished;
 
 	float mDuration = 0f;
 	float mAmountPerDelta = 1000f;
@@ -44,23 +42,12 @@ public abstract class UITweener : MonoBehaviour
 		mFactor += amountPerDelta * Time.deltaTime;
 		if (duration == 0f || mFactor > 1f || mFactor < 0f) {
 			mFactor = Mathf.Clamp01(mFactor);
-			Sample(mFactor, true);
 			EventDelegate.Execute(onFinished);
-			if (eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished)) {
-				eventReceiver.SendMessage(callWhenFinished, this, SendMessageOptions.DontRequireReceiver);
-			}
 			// Stops unless a callback has just played it again.
 			if (duration == 0f || (mFactor == 1f && mAmountPerDelta > 0f) || (mFactor == 0f && mAmountPerDelta < 0f)) {
 				enabled = false;
 			}
-		} else {
-			Sample(mFactor, false);
 		}
-	}
-
-	void Sample(float factor, bool isFinished)
-	{
-		OnUpdate(Mathf.Clamp01(factor), isFinished);
 	}
 
 	public void PlayForward()
@@ -84,8 +71,5 @@ public abstract class UITweener : MonoBehaviour
 	public void Reset()
 	{
 		mFactor = mAmountPerDelta < 0f ? 1f : 0f;
-		Sample(mFactor, false);
 	}
-
-	protected abstract void OnUpdate(float factor, bool isFinished);
 }

@@ -9,7 +9,7 @@ namespace UnityEngine.Purchasing
 
 	public class ProductDefinition
 	{
-		public ProductDefinition(string id, ProductType type)
+		internal ProductDefinition(string id, ProductType type)
 		{
 			this.id = id;
 			this.type = type;
@@ -17,7 +17,7 @@ namespace UnityEngine.Purchasing
 
 		public string id { get; private set; }
 
-		public ProductType type { get; private set; }
+		internal ProductType type { get; private set; }
 
 		public override bool Equals(object obj)
 		{
@@ -41,7 +41,7 @@ namespace UnityEngine.Purchasing
 		public ProductDefinition definition { get; private set; }
 	}
 
-	public class ProductCollection
+	internal class ProductCollection
 	{
 		readonly Product[] m_all;
 

@@ -1,7 +1,7 @@
 // Stand-in for SpriteManager 2's SpriteMesh: four vertices and uvs kept as state, the material is the sprite's Renderer's; nothing is drawn.
 using UnityEngine;
 
-public class SpriteMesh : ISpriteMesh
+internal class SpriteMesh : ISpriteMesh
 {
 	readonly SpriteRoot m_sprite;
 	readonly Vector3[] m_vertices = new Vector3[4];

@@ -9,16 +9,14 @@ public abstract class SpriteRoot : MonoBehaviour
 {
 	public enum ANCHOR_METHOD
 	{
-		UPPER_LEFT,
-		UPPER_CENTER,
-		UPPER_RIGHT,
-		MIDDLE_LEFT,
-		MIDDLE_CENTER,
-		MIDDLE_RIGHT,
-		BOTTOM_LEFT,
-		BOTTOM_CENTER,
-		BOTTOM_RIGHT,
-		TEXTURE_OFFSET
+		UPPER_LEFT = 0,
+		UPPER_CENTER = 1,
+		MIDDLE_LEFT = 3,
+		MIDDLE_CENTER = 4,
+		BOTTOM_LEFT = 6,
+		BOTTOM_CENTER = 7,
+		BOTTOM_RIGHT = 8,
+		TEXTURE_OFFSET = 9
 	}
 
 	public bool managed = false;

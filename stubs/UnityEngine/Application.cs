@@ -28,7 +28,7 @@ namespace UnityEngine
 			get { return Player.Reachability; }
 		}
 
-		public static string persistentDataPath {
+		internal static string persistentDataPath {
 			get { return Player.PersistentDataPath; }
 		}
 
@@ -76,10 +76,6 @@ namespace UnityEngine
 
 		public static float realtimeSinceStartup {
 			get { return time; }
-		}
-
-		public static int frameCount {
-			get { return Player.FrameCount; }
 		}
 	}
 

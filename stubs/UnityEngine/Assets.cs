@@ -181,13 +181,6 @@ namespace UnityEngine
 	{
 		Material m_Material;
 
-		public bool enabled { get; set; }
-
-		public Renderer()
-		{
-			enabled = true;
-		}
-
 		public Material material {
 			get {
 				if ((object)m_Material == null) {
@@ -204,12 +197,7 @@ namespace UnityEngine
 		public float orthographicSize;
 	}
 
-	public class Collider : Component
-	{
-		public bool enabled = true;
-	}
-
-	public class BoxCollider : Collider
+	public class BoxCollider : Component
 	{
 	}
 

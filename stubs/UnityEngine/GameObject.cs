@@ -5,7 +5,7 @@ using StandIn;
 
 namespace UnityEngine
 {
-	public enum SendMessageOptions
+	internal enum SendMessageOptions
 	{
 		RequireReceiver,
 		DontRequireReceiver,
@@ -92,7 +92,7 @@ namespace UnityEngine
 			return GetComponentsInChildren(type, false);
 		}
 
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
+		internal Component[] GetComponentsInChildren(Type type, bool includeInactive)
 		{
 			List<Component> list = new List<Component>();
 			CollectInChildren(type, includeInactive, list);
@@ -135,7 +135,7 @@ namespace UnityEngine
 			SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
 		}
 
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
+		internal void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			bool received = false;
 			if (activeInHierarchy) {

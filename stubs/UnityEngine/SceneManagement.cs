@@ -23,7 +23,7 @@ namespace UnityEngine.SceneManagement
 
 	public static class SceneManager
 	{
-		public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
+		internal static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
 		{
 			Player.QueueScene(sceneName, mode);
 		}

@@ -14,7 +14,7 @@ namespace UnityEngine
 		public Vector3 localScale { get; set; }
 		public Vector3 localEulerAngles { get; set; }
 
-		public Transform()
+		internal Transform()
 		{
 			localScale = Vector3.one;
 		}
@@ -51,7 +51,7 @@ namespace UnityEngine
 			return b == 0f ? a : a / b;
 		}
 
-		public Vector3 lossyScale {
+		Vector3 lossyScale {
 			get {
 				if ((object)m_Parent == null) {
 					return localScale;

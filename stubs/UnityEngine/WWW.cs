@@ -56,12 +56,8 @@ namespace UnityEngine
 			get { return isDone && !m_Found ? "404 Not Found" : null; }
 		}
 
-		public byte[] bytes {
-			get { return isDone && File.Exists(m_Path) ? File.ReadAllBytes(m_Path) : new byte[0]; }
-		}
-
 		public string text {
-			get { return System.Text.Encoding.UTF8.GetString(bytes); }
+			get { return isDone && File.Exists(m_Path) ? File.ReadAllText(m_Path) : ""; }
 		}
 
 		public AssetBundle assetBundle {
