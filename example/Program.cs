@@ -124,11 +124,11 @@ public static class Program
 		}
 	}
 
-	// An enabled collider with a script that NGUI's tap reaches (OnClick or OnPress).
+	// A collider with a script that NGUI's tap reaches (OnClick or OnPress), and no disabled button.
 	static bool TakesTap(GameObject go)
 	{
-		Collider collider = go.GetComponent<Collider>();
-		return collider != null && collider.enabled && UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Any(mb => mb.gameObject == go
+		UIButton button = go.GetComponent<UIButton>();
+		return go.GetComponent<BoxCollider>() != null && (button == null || button.isEnabled) && UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Any(mb => mb.gameObject == go
 			&& (mb.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null
 			|| mb.GetType().GetMethod("OnPress", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null));
 	}

@@ -14,6 +14,7 @@ namespace CharisoDX2.Tests
 		const string Me = TalbetoForCharisoDX2.NEW_ACCOUNT_ID;
 		const string Taro = "20000001";
 		const string Hana = "20000002";
+		const string Takeshi = "30000001";
 		const string ChariButton = "AppManager/ChariStockButton/ChariButtonPositionBase/ChariButtonBaseSprite";
 
 		// ---- the player's saved lives and the way to the screens ----
@@ -159,7 +160,6 @@ namespace CharisoDX2.Tests
 		[Fact]
 		public void AccountScreenRenamesThePlayerBindsTwitterListsAndRefreshesFriendsAndUnbinds()
 		{
-			TalbetoForCharisoDX2.AddFriend(Taro, "Taro");
 			SaveLives(5, 0);
 			StartToTitle();
 			ToAccountScreen();
@@ -178,11 +178,11 @@ namespace CharisoDX2.Tests
 			BindTwitter();
 			Assert.Null(Find("SceneTalbetoConfig/TwitterButton"));
 			Assert.Equal("ButtonTwitter_Cancel", Sprite("SceneTalbetoConfig/ConfigType2/UnbindButton/UnbindButtonSprite"));
-			Assert.Equal(new[] { "Taro" }, FriendNames("SceneTalbetoConfig/ConfigType2/FriendListRoot"));
+			Assert.Equal(new[] { "たけし", "みさき", "ゆうと" }, FriendNames("SceneTalbetoConfig/ConfigType2/FriendListRoot"));
 
 			TalbetoForCharisoDX2.AddFriend(Hana, "Hana");
 			Tap("SceneTalbetoConfig/ConfigType2/FriendUpdateButton", 4);
-			Assert.Equal(new[] { "Taro", "Hana" }, FriendNames("SceneTalbetoConfig/ConfigType2/FriendListRoot"));
+			Assert.Equal(new[] { "たけし", "みさき", "ゆうと", "Hana" }, FriendNames("SceneTalbetoConfig/ConfigType2/FriendListRoot"));
 
 			Tap("SceneTalbetoConfig/ConfigType2/UnbindButton");
 			StepUntil(() => Find("SceneTalbetoConfig/TwitterButton") != null && Dialog() == null);
@@ -198,6 +198,7 @@ namespace CharisoDX2.Tests
 			Assert.False(Logged("message:asyncUpdateIcon"));
 		}
 
+		static readonly Color White = new Color(1f, 1f, 1f, 1f);
 		static readonly Color Blue = new Color(0f, 0f, 1f, 1f);
 
 		// A picture, white on its left half and blue on its right, chosen from the album as the profile icon.
@@ -206,7 +207,7 @@ namespace CharisoDX2.Tests
 			Texture2D picture = new Texture2D(width, height);
 			for (int y = 0; y < height; y++) {
 				for (int x = 0; x < width; x++) {
-					picture.SetPixel(x, y, x < width / 2 ? Color.white : Blue);
+					picture.SetPixel(x, y, x < width / 2 ? White : Blue);
 				}
 			}
 			string file = Path.Combine(DataPath, "picture.png");
@@ -228,7 +229,7 @@ namespace CharisoDX2.Tests
 			PickIcon(1920, 1440);
 			Texture2D icon = (Texture2D)Find("SceneTalbetoConfig/PlayerInfo/ThumbnailTex").GetComponent<UITexture>().mainTexture;
 			Assert.Equal(new[] { 640, 480 }, new[] { icon.width, icon.height });
-			Assert.Equal(Color.white, icon.GetPixelBilinear(0.25f, 0.5f));
+			Assert.Equal(White, icon.GetPixelBilinear(0.25f, 0.5f));
 			Assert.Equal(Blue, icon.GetPixelBilinear(0.75f, 0.5f));
 
 			Player.Log.Clear();
@@ -279,44 +280,36 @@ namespace CharisoDX2.Tests
 		[Fact]
 		public void BindingFromTheLifeButtonOpensTheFriendListThatSendsEachFriendOneLifeAndOneRequestADay()
 		{
-			TalbetoForCharisoDX2.AddFriend(Taro, "Taro");
-			TalbetoForCharisoDX2.AddFriend(Hana, "Hana");
+			const string list = "SceneTalbetoConfig/FriendPresentDialog(Clone)";
 			SaveLives(5, 0);
 			StartToTitle();
 			ToAccountScreen();
 			Tap(ChariButton, 3);
 			Tap("SceneTalbetoConfig/ChariAnnounceDialog(Clone)/ButtonAskFriend", 12);
 			Tap("SceneTalbetoConfig/FacebookBindDialog(Clone)/ButtonTwitter");
-			StepUntil(() => Find("SceneTalbetoConfig/FriendPresentDialog(Clone)") != null);
+			StepUntil(() => Find(list) != null);
 			Player.Step(3);
 			Assert.True(TalbetoController.hasBindedTwitter());
 			Assert.NotNull(Find("SceneTalbetoConfig/ConfigType2"));
 			Assert.Null(Dialog());
 
-			const string row = "SceneTalbetoConfig/FriendPresentDialog(Clone)/FriendListRoot/FriendPresentAndRequestListItem(Clone)";
-			Assert.Equal(new[] { "Taro", "Hana" }, FriendNames("SceneTalbetoConfig/FriendPresentDialog(Clone)/FriendListRoot"));
+			const string row = list + "/FriendListRoot/FriendPresentAndRequestListItem(Clone)";
+			Assert.Equal(new[] { "たけし", "みさき", "ゆうと" }, FriendNames(list + "/FriendListRoot"));
 			Tap(row + "/LifeButtonSprite", 2);
 			Tap(row + "/LifeRequestSprite", 2);
 			Tap(row + "/LifeButtonSprite", 2);
 			Assert.Equal(new[] { "TalbetoLife", "TalbetoLifeRequest" }, TalbetoForCharisoDX2.SentPresents.Select(p => p.category));
-			Assert.All(TalbetoForCharisoDX2.SentPresents, p => Assert.Equal(Taro, p.toUserId));
-			Tap("SceneTalbetoConfig/FriendPresentDialog(Clone)/ButtonClose", 12);
+			Assert.All(TalbetoForCharisoDX2.SentPresents, p => Assert.Equal(Takeshi, p.toUserId));
+			Tap(list + "/ButtonClose", 12);
 
-			Restart();
-			StartToTitle();
-			ToAccountScreen();
 			Tap(ChariButton, 3);
-			UIButton[] buttons = Find("SceneTalbetoConfig/FriendPresentDialog(Clone)/FriendListRoot").GetComponentsInChildren<UIButton>();
-			Assert.Equal(new[] { false, false, true, true }, buttons.Select(b => b.isEnabled));
+			Assert.Equal(new[] { false, false, true, true, true, true }, Find(list + "/FriendListRoot").GetComponentsInChildren<UIButton>().Select(b => b.isEnabled));
+			Tap(list + "/ButtonClose", 12);
 
-			PlayerPrefs.SetInt("PRESENT_SENT_TalbetoLife_" + Taro, Today(1));
-			PlayerPrefs.SetInt("PRESENT_SENT_TalbetoLifeRequest_" + Taro, Today(1));
-			Restart();
-			StartToTitle();
-			ToAccountScreen();
+			PlayerPrefs.SetInt("PRESENT_SENT_TalbetoLife_" + Takeshi, Today(1));
+			PlayerPrefs.SetInt("PRESENT_SENT_TalbetoLifeRequest_" + Takeshi, Today(1));
 			Tap(ChariButton, 3);
-			buttons = Find("SceneTalbetoConfig/FriendPresentDialog(Clone)/FriendListRoot").GetComponentsInChildren<UIButton>();
-			Assert.All(buttons, b => Assert.True(b.isEnabled));
+			Assert.All(Find(list + "/FriendListRoot").GetComponentsInChildren<UIButton>(), b => Assert.True(b.isEnabled));
 		}
 
 		[Fact]

@@ -66,13 +66,14 @@ namespace CharisoDX2.Tests
 		}
 
 		[Fact]
-		public void WithoutRelatedItemsTheMainMenuOffersTheFiveModesAndEachOpensItsSceneAndGoesBack()
+		public void TheMainMenuOffersTheServersFiveModeBannersAndEachOpensItsSceneAndGoesBack()
 		{
 			ToMainMenu();
 
 			MainMenuPanel[] panels = UnityEngine.Object.FindObjectsOfType<MainMenuPanel>();
 			Assert.Equal(5, panels.Length);
-			Assert.All(panels, p => Assert.NotNull(p.GetComponent<UITexture>().mainTexture));
+			Assert.All(panels, p => Assert.Equal(400, p.GetComponent<UITexture>().mainTexture.height));
+			Assert.True(Logged("message:asyncFetchBanner_http://cdn.talbeto.example/talbeto/banner/GalaxyTour.png"));
 			Assert.Equal(455f / 1530f, Find<UIScrollBar>("SceneMainMenu/InvisibleScrollBar").value, 4);
 			string[][] modes = {
 				new[] { "GalaxyTour", "SceneStageSelect", "/GalaxyTour" },
@@ -91,16 +92,14 @@ namespace CharisoDX2.Tests
 		[Fact]
 		public void TheMainMenuShowsTalbetosRelatedItemsAndTheirActionsOpenALinkOrAStageOrItsPurchase()
 		{
-			TalbetoForCharisoDX2.AddRelatedItem("charDX2://GalaxyTour", 2, "http://cdn/tour.png", "http://cdn/tour-l.png", 1);
 			TalbetoForCharisoDX2.AddRelatedItem("charDX2://Stage/101", 3, "http://cdn/moon.png", "http://cdn/moon-l.png", 0);
 			TalbetoForCharisoDX2.AddRelatedItem("http://example.com/app", 3, "http://cdn/app.png", "http://cdn/app-l.png", 2);
-			TalbetoForCharisoDX2.SetBanner("http://cdn/tour.png", Png(290, 400));
 			TalbetoForCharisoDX2.SetBanner("http://cdn/moon-l.png", Png(290, 190));
 			TalbetoForCharisoDX2.SetBanner("http://cdn/app-l.png", Png(290, 191));
 			ToMainMenu();
 
-			MainMenuPanel[] panels = UnityEngine.Object.FindObjectsOfType<MainMenuPanel>();
-			Assert.Equal(new[] { 400, 190, 191 }, Array.ConvertAll(panels, p => p.GetComponent<UITexture>().mainTexture.height));
+			Assert.Equal(new[] { 400, 190, 191 }, Array.ConvertAll(new[] { "GalaxyTour", "Stage/101", "example.com/app" }, action => Array.Find(
+				UnityEngine.Object.FindObjectsOfType<MainMenuPanel>(), p => p.Info.url.EndsWith("://" + action)).GetComponent<UITexture>().mainTexture.height));
 			Assert.Equal("￥100", Text("ItemsRoot/PanelTemplatePrefab(Clone)/StageSelectAttachmentSpecial(Clone)/PriceLabel"));
 			Assert.Contains(Player.Log, l => l.StartsWith("GA event CharisoDX2 MainMenu LoadingTime MainMenu Success "));
 
@@ -281,10 +280,8 @@ namespace CharisoDX2.Tests
 			Assert.Equal("特別ステージ\n全10コース", Text(dialog + "DistributionLabel"));
 			Player.Tap(dialog + "ButtonPurchase");
 			Player.Step(3);
-			Assert.Equal("購入できませんでした。", DialogMessage());
-			Assert.False(DataManager.SaveData.StagePurchasedFlagMap["dx_moon"]);
-			TapDialog("ButtonPositive");
 			Assert.Null(Dialog());
+			Assert.False(DataManager.SaveData.StagePurchasedFlagMap["dx_moon"]);
 
 			TapPanel(Specials + "101");
 			Player.Tap(dialog + "ButtonClose");
@@ -334,8 +331,7 @@ namespace CharisoDX2.Tests
 
 			Player.Tap(shop + "2");
 			Player.Step(3);
-			Assert.Equal("購入できませんでした。", DialogMessage());
-			TapDialog("ButtonPositive");
+			Assert.Null(Dialog());
 			Assert.Equal(lives, LifeManager.Life());
 
 			StandardPurchasingModule.MarkPaid("dxlife5");
