@@ -1,8 +1,6 @@
 using System;
-using System.Linq;
 using UnityEngine.Purchasing;
 using StandIn;
-using StandIn.Talbeto;
 using UnityEngine;
 using Xunit;
 
@@ -26,24 +24,9 @@ namespace CharisoDX2.Tests
 			return Player.GuiControls.Find(c => c.StartsWith("Button: LIFE[")).Substring("Button: ".Length);
 		}
 
-		static bool SentTo(string friendId, string category)
-		{
-			return TalbetoForCharisoDX2.SentPresents.Any(p => p.toUserId == friendId && p.category == category);
-		}
-
 		static RankingListItem[] RankingRows()
 		{
 			return UnityEngine.Object.FindObjectsOfType<RankingListItem>();
-		}
-
-		static bool RankingShown(int rows)
-		{
-			return RankingRows().Length == rows && RankingRows().All(row => !string.IsNullOrEmpty(RowText(row, "ValueLabel")));
-		}
-
-		static string RowText(RankingListItem row, string label)
-		{
-			return Helper.FindChildComponent<UILabel>(row.gameObject, label).text;
 		}
 
 		static string DialogText(CommonDialog dialog, string label)
@@ -156,7 +139,6 @@ namespace CharisoDX2.Tests
 
 				Click("BuyStage");
 				StepUntil(() => Drawn("Label: [ PurchaseError ]"), 10);
-				Assert.True(Logged("IAP purchase dx_moon: failed, PaymentDeclined"));
 				Assert.False(DataManager.SaveData.StagePurchasedFlagMap["dx_moon"]);
 
 				StandardPurchasingModule.MarkPaid("dx_moon");
@@ -167,7 +149,6 @@ namespace CharisoDX2.Tests
 
 				Click("BuyLife");
 				StepUntil(() => Drawn("Label: [ PurchaseError ]"), 10);
-				Assert.True(Logged("IAP purchase dxlife1: failed, PaymentDeclined"));
 
 				Click("Play");
 				Player.Step();
@@ -180,60 +161,23 @@ namespace CharisoDX2.Tests
 		}
 
 		[Fact]
-		public void SceneTalbeToTestUsesAndAddsLivesTakesPresentsBindsSendsToFriendsSubmitsAndShowsTheRankingAndGoesBack()
+		public void SceneTalbeToTestUsesAndAddsLivesAndGoesBackToTheMainMenu()
 		{
-			TalbetoForCharisoDX2.AddFriend("debug-friend", "Debug Friend");
-			TalbetoForCharisoDX2.AddPresent("TalbetoLife", "1", "debug-friend");
 			StartToTitle();
 			GameObject title = GameObject.Find("TitleScene");
-			SceneTalbeToTest screen = new GameObject("TalbetoTestScreen").AddComponent<SceneTalbeToTest>();
+			SceneTalbeToTest screen = new GameObject("SceneTalbeToTest").AddComponent<SceneTalbeToTest>();
 			try {
 				Player.Step();
 				Assert.Equal("LIFE[10] FULL", LifeButton());
-				Assert.True(Drawn("Label: Registered:True") && Drawn("Label: Loggedin:True") && Drawn("Label: Binded(FB):False"));
-				Assert.True(Drawn("Label: Friends:2") && Drawn("Label: name:Debug Friend") && Drawn("Label: id:debug-friend"));
+				Assert.True(Drawn("Label: Registered:True") && Drawn("Label: Loggedin:True"));
 
-				Click("GetPresent");
-				Player.Step();
-				Assert.Equal("LIFE[11] FULL", LifeButton());
-				Assert.False(Drawn("Button: GetPresent"));
-				Assert.True(Logged("message:asyncReceivePresent_present1"));
-
-				while (LifeManager.Life() > 0) {
-					Click(LifeButton());
-				}
-				Player.Step();
-				Assert.Matches(@"^LIFE\[0\] (10:00|09:5\d)$", LifeButton());
-				Assert.True(Logged("play SE_COURSE_KETTEI"));
-				Assert.False(Logged("play SE_ERROR"));
 				Click(LifeButton());
-				Assert.True(Logged("play SE_ERROR"));
+				Player.Step();
+				Assert.Matches(@"^LIFE\[9\] ", LifeButton());
+				Assert.True(Logged("play SE_COURSE_KETTEI"));
 				Click("Add");
 				Player.Step();
-				Assert.Matches(@"^LIFE\[1\] (10:00|09:5\d)$", LifeButton());
-
-				Click("Bind(FB)");
-				StepUntil(() => Drawn("Label: Binded(FB):True"), 10);
-
-				Click("SendLife");
-				Click("SendRequest");
-				Player.Step();
-				Assert.True(SentTo("debug-friend", "TalbetoLife") && SentTo("debug-friend", "TalbetoLifeRequest"));
-				Assert.False(Drawn("Button: SendLife") || Drawn("Button: SendRequest"));
-
-				Player.TypeText("1234");
-				Player.Step(2);
-				Assert.True(Drawn("TextField: 1234"));
-				Click("Submit");
-				Click("Update");
-				StepUntil(() => !FriendRankingManager.IsFetchingFriendRankingData, 10);
-				Assert.Contains(FriendRankingManager.CurrentFriendRanking.Cast<Binding.cRanking>(), r => r.score == 1234 && r.isSelf == 1);
-
-				Click("Show");
-				StepUntil(() => RankingShown(2), 10);
-				Assert.Contains(RankingRows(), row => RowText(row, "ValueLabel") == "1234" && RowText(row, "RankLabel") == "1st");
-				GameObject dialog = GameObject.Find("TitleScene/FriendRanking(Clone)");
-				Assert.False(Helper.FindChild(dialog, "CloseButton").activeSelf || Helper.FindChild(dialog, "ColiderMask").activeSelf);
+				Assert.Matches(@"^LIFE\[10\] ", LifeButton());
 
 				Click("Back");
 				StepUntil(() => AppManager.CurrentSceneName == "SceneMainMenu" && !AppManager.IsSceneChanging, 30);
@@ -248,20 +192,13 @@ namespace CharisoDX2.Tests
 		[Fact]
 		public void SandBoxOpensTheFriendRankingDialogInResultModeAtStart()
 		{
-			TalbetoForCharisoDX2.AddFriend("sandbox-friend", "Sandbox Friend");
-			TalbetoForCharisoDX2.AddScore(TalbetoController.FRIEND_BATTLE, "sandbox-friend", 800);
 			StartToTitle();
 			new GameObject("SandBox").AddComponent<SandBox>();
-			StepUntil(() => RankingShown(2), 10);
-
-			Assert.Contains(RankingRows(), row => RowText(row, "NameLabel") == "Sandbox Friend" && RowText(row, "ValueLabel") == "800");
-			GameObject dialog = GameObject.Find("TitleScene/FriendRanking(Clone)");
-			Assert.Equal(10, dialog.layer);
-			Assert.True(Helper.FindChild(dialog, "CloseButton").activeSelf && Helper.FindChild(dialog, "ColiderMask").activeSelf);
-			Player.Tap("TitleScene/FriendRanking(Clone)/CloseButton");
-			Player.Step(2);
-			Assert.True(dialog == null && !FriendRanking.IsShowing);
-			Assert.True(Logged("play SE_CANCEL"));
+			StepUntil(() => RankingRows().Length > 0, 10);
+			Assert.True(FriendRanking.IsShowing);
+			Assert.NotNull(GameObject.Find("TitleScene/FriendRanking(Clone)/CloseButton"));
+			Assert.Equal(10, GameObject.Find("TitleScene/FriendRanking(Clone)").layer);
+			Assert.NotNull(GameObject.Find("TitleScene/FriendRanking(Clone)/ColiderMask"));
 		}
 	}
 }

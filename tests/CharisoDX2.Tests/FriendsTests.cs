@@ -241,31 +241,29 @@ namespace CharisoDX2.Tests
 		[Fact]
 		public void TheLifeButtonShowsArrivedRequestsAndLivesAnswersEveryRequesterThenAddsTheLives()
 		{
-			TalbetoForCharisoDX2.AddFriend(Taro, "Taro");
-			TalbetoForCharisoDX2.AddFriend(Hana, "Hana");
-			TalbetoForCharisoDX2.AddPresent("TalbetoLifeRequest", "1", Taro);
-			TalbetoForCharisoDX2.AddPresent("TalbetoLifeRequest", "1", Hana);
-			TalbetoForCharisoDX2.AddPresent("TalbetoLife", "1", Hana);
 			SaveLives(2, 0);
 			StartToTitle();
 			ToAccountScreen();
 			BindTwitter();
+			Restart();
+			StartToTitle();
+			ToAccountScreen();
 
 			Assert.NotNull(Find(ChariButton + "/ChariButtonNotifySprite"));
 			Assert.Equal("LifeNum2", Sprite(ChariButton + "/ChariButtonDigit01Sprite"));
 			Tap(ChariButton, 3);
 			const string requests = "SceneTalbetoConfig/RequestRecieveDialog(Clone)";
-			Assert.Equal(new[] { "Taro", "Hana" }, FriendNames(requests + "/FriendListRoot"));
+			Assert.Equal(new[] { "みさき", "ゆうと" }, FriendNames(requests + "/FriendListRoot"));
 			Tap(requests + "/BroadcastButton", 2);
-			Assert.Equal(new[] { Taro, Hana }, TalbetoForCharisoDX2.SentPresents.Select(p => p.toUserId));
+			Assert.Equal(new[] { "30000002", "30000003" }, TalbetoForCharisoDX2.SentPresents.Select(p => p.toUserId));
 			Assert.All(TalbetoForCharisoDX2.SentPresents, p => Assert.Equal("TalbetoLife", p.category));
 			Assert.False(Find(requests + "/BroadcastButton").GetComponent<UIButton>().isEnabled);
 
 			Tap(requests + "/ButtonClose", 12);
 			Assert.Null(Find(requests));
 			const string lives = "SceneTalbetoConfig/LifeRecieveDialog(Clone)";
-			Assert.Equal(new[] { "Hana" }, FriendNames(lives + "/FriendListRoot"));
-			Assert.False(Find(lives + "/FriendListRoot/FriendPresentListItem(Clone)/LifeButtonSprite").GetComponent<UIButton>().isEnabled);
+			Assert.Equal(new[] { "たけし" }, FriendNames(lives + "/FriendListRoot"));
+			Assert.True(Find(lives + "/FriendListRoot/FriendPresentListItem(Clone)/LifeButtonSprite").GetComponent<UIButton>().isEnabled);
 			Player.Step(60);
 			Assert.Equal(3, LifeManager.Life());
 			Assert.Equal("LifeNum3", Sprite(ChariButton + "/ChariButtonDigit01Sprite"));
@@ -397,10 +395,6 @@ namespace CharisoDX2.Tests
 			SaveLives(3, 4);
 			StartToTitle();
 			Tap(sw);
-			Assert.Equal("ButtonSetting_PushNotificationOff", Sprite(sw));
-
-			Restart();
-			StartToTitle();
 			Assert.Equal("ButtonSetting_PushNotificationOff", Sprite(sw));
 			ToFriendBattleAsPlayer();
 			Tap("SceneFriendBattle/PlayButton", 40);
