@@ -79,7 +79,7 @@ public static class Program
 			Prime31.EtceteraAndroid.Pick(arg);
 			break;
 		case "open":
-			new GameObject(arg).AddComponent(typeof(AppManager).Assembly.GetType(arg));
+			new GameObject("DebugScreen").AddComponent(typeof(AppManager).Assembly.GetType(arg));
 			Player.Step();
 			break;
 		case "screen":
