@@ -1,6 +1,8 @@
 // The start of the game as the Android player starts it: settings, the scenes of the build, the boot scene.
 using System;
+using System.Collections.Generic;
 using StandIn;
+using UnityEngine;
 
 public static class Boot
 {
@@ -10,7 +12,7 @@ public static class Boot
 		Player.PersistentDataPath = persistentDataPath;
 		foreach (SceneName scene in Enum.GetValues(typeof(SceneName))) {
 			Type root = scene == SceneName.TitleScene ? typeof(Title) : typeof(AppManager).Assembly.GetType(scene.ToString());
-			Player.RegisterScene(scene.ToString(), root, Builder(scene));
+			Player.RegisterScene(scene.ToString(), root, Layouts[scene]);
 		}
 		Layout.HideTestScenes();
 		Layout.StartPrefabs();
@@ -27,33 +29,19 @@ public static class Boot
 			&& !AppManager.IsSceneChanging && !TransactionManager.IsShow;
 	}
 
-	static Action<UnityEngine.GameObject> Builder(SceneName scene)
-	{
-		switch (scene) {
-		case SceneName.SceneSplash:
-			return Layout.BootScene;
-		case SceneName.SceneInitialSetup:
-			return Layout.InitialSetupScene;
-		case SceneName.TitleScene:
-			return Layout.TitleScene;
-		case SceneName.SceneMainMenu:
-			return Layout.MainMenu;
-		case SceneName.SceneStageSelect:
-			return Layout.StageSelect;
-		case SceneName.SceneCourseSelect:
-			return Layout.CourseSelect;
-		case SceneName.SceneSpecialStage:
-			return Layout.SpecialStage;
-		case SceneName.SceneShop:
-			return Layout.Shop;
-		case SceneName.SceneFriendBattle:
-			return Layout.FriendBattleScene;
-		case SceneName.SceneCredit:
-			return Layout.Credit;
-		case SceneName.SceneTalbetoConfig:
-			return Layout.TalbetoConfigScene;
-		default:
-			return Layout.MainGameScene;
-		}
-	}
+	// Each scene's layout, as its scene file holds it.
+	static readonly Dictionary<SceneName, Action<GameObject>> Layouts = new Dictionary<SceneName, Action<GameObject>> {
+		{ SceneName.SceneSplash, Layout.BootScene },
+		{ SceneName.SceneInitialSetup, Layout.InitialSetupScene },
+		{ SceneName.TitleScene, Layout.TitleScene },
+		{ SceneName.SceneMainMenu, Layout.MainMenu },
+		{ SceneName.SceneStageSelect, Layout.StageSelect },
+		{ SceneName.SceneCourseSelect, Layout.CourseSelect },
+		{ SceneName.SceneSpecialStage, Layout.SpecialStage },
+		{ SceneName.SceneShop, Layout.Shop },
+		{ SceneName.SceneFriendBattle, Layout.FriendBattleScene },
+		{ SceneName.SceneCredit, Layout.Credit },
+		{ SceneName.SceneTalbetoConfig, Layout.TalbetoConfigScene },
+		{ SceneName.MainGame, Layout.MainGameScene },
+	};
 }
