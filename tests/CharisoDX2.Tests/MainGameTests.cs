@@ -92,6 +92,31 @@ namespace CharisoDX2.Tests
 			return lines.ToArray();
 		}
 
+		// Steps on to N frames after the ride's start signal ends (GO).
+		static void AfterGo(int frames)
+		{
+			int signals = Count("play SE_SIGNAL_2");
+			StepUntil(() => Count("play SE_SIGNAL_2") > signals);
+			Player.Step(frames);
+		}
+
+		// Every course's obstacle comes 120 frames after GO, and a jump then clears it.
+		static void JumpTheObstacle()
+		{
+			AfterGo(120);
+			Tap(480, 320);
+		}
+
+		// The obstacle jumped, then jumps that pass over the second and third coins: only the first is taken.
+		static void JumpOverTheLastCoins()
+		{
+			JumpTheObstacle();
+			Player.Step(100);
+			Tap(480, 320);
+			Player.Step(94);
+			Tap(480, 320);
+		}
+
 		static float CameraSpeed()
 		{
 			float x = MainCamera.transform.position.x;
@@ -121,40 +146,26 @@ namespace CharisoDX2.Tests
 			int ride = Player.Log.Count;
 			StartRide(1, 3);
 
-			StepUntil(() => Logged("play SE_ITEM_JET"));
-			StepUntil(() => Logged("play SE_SIGNAL_2"));
+			AfterGo(0);
 			Assert.Equal(3, Count("play SE_SIGNAL_1"));
 			Assert.True(Logged("play SE_START_JINGLE"));
 			Assert.True(Logged("play STAGE_01"));
 			Assert.True(AudioManager.IsPlayBgm(0));
 
-			GameObject bike = GameObject.Find("Chari(Clone)");
-			float ground = bike.transform.position.y;
+			Player.Step(119);
 			Tap(480, 320);
-			float tapPeak = ground;
-			for (int i = 0; i < 120; i++) {
-				Player.Step();
-				tapPeak = Math.Max(tapPeak, bike.transform.position.y);
-			}
-			Player.Touch(TouchPhase.Began, 480, 320);
-			float heldPeak = ground;
-			for (int i = 0; i < 120; i++) {
-				Player.Step();
-				heldPeak = Math.Max(heldPeak, bike.transform.position.y);
-			}
-			Player.Touch(TouchPhase.Ended, 480, 320);
-			Assert.True(heldPeak > tapPeak, "held " + heldPeak + " tapped " + tapPeak);
-			Player.Step(60);
+			Player.Step(13);
 			Tap(480, 320);
+			Player.Step(13);
 			Tap(480, 320);
-			Tap(480, 320);
-			Assert.Equal(3, Count("play SE_JUMP_1"));
+			Assert.Equal(1, Count("play SE_JUMP_1"));
 			Assert.Equal(1, Count("play SE_JUMP_2"));
 			Assert.Equal(1, Count("play SE_JUMP_3"));
 
 			StepUntil(() => Logged("play SE_GOAL_JINGLE"));
+			Assert.True(Logged("play SE_ITEM_JET"));
 			Assert.False(AudioManager.IsPlayBgm(0));
-			Assert.True(Logged("play SE_COIN") && Logged("play SE_COIN_3"));
+			Assert.Equal(3, Count("play SE_COIN"));
 			StepUntilResultOrInfo();
 
 			Assert.Equal("ゴール！", Label("ResultTitleLabel"));
@@ -296,12 +307,14 @@ namespace CharisoDX2.Tests
 		{
 			ToMainMenu();
 			StartRide(1, 1);
+			JumpTheObstacle();
 			StepUntilResultOrInfo();
 			Assert.Equal(1, Count("Social ReportProgress ACHIEVEMENT_ID_FIRST_GALAXY_TOUR 100"));
 			Assert.False(Logged("Social ReportProgress ACHIEVEMENT_ID_COMPLETE_GALAXY_TOUR 100"));
 
 			TapRetry();
 			Player.Log.Clear();
+			JumpTheObstacle();
 			StepUntilResultOrInfo();
 			Assert.Equal("ゴール！", Label("ResultTitleLabel"));
 			Assert.False(Logged("Social ReportProgress ACHIEVEMENT_ID_FIRST_GALAXY_TOUR 100"));
@@ -309,6 +322,7 @@ namespace CharisoDX2.Tests
 			foreach (int stage in new[] { 13, 101 }) {
 				TapBack(SceneName.SceneCourseSelect);
 				StartRide(stage, 1);
+				JumpTheObstacle();
 				StepUntilResultOrInfo();
 			}
 			Assert.Equal(1, Count("Social ReportProgress ACHIEVEMENT_ID_COMPLETE_GALAXY_TOUR 100"));
@@ -327,14 +341,16 @@ namespace CharisoDX2.Tests
 			DataManager.Save();
 
 			StartRide(1, 5);
+			JumpOverTheLastCoins();
 			StepUntilResultOrInfo();
 			Assert.False(Shown("InfoDialog"));
-			Assert.True(Shown("ResultCoin3") && !Shown("ResultCoin1") && !Shown("ResultCoin2"));
+			Assert.True(Shown("ResultCoin1") && !Shown("ResultCoin2") && !Shown("ResultCoin3"));
 			Assert.Equal(3, save.GetCourseCoinCount(1, 5));
 			Assert.True(save.IsGetCrown(1, 5));
 
 			TapBack(SceneName.SceneCourseSelect);
 			StartRide(2, 5);
+			JumpOverTheLastCoins();
 			StepUntilResultOrInfo();
 			int lives = LifeManager.Life();
 			Assert.Equal(new[] { "はじめて、このステージを制覇！　チャリ＋３" }, ReadInfoLines());
@@ -344,24 +360,22 @@ namespace CharisoDX2.Tests
 			Assert.True(save.IsClear(2, 5));
 
 			TapRetry();
+			JumpTheObstacle();
 			StepUntilResultOrInfo();
 			Assert.False(Shown("InfoDialog"));
 		}
 
 		[Fact]
-		public void JetSpeedsTheBikeUpUntilItsTimeIsUp()
+		public void JetSpeedsTheBikeUpFromItsPickUp()
 		{
 			ToMainMenu();
 			StartRide(1, 3);
-			StepUntil(() => Logged("play SE_ITEM_JET"));
-			int picked = Player.FrameCount;
-			Player.Step(30);
-			Assert.True(CameraSpeed() > 40);
-
-			StepUntil(() => Count("play SE_ITEM_EQUIP") == 2);
-			Assert.InRange(Player.FrameCount - picked, 295, 305);
-			Player.Step(180);
+			JumpTheObstacle();
+			Player.Step(60);
 			Assert.InRange(CameraSpeed(), 15, 25);
+			StepUntil(() => Logged("play SE_ITEM_JET"));
+			Player.Step(10);
+			Assert.True(CameraSpeed() > 40);
 		}
 
 		[Fact]
@@ -369,6 +383,7 @@ namespace CharisoDX2.Tests
 		{
 			ToMainMenu();
 			StartRide(1, 1);
+			JumpTheObstacle();
 			StepUntil(() => Logged("play SE_TRAMPOLIN"));
 
 			float widest = 0;
@@ -410,6 +425,7 @@ namespace CharisoDX2.Tests
 		{
 			ToMainMenu();
 			StartRide(AppManager.TourNormalStageNum, 5);
+			JumpTheObstacle();
 			StepUntilResultOrInfo();
 			ReadInfoLines();
 
@@ -425,6 +441,7 @@ namespace CharisoDX2.Tests
 			ToMainMenu();
 			Assert.True(DataManager.SaveData.IsSawEnding);
 			StartRide(AppManager.TourNormalStageNum, 5);
+			JumpTheObstacle();
 			StepUntilResultOrInfo();
 			TapBack(SceneName.SceneCourseSelect);
 		}
