@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using StandIn;
 using UnityEngine;
 using Xunit;
@@ -57,8 +58,9 @@ namespace CharisoDX2.Tests
 			Start();
 			List<string> progress = ProgressUntilTitle();
 
-			Assert.Equal("100%", progress[progress.Count - 1]);
-			Assert.True(progress.Count > 2);
+			int[] percents = progress.Select(p => int.Parse(p.TrimEnd('%'))).ToArray();
+			Assert.Equal(100, percents[percents.Length - 1]);
+			Assert.Equal(percents.OrderBy(p => p), percents);
 			Assert.True(DataManager.IsReadyDatabase);
 			foreach (UIPackInfo info in DataManager.UIPackInfoMap.Values) {
 				Assert.True(AppendUILoader.IsCached(info.Name, info.Version));
