@@ -104,11 +104,11 @@ public static class Program
 				Console.WriteLine("  label " + PathOf(label.gameObject) + ": " + label.text.Replace("\n", " "));
 			}
 		}
-		string[] paths = UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => PathOf(t.gameObject)).ToArray();
-		foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>()) {
-			if (TakesTap(t.gameObject)) {
-				string path = PathOf(t.gameObject);
-				Console.WriteLine("  tap " + (paths.Count(p => p == path) > 1 ? Nth(t.gameObject) + " " : "") + path);
+		Transform[] all = UnityEngine.Object.FindObjectsOfType<Transform>();
+		string[] paths = all.Select(t => PathOf(t.gameObject)).ToArray();
+		for (int i = 0; i < all.Length; i++) {
+			if (TakesTap(all[i].gameObject)) {
+				Console.WriteLine("  tap " + (paths.Count(p => p == paths[i]) > 1 ? Nth(all[i].gameObject) + " " : "") + paths[i]);
 			}
 		}
 		foreach (UITexture texture in UnityEngine.Object.FindObjectsOfType<UITexture>()) {
@@ -128,7 +128,7 @@ public static class Program
 	static bool TakesTap(GameObject go)
 	{
 		UIButton button = go.GetComponent<UIButton>();
-		return go.GetComponent<BoxCollider>() != null && (button == null || button.isEnabled) && UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Any(mb => mb.gameObject == go
+		return go.GetComponent<BoxCollider>() != null && (button == null || button.isEnabled) && go.GetComponentsInChildren<MonoBehaviour>().Any(mb => mb.gameObject == go
 			&& (mb.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null
 			|| mb.GetType().GetMethod("OnPress", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null));
 	}
