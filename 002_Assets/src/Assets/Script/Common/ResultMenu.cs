@@ -157,7 +157,7 @@ public class ResultMenu : MonoBehaviour
 			// お知らせの後はランキング (閉じたら MainGame が SetResultGP を呼ぶ)
 			ShowInfoList(() => IsGoRankingMode = true);
 		} else {
-			ShowInfoList(() => ShowResult(MissTitle, string.Format(ScoreFormat, score), null));
+			ShowInfoList(() => ShowResult(MissTitle, string.Empty, null));
 		}
 	}
 
