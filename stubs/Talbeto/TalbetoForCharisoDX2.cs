@@ -24,10 +24,12 @@ namespace StandIn.Talbeto {
 
 		public static void setLocalNotification(string message, string date) {
 			localNotifications.Add(new LocalNotification(message, date));
+			UnityEngine.Debug.Log("Talbeto local notification " + date + ": " + message);
 		}
 
 		public static void clearLocalNotification() {
 			localNotifications.Clear();
+			UnityEngine.Debug.Log("Talbeto local notifications cleared");
 		}
 
 		public static NotificationParameters getNotificationParameters() {
