@@ -104,7 +104,7 @@ public class FriendBattleInfoPane : MonoBehaviour
 		case 3:
 			return "3 rd";
 		default:
-			return rank + " th";
+			return rank + (rank % 100 / 10 == 1 ? " th" : rank % 10 == 1 ? " st" : rank % 10 == 2 ? " nd" : rank % 10 == 3 ? " rd" : " th");
 		}
 	}
 

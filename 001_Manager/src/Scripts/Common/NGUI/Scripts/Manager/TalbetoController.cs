@@ -434,7 +434,7 @@ public class TalbetoController : MonoBehaviour {
 	      case 3:
 	        return "3 rd";
 	      default:
-	        return rank + " th";
+	        return rank + (rank % 100 / 10 == 1 ? " th" : rank % 10 == 1 ? " st" : rank % 10 == 2 ? " nd" : rank % 10 == 3 ? " rd" : " th");
 	      }
 	    
 	    }
@@ -936,9 +936,9 @@ public class TalbetoController : MonoBehaviour {
 	public static void copyText(string text) {
 		try {
 			talbeto.CallStatic("copyText", text);
-			promptMessageCallback("CopySuccess");
+			if(promptMessageCallback != null) promptMessageCallback("CopySuccess");
 		} catch(Exception e) {
-			promptMessageCallback("CopyFailed");
+			if(promptMessageCallback != null) promptMessageCallback("CopyFailed");
 		}
 	}
 	
@@ -962,7 +962,7 @@ public class TalbetoController : MonoBehaviour {
 			isAsyncUpdateGraphDiff = false;
 			isNowLogin = false;
 			removeTempCover();
-			promptMessageCallback(message.Substring(message.IndexOf("/")));
+			if(promptMessageCallback != null) promptMessageCallback(message.Substring(Math.Max(message.IndexOf("/"), 0)));
 			
 			if(errorMessageCallback != null) errorMessageCallback(message);
 			
