@@ -112,7 +112,7 @@ public class AppendUILoader : MonoBehaviour
                 var assets = www.assetBundle.LoadAllAssets();
                 foreach(var asset in assets)
                 {
-                    mp.Add(asset.name, asset);
+                    mp[asset.name] = asset;
                 }
 
                 if (finishCallback != null)

@@ -94,17 +94,6 @@ namespace CharisoDX2.Tests
 			Assert.True(AppendThemeLoader.IsCached("Leo", 1));
 		}
 
-		static void Copy(string from, string to)
-		{
-			Directory.CreateDirectory(to);
-			foreach (string dir in Directory.GetDirectories(from)) {
-				Copy(dir, Path.Combine(to, Path.GetFileName(dir)));
-			}
-			foreach (string file in Directory.GetFiles(from)) {
-				File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
-			}
-		}
-
 		[Fact]
 		public void TitlePlaysItsMusicLogsInLoadsATourThemeAndShowsTheAlertOnce()
 		{

@@ -175,6 +175,15 @@ namespace CharisoDX2.Tests
 			TapDialog("ButtonPositive");
 			Assert.Equal("Hanako", DataManager.SaveData.UserName);
 
+			TalbetoForCharisoDX2.FailNext("asyncUpdateDisplayName", "ERROR_asyncUpdateDisplayName/Timeout");
+			TypeInto("SceneTalbetoConfig/PlayerInfo/NameInput", "Hana");
+			Tap("SceneTalbetoConfig/PlayerInfo/NameConfirmButton", 3);
+			Assert.Null(Dialog());
+			TypeInto("SceneTalbetoConfig/PlayerInfo/NameInput", "Hanako");
+			Tap("SceneTalbetoConfig/PlayerInfo/NameConfirmButton", 3);
+			Assert.Equal("名前が変更されました", DialogMessage());
+			TapDialog("ButtonPositive");
+
 			BindTwitter();
 			Assert.Null(Find("SceneTalbetoConfig/TwitterButton"));
 			Assert.Equal("ButtonTwitter_Cancel", Sprite("SceneTalbetoConfig/ConfigType2/UnbindButton/UnbindButtonSprite"));
@@ -232,10 +241,12 @@ namespace CharisoDX2.Tests
 			Assert.Equal(White, icon.GetPixelBilinear(0.25f, 0.5f));
 			Assert.Equal(Blue, icon.GetPixelBilinear(0.75f, 0.5f));
 
-			Player.Log.Clear();
-			PickIcon(300, 300);
-			icon = (Texture2D)Find("SceneTalbetoConfig/PlayerInfo/ThumbnailTex").GetComponent<UITexture>().mainTexture;
-			Assert.Equal(new[] { 300, 300 }, new[] { icon.width, icon.height });
+			foreach (int[] size in new[] { new[] { 300, 300 }, new[] { 720, 400 } }) {
+				Player.Log.Clear();
+				PickIcon(size[0], size[1]);
+				icon = (Texture2D)Find("SceneTalbetoConfig/PlayerInfo/ThumbnailTex").GetComponent<UITexture>().mainTexture;
+				Assert.Equal(size, new[] { icon.width, icon.height });
+			}
 		}
 
 		[Fact]
@@ -537,6 +548,11 @@ namespace CharisoDX2.Tests
 			Tap(dialog + "/ButtonConfirm", 3);
 			Assert.True(Logged("play SE_KETTEI"));
 			Assert.Equal("はなこ", DataManager.SaveData.UserName);
+
+			Find(dialog + "/NameInput").GetComponent<UIInput>().value = "たろう";
+			Tap(dialog + "/ButtonConfirm", 3);
+			Assert.True(Logged("message:asyncUpdateDisplayName"));
+			Assert.Equal("たろう", DataManager.SaveData.UserName);
 		}
 
 		[Fact]

@@ -168,6 +168,17 @@ namespace CharisoDX2.Tests
 			Assert.True(condition(), "not reached in " + maxFrames + " frames");
 		}
 
+		protected static void Copy(string from, string to)
+		{
+			Directory.CreateDirectory(to);
+			foreach (string dir in Directory.GetDirectories(from)) {
+				Copy(dir, Path.Combine(to, Path.GetFileName(dir)));
+			}
+			foreach (string file in Directory.GetFiles(from)) {
+				File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
+			}
+		}
+
 		protected static bool Logged(string line)
 		{
 			return Player.Log.Contains(line);

@@ -278,28 +278,30 @@ namespace CharisoDX2.Tests
 		}
 
 		[Fact]
-		public void HelpScreenShowsTheCoursesHelpImageUntilItsTimeIsUp()
+		public void HelpScreenShowsTheCoursesHelpImagesInTurnEachUntilItsTimeIsUp()
 		{
 			string resources = Path.Combine(DataPath, "Resources");
-			foreach (string file in Directory.GetFiles(Player.ResourcesRoot, "*", SearchOption.AllDirectories)) {
-				string copy = Path.Combine(resources, Path.GetRelativePath(Player.ResourcesRoot, file));
-				Directory.CreateDirectory(Path.GetDirectoryName(copy));
-				File.Copy(file, copy);
-			}
+			Copy(Player.ResourcesRoot, resources);
 			File.WriteAllBytes(Path.Combine(resources, "HelpImage", "HelpGameGlider.bytes"), new Texture2D(640, 200).EncodeToPNG());
+			File.WriteAllBytes(Path.Combine(resources, "HelpImage", "HelpGameHazard01kumo.bytes"), new Texture2D(320, 200).EncodeToPNG());
 			Player.ResourcesRoot = resources;
 			ToMainMenu();
 
 			StartRide(1, 2);
 			HelpScreen help = MainCamera.GetComponent<HelpScreen>();
 			int shown = Player.FrameCount;
-			Assert.Contains(UnityEngine.Object.FindObjectsOfType<SimpleSprite>(), s => s.width == 640 && s.height == 200);
+			float first = UnityEngine.Object.FindObjectsOfType<SimpleSprite>().Single(s => s.height == 200 && (s.width == 640 || s.width == 320)).width;
 			Assert.False(Logged("play SE_START_JINGLE"));
 
 			StepUntil(() => help.HelpMaterial.mainTexture == null);
 			Assert.InRange(Player.FrameCount - shown, 55, 65);
-			Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<SimpleSprite>(), s => s.width == 640);
+			Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<SimpleSprite>(), s => s.width == first);
 			StepUntil(() => Logged("play SE_START_JINGLE"));
+
+			StepUntilResultOrInfo();
+			TapBack(SceneName.SceneCourseSelect);
+			PlayCourse(1, 2);
+			Assert.Contains(UnityEngine.Object.FindObjectsOfType<SimpleSprite>(), s => s.height == 200 && s.width == 960 - first);
 		}
 
 		[Fact]

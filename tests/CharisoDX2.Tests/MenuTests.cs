@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using StandIn;
 using StandIn.Talbeto;
 using UnityEngine;
@@ -155,6 +156,11 @@ namespace CharisoDX2.Tests
 		[Fact]
 		public void TheFirstGalaxyTourOpensStageOneWithTheEffectOnceAndShowsTheOthersLockedByMedals()
 		{
+			string server = Path.Combine(DataPath, "server");
+			Copy(Player.ServerRoot, server);
+			string sprite = Path.Combine(server, "dx2", "v4", "ui", "android", "ui_galaxytour.unity3d", "MainMenuItemStageOusi.bytes");
+			File.Copy(sprite, Path.ChangeExtension(sprite, ".png"));
+			Player.ServerRoot = server;
 			ToMainMenu();
 			Open("GalaxyTour", SceneName.SceneStageSelect);
 
@@ -315,6 +321,19 @@ namespace CharisoDX2.Tests
 		}
 
 		[Fact]
+		public void RelatedItemsThatArriveAfterTheOfflinePanelsAddNoPanels()
+		{
+			TalbetoForCharisoDX2.FailNext("asyncFetchRelatedItems", "ERROR_asyncFetchRelatedItems/Timeout");
+			StartToTitle();
+			Player.Reachability = NetworkReachability.NotReachable;
+			BackToMainMenu();
+			Player.Step(5);
+
+			Assert.True(Logged("message:asyncFetchRelatedItems"));
+			Assert.Equal(5, UnityEngine.Object.FindObjectsOfType<MainMenuPanel>().Length);
+		}
+
+		[Fact]
 		public void TheShopListsItsItemsAndAPurchaseEndsUnpaidUnlessTheStoreTakesThePayment()
 		{
 			ToMainMenu();
@@ -421,6 +440,9 @@ namespace CharisoDX2.Tests
 			StepUntil(() => Showing(SceneName.SceneMainMenu));
 			Assert.True(Logged("GA screen /MainMenu"));
 			Assert.Equal("AdMob banner YOUR_AD_UNIT_ID_HOME hide", Player.Log.FindLast(l => l.StartsWith("AdMob banner YOUR_AD_UNIT_ID_HOME")));
+
+			Back(SceneName.TitleScene);
+			Assert.Equal("AdMob banner YOUR_AD_UNIT_ID_HOME show", Player.Log.FindLast(l => l.StartsWith("AdMob banner YOUR_AD_UNIT_ID_HOME")));
 		}
 	}
 }

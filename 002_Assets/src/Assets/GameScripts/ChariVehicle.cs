@@ -1269,8 +1269,8 @@ public class ChariVehicle : MonoBehaviour {
 
 					if (missPlayerTmp < -50000) {
 						mMissPlayerSpeedX = 0;
+						missPlayerTmp = -50000;
 					}
-					missPlayerTmp = -50000;
 
 					if (missPlayerTmp >= mMissPlayerPosY) {
 						mMissPlayerPosY = missPlayerTmp;

@@ -112,6 +112,7 @@ public class Stage {
 				courseData[i] = (tmp4 << 24)+(tmp3 << 16)+(tmp2 << 8)+tmp1;
 			}
 		}
+		loadedData = -1;
 		return(courseData);
 	}
 }

@@ -62,7 +62,7 @@ public class FriendPresentDialog : MonoBehaviour
 			GameObject listItemObj = Helper.InstantiateWithParent("Prefabs/FriendBattle/FriendPresentAndRequestListItem",FriendListRoot,true);
 			FriendListItem listItem = listItemObj.GetComponent<FriendListItem>();
 			
-			Helper.SetPosY(listItemObj,i * -70f);
+			Helper.SetPosY(listItemObj,ListItems.Count * -70f);
 			listItem.InitWithData(friend);
 			
 			ListItems.Add(listItem);

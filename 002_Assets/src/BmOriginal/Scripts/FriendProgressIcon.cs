@@ -115,13 +115,13 @@ public class FriendProgressIcon : MonoBehaviour
 			if (TalbetoController.checkTalbetoIdIsMine(talbetoId)) continue;
 			if (itemounts == 0) continue; // nothing reach
 			
-			if(lastStage == stage)
+			if(lastStage == course)
 			{
 				sameLoopCount += 1;
 				if(sameLoopCount > 5) continue;
 			}else{
 				sameLoopCount = 0;
-				lastStage     = stage;
+				lastStage     = course;
 			}
 			
 			if(dict.TryGetValue(course, out iconList) == false)

@@ -322,9 +322,9 @@ public class AppManager : SingletonMonoBehaviour<AppManager>
                 NextSceneName = string.Empty;
             }
         }
-		if( NextSceneName != SceneName.MainGame.ToString() )
+		if( sceneName != SceneName.MainGame.ToString() )
 		{
-			if( NextSceneName != SceneName.TitleScene.ToString() )
+			if( sceneName != SceneName.TitleScene.ToString() )
 			{
 				AdXController.HideBanner();
 			}
@@ -652,7 +652,7 @@ public class AppManager : SingletonMonoBehaviour<AppManager>
 
         if(tex.width > 480 || tex.height > 480)
 		{
-			int n = ((tex.width < tex.height) ? tex.width : tex.height) / 480;
+			int n = Mathf.Max(1, ((tex.width < tex.height) ? tex.width : tex.height) / 480);
 
             tex = Helper.ResizeTexture(tex, tex.width / n, tex.height / n, 1);
         }

@@ -313,7 +313,7 @@ public class MainGame : MonoBehaviour {
 
 		// show the help screen and load the theme and course data meanwhile.
 		if (AppManager.IsNeedHelp) {
-			thisCamera.GetComponent<HelpScreen>().MakeHelpScreen(stageNo, courseNo, helpIndex % 1);
+			thisCamera.GetComponent<HelpScreen>().MakeHelpScreen(stageNo, courseNo, helpIndex % 2);
 			helpIndex = (helpIndex + 1) & 1;
 			helpScreenTimer = 60;
 			helpScreenDisp = true;
@@ -1905,7 +1905,7 @@ public class MainGame : MonoBehaviour {
 						myChariHenshin3.SetActive(false);
 					}
 				}				
-				if(!pauseFlag) { 
+				if(!pauseFlag && IsPlayer) { 
 					myChari.UpdateHenshinFrame();
 				}
 			} else {
@@ -2154,7 +2154,7 @@ public class MainGame : MonoBehaviour {
 					}
 				}
 				
-				if (!pauseFlag) { 
+				if (!pauseFlag && IsPlayer) { 
 					myChari.UpdateHenshinFrame();
 				}
 			} else if (IsRider) {

@@ -118,12 +118,14 @@ public class DataManager : MonoBehaviour
 			ChariGoogleAnalytics.SendDatabaseLoadingTime( "Database Error", GetElapsedMilliseconds( beginTime ) );
 
 			yield return new WaitForSeconds( RetryInterval );
+			www.Dispose();
 			www = new WWW( url );
 			yield return www;
 		}
 		ChariGoogleAnalytics.SendDatabaseLoadingTime( "Database Success", GetElapsedMilliseconds( beginTime ) );
 
 		SetDataBase( JsonUtility.FromJson<DataBase>( www.text ) );
+		www.Dispose();
 		IsReadyDatabase = true;
 
 		SaveData.LoadServerDependingData();

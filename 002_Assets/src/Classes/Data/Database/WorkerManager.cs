@@ -43,7 +43,7 @@ public class WorkerManager
 
         Worker worker = new Worker(func);
         _workers.Add(worker);
-		if(immediate) func.MoveNext();
+		if(immediate) worker.Update();
         return worker;
 	}
 

@@ -25,6 +25,11 @@ public class SceneTalbeToTest : AbstractSceneBase
 		TalbetoController.asyncFetchRankingCurrentWithStageCallback += this.gotTalbetoCurrentRankingData;
 	}
 
+	private void OnDestroy()
+	{
+		TalbetoController.asyncFetchRankingCurrentWithStageCallback -= this.gotTalbetoCurrentRankingData;
+	}
+
 	public override void OpenScene()
 	{
 	}

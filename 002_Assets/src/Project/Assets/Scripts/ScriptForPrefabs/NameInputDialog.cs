@@ -90,6 +90,7 @@ public class NameInputDialog : MonoBehaviour
 		// ネットワーク接続されてなければ処理しない
 		else if (AppManager.CheckOnline() == true) {
 			AudioManager.SeOut(SeDataIndex.SE_KETTEI);
+			TempName = NameInput.value;
 			TalbetoController.asyncUpdateDisplayName(NameInput.value);
 
 			TalbetoController.asyncUpdateDisplayNameCallback += this.OnUpdateDisplayName;

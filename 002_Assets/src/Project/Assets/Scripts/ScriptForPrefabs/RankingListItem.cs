@@ -190,7 +190,7 @@ public class RankingListItem : MonoBehaviour {
 	/// <param name="rank">ランキング名.</param>
 	private string CreateRankString(int rank) {
 		int  order = rank % 10;
-		int  multi = rank / 10;
+		int  multi = rank % 100 / 10;
 		string ext = "th";
 
 		if (multi == 1) {

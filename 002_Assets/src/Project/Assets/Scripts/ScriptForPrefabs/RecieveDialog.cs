@@ -72,7 +72,7 @@ public class RecieveDialog : MonoBehaviour {
 				var item = Helper.InstantiateWithParent(
 							"Prefabs/FriendBattle/FriendPresentListItem", FriendListRoot, true);
 				var script = item.GetComponent<FriendListItem>();
-				Helper.SetPosY(item, i * (-70));
+				Helper.SetPosY(item, ListItems.Count * (-70));
 
 				script.InitWithData(present.sentFrom);
 				ListItems.Add(script);

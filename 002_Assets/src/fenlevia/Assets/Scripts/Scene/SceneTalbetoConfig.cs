@@ -144,6 +144,7 @@ public class SceneTalbetoConfig : AbstractSceneBase
     private void OnEnable()
     {
         TalbetoController.asyncUpdateDisplayNameCallback += this.OnUpdateDisplayName;
+        TalbetoController.asyncUpdateDisplayNameErrorCallback += this.OnUpdateDisplayNameError;
         TalbetoController.asyncFetchDisplayNameCallback += this.OnGotDisplayName;
         
         TalbetoController.asyncFetchIconCallback += this.OnGotPlayerIcon;
@@ -165,6 +166,7 @@ public class SceneTalbetoConfig : AbstractSceneBase
     private void OnDisable()
     {
         TalbetoController.asyncUpdateDisplayNameCallback -= this.OnUpdateDisplayName;
+        TalbetoController.asyncUpdateDisplayNameErrorCallback -= this.OnUpdateDisplayNameError;
         TalbetoController.asyncFetchDisplayNameCallback -= this.OnGotDisplayName;
         
         TalbetoController.asyncFetchIconCallback -= this.OnGotPlayerIcon;
@@ -352,10 +354,12 @@ public class SceneTalbetoConfig : AbstractSceneBase
         BindingCleanupFunc = () =>
         {
             TalbetoController.asyncBindTwitterAccountCallback -= this.OnBindFinishTwitter;
+            TalbetoController.asyncBindTwitterAccountCallback += this.OnBindFinishTwitter;
             TalbetoController.promptMessageCallback -= this.OnBindError;
             TalbetoController.alertMessageCallback -= this.OnBindAlert;
         };
 
+        TalbetoController.asyncBindTwitterAccountCallback -= this.OnBindFinishTwitter;
         TalbetoController.asyncBindTwitterAccountCallback += this.OnBindFinishTwitter;
         TalbetoController.promptMessageCallback += this.OnBindError;
         TalbetoController.alertMessageCallback += this.OnBindAlert;
@@ -438,10 +442,12 @@ public class SceneTalbetoConfig : AbstractSceneBase
             BindingCleanupFunc = () =>
             {
                 TalbetoController.asyncBindFacebookAccountCallback -= this.OnUnbindFinish;
+                TalbetoController.asyncBindFacebookAccountCallback += this.OnBindFinishFB;
                 TalbetoController.promptMessageCallback -= this.OnBindError;
                 TalbetoController.alertMessageCallback -= this.OnBindAlert;
             };
 
+            TalbetoController.asyncBindFacebookAccountCallback -= this.OnBindFinishFB;
             TalbetoController.asyncBindFacebookAccountCallback += this.OnUnbindFinish;
             TalbetoController.promptMessageCallback += this.OnBindError;
             TalbetoController.alertMessageCallback += this.OnBindAlert;
@@ -452,10 +458,12 @@ public class SceneTalbetoConfig : AbstractSceneBase
             BindingCleanupFunc = () =>
             {
                 TalbetoController.asyncBindTwitterAccountCallback -= this.OnUnbindFinish;
+                TalbetoController.asyncBindTwitterAccountCallback += this.OnBindFinishTwitter;
                 TalbetoController.promptMessageCallback -= this.OnBindError;
                 TalbetoController.alertMessageCallback -= this.OnBindAlert;
             };
 
+            TalbetoController.asyncBindTwitterAccountCallback -= this.OnBindFinishTwitter;
             TalbetoController.asyncBindTwitterAccountCallback += this.OnUnbindFinish;
             TalbetoController.promptMessageCallback += this.OnBindError;
             TalbetoController.alertMessageCallback += this.OnBindAlert;
@@ -542,6 +550,12 @@ public class SceneTalbetoConfig : AbstractSceneBase
         this.IsDialogOpen = true;
         this.TalbetoProcessMode = TalbetoProcess.None;
     }
+
+    /// <summary>PlayerName更新失敗.</summary>
+    private void OnUpdateDisplayNameError()
+    {
+        this.TalbetoProcessMode = TalbetoProcess.None;
+    }
     
     private void OnGotDisplayName(string name)
     {
@@ -625,7 +639,7 @@ public class SceneTalbetoConfig : AbstractSceneBase
                 {
                     GameObject item = Helper.InstantiateWithParent("Prefabs/FriendBattle/FriendListItem", this.FriendListRoot, true);
                     FriendListItem listItem = item.GetComponent<FriendListItem>();
-                    Helper.SetPosY(item, i * (-68.0f));
+                    Helper.SetPosY(item, this.ListItems.Count * (-68.0f));
                     listItem.InitWithData(friend);
                 
                     this.ListItems.Add(listItem);
@@ -682,6 +696,10 @@ public class SceneTalbetoConfig : AbstractSceneBase
         }
         
         this.Thumbnail = AppManager.ShapeIconTexture(tex);
+        if (this.Thumbnail != tex)
+        {
+            Destroy(tex);
+        }
         this.ThumbnailTex.GetComponent<UITexture>().mainTexture = this.Thumbnail;
         
         TalbetoController.asyncUpdateIcon(this.Thumbnail.EncodeToPNG());

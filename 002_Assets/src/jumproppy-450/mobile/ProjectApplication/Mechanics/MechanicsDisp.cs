@@ -1119,7 +1119,7 @@ public class MechanicsDisp : MonoBehaviour
 				}
 			}
 			float rodAngle = Mathf.Atan2( swing * 2, thisMecha.topRight.x - thisMecha.topLeft.x - thisMecha.parameters[ 0 ] );
-			float ropeLength = Mathf.Sqrt( swing * swing + ( thisMecha.topRight.x - thisMecha.topLeft.x - thisMecha.parameters[ 0 ] ) * ( thisMecha.topRight.x - thisMecha.topLeft.x - thisMecha.parameters[ 0 ] ) );
+			float ropeLength = Mathf.Sqrt( swing * swing * 4 + ( thisMecha.topRight.x - thisMecha.topLeft.x - thisMecha.parameters[ 0 ] ) * ( thisMecha.topRight.x - thisMecha.topLeft.x - thisMecha.parameters[ 0 ] ) );
 			mechaParts[ 6 ].GetComponent<PartsSet>().SetParts( 0, 82, 0, 10, ( int )ropeLength );
 			mechaParts[ 6 ].transform.eulerAngles = new Vector3( 0, 0, rodAngle * Mathf.Rad2Deg );
 			break;

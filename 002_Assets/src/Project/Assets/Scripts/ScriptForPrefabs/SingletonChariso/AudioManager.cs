@@ -60,6 +60,15 @@ public class AudioManager : MonoBehaviour
 	{
 		PlayerPrefs.SetInt(SeEnabledKey, enable ? 1 : 0);
 		PlayerPrefs.Save();
+
+		foreach (AudioSource source in Instance.seSources.Values) {
+			if (!enable) {
+				source.Stop();
+			}
+			else if (source.loop && !source.isPlaying) {
+				source.Play();
+			}
+		}
 	}
 
 	public static void SeOut(SeDataIndex se)

@@ -210,7 +210,7 @@ public class SceneMainMenu : AbstractSceneBase
 		yield return 0;
 
 		// 移動比率を求める
-		float totalWidth = (PanelList.Count - 1) * GridWidth + LargePaneWidth;
+		float totalWidth = (PanelList.FindAll(panel => panel.transform.localPosition.y >= 0).Count - 1) * GridWidth + LargePaneWidth;
 		float targetPos = index * (float)GridWidth + LargePaneWidth / 2f;
 		float targetValue = targetPos / totalWidth;
 
@@ -228,6 +228,10 @@ public class SceneMainMenu : AbstractSceneBase
     /// </summary>
     private void FetchBanner()
     {
+        if (IsStandby) {
+            return;
+        }
+
         needBannerCount = 0;
         bool aOfflineFlag = false;
 
@@ -293,7 +297,7 @@ public class SceneMainMenu : AbstractSceneBase
 				currentPosY = (flipFlag ? 1: -1) * 210 / 2;
 				flipFlag = !flipFlag;
 
-				this.BannerMap.Add(item.bannerUrlLandscape, banner);
+				this.BannerMap[item.bannerUrlLandscape] = banner;
 
                 if(aOfflineFlag) {       // オフライン時には直接IOから読み込む
                     Texture2D tex = Helper.TextureFromByte(item.bannerUrlLandscape);
@@ -316,7 +320,7 @@ public class SceneMainMenu : AbstractSceneBase
 				Debug.Log("PortraitBanner: " + item.bannerUrlPortrait);
 				currentPosY = 0.0f;
 
-				this.BannerMap.Add(item.bannerUrlPortrait, banner);
+				this.BannerMap[item.bannerUrlPortrait] = banner;
 
                 if (aOfflineFlag) {       // オフライン時には直接IOから読み込む
                     Texture2D tex = Helper.TextureFromByte(item.bannerUrlPortrait);
@@ -772,6 +776,7 @@ public class SceneMainMenu : AbstractSceneBase
 		MainGame.IsGrandPrix = true;
 		MainGame.IsCrayon = false;
 		MainGame.IsRider = false;
+		MainGame.IsTatsujin = false;
 		MainGame.grandPrixTheme = 0;
 		AppManager.ShowScene(SceneName.SceneFriendBattle.ToString());
 	}
