@@ -40,7 +40,11 @@ public static class Program
 		case "":
 			break;
 		case "wait":
-			Player.Step(int.Parse(arg));
+			int frames;
+			if (!int.TryParse(arg, out frames)) {
+				goto default;
+			}
+			Player.Step(frames);
 			break;
 		case "tap":
 			string[] nth = arg.Split(new[] { ' ' }, 2);
@@ -64,7 +68,11 @@ public static class Program
 			Player.Step();
 			break;
 		case "key":
-			Player.Key((KeyCode)Enum.Parse(typeof(KeyCode), arg));
+			KeyCode key;
+			if (!Enum.TryParse(arg, out key)) {
+				goto default;
+			}
+			Player.Key(key);
 			Player.Step(2);
 			break;
 		case "gui":
@@ -79,7 +87,11 @@ public static class Program
 			Prime31.EtceteraAndroid.Pick(arg);
 			break;
 		case "open":
-			new GameObject("DebugScreen").AddComponent(typeof(AppManager).Assembly.GetType(arg));
+			Type screen = typeof(AppManager).Assembly.GetType(arg);
+			if (screen == null) {
+				goto default;
+			}
+			new GameObject("DebugScreen").AddComponent(screen);
 			Player.Step();
 			break;
 		case "screen":
