@@ -301,7 +301,7 @@ namespace CharisoDX2.Tests
 			StepUntilResultOrInfo();
 			TapBack(SceneName.SceneCourseSelect);
 			PlayCourse(1, 2);
-			Assert.Contains(UnityEngine.Object.FindObjectsOfType<SimpleSprite>(), s => s.height == 200 && s.width == 960 - first);
+			Assert.Contains(UnityEngine.Object.FindObjectsOfType<SimpleSprite>(), s => s.height == 200 && s.width == (first == 640 ? 320 : 640));
 		}
 
 		[Fact]
