@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using UnityNoise;
 
 public class FriendListItem : MonoBehaviour
 {
