@@ -492,7 +492,7 @@ public class TalbetoController : MonoBehaviour {
 	  
 	  DateTime limit = DateTime.Parse(rankingTimeLimit);
 	  DateTime now = DateTime.Now;
-	  long time = (limit.Ticks - now.Ticks)/10000000;	  
+	  long time = (limit.Ticks - now.Ticks)/TimeSpan.TicksPerSecond;	  
 	  
 	  if(time <= 0) {
 	    return "このランキングは終了しました";
