@@ -72,12 +72,12 @@ public class Title : AbstractSceneBase
 		// Theme
 		int theme = MainGame.thisTheme;
 		bool wait = true;
-		PackedTheme paxkedTheme = null;
+		PackedTheme packedTheme = null;
 		ThemeInfo info = DataManager.GetThemeInfo(theme);
 		if (info != null)
 		{
 			AppendThemeLoader.Load(info.Name, info.Version,
-				(PackedTheme pack) => {paxkedTheme = pack;wait = false;});
+				(PackedTheme pack) => {packedTheme = pack;wait = false;});
 			while(wait)yield return 0;
 		}
 
@@ -86,9 +86,9 @@ public class Title : AbstractSceneBase
 		{
 			_chariTheme = this.GetComponent<ChariTheme>();
 
-			if(_chariTheme != null && paxkedTheme != null)
+			if(_chariTheme != null && packedTheme != null)
 			{
-				_chariTheme.GetThemeNameFromPack(paxkedTheme);
+				_chariTheme.GetThemeNameFromPack(packedTheme);
 			}
 		}
 		catch (UnityException e)
