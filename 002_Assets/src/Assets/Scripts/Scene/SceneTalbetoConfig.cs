@@ -298,8 +298,8 @@ public class SceneTalbetoConfig : AbstractSceneBase
     {
         AudioManager.SeOut(SeDataIndex.SE_KETTEI);
         
-        UIInput label = NameInput.GetComponent<UIInput>();
-        DataManager.SaveData.UserName = label.value;
+        UIInput input = NameInput.GetComponent<UIInput>();
+        DataManager.SaveData.UserName = input.value;
     }
 
     /// <summary>
