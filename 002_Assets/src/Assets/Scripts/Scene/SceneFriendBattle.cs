@@ -58,10 +58,10 @@ public class SceneFriendBattle : AbstractSceneBase
 		
 		if (DataManager.SaveData.UserName.Length == 0)
 		{
-			GameObject obj = CommonDialog.CreateConfirm ("ＯＫ", 
+			GameObject dialogObject = CommonDialog.CreateConfirm ("ＯＫ", 
 				"通信エラーで登録できませんでした。\n" +
 				"通信が良い状態で再度お試しください。", null, true).gameObject;
-			obj.transform.parent = this.transform;
+			dialogObject.transform.parent = this.transform;
 		}
 	}
 	
