@@ -243,7 +243,7 @@ public class SceneInitialSetup : AbstractSceneBase
 			
 			while (isWaiting && !isError)
 			{
-				this.ProgressPercent = (float)(compCount + this.ProgressGain) / (float)this._allWeight * 100;
+				this.ProgressPercent = (compCount + this.ProgressGain) / (float)this._allWeight * 100;
 				yield return null;
 			}
 			
@@ -275,7 +275,7 @@ public class SceneInitialSetup : AbstractSceneBase
 			
 			while (isWaiting && !isError)
 			{
-				this.ProgressPercent = (float)(compCount + this.ProgressGain) / (float)this._allWeight * 100;
+				this.ProgressPercent = (compCount + this.ProgressGain) / (float)this._allWeight * 100;
 				yield return null;
 			}
 			
@@ -307,7 +307,7 @@ public class SceneInitialSetup : AbstractSceneBase
 			
 			while (isWaiting && !isError)
 			{
-				this.ProgressPercent = (float)(compCount + this.ProgressGain) / (float)this._allWeight * 100;
+				this.ProgressPercent = (compCount + this.ProgressGain) / (float)this._allWeight * 100;
 				yield return null;
 			}
 			
