@@ -200,9 +200,7 @@ public class SceneStageSelect : AbstractSceneBase
 				foreach (FriendProgressIcon icon in list.List)
 				{
 					Helper.SetParent(icon.gameObject, PanelList[i - 1].gameObject, true);
-					float x = offset;
-					float y = 200.0f;
-					Helper.SetPos(icon.gameObject, x, y);
+					Helper.SetPos(icon.gameObject, offset, 200.0f);
 					offset += 58.0f;
 				}
 			}
@@ -305,30 +303,30 @@ public class SceneStageSelect : AbstractSceneBase
 		}
 
 		const float EPS = 0.0000025f;
-		float STEP = step * step;
+		float stepSquared = step * step;
 		float DecelBorder = GridWidth * 1.5f / TotalWidth;
-		float SDB = DecelBorder * DecelBorder;
+		float decelBorderSquared = DecelBorder * DecelBorder;
 
 		while (_isAutoMoving)
 		{
 			float diff = _targetValue - ScrollBar.value;
-			float Diff = diff * diff;
+			float diffSquared = diff * diff;
 
-			if (STEP > Diff || Diff < EPS)
+			if (stepSquared > diffSquared || diffSquared < EPS)
 			{
 				ScrollBar.value = _targetValue;
 				_isAutoMoving = false;
 				break;
 			}
 
-			float theta = diff >= 0.0f ? 1.0f : -1.0f;
-			if (Diff < SDB && step >= 0.001f)
+			float direction = diff >= 0.0f ? 1.0f : -1.0f;
+			if (diffSquared < decelBorderSquared && step >= 0.001f)
 			{
 				step *= 0.77f;
-				STEP = step * step;
+				stepSquared = step * step;
 			}
 
-			ScrollBar.value += step * theta;
+			ScrollBar.value += step * direction;
 
 			yield return 0;
 		}
