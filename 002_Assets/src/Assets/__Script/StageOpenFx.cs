@@ -53,10 +53,10 @@ public class StageOpenFx : MonoBehaviour
 
 	private void SetTexture(UITexture target, Dictionary<string, UnityEngine.Object> uiPack, string name)
 	{
-		UnityEngine.Object o;
-		if (uiPack.TryGetValue(name, out o))
+		UnityEngine.Object asset;
+		if (uiPack.TryGetValue(name, out asset))
 		{
-			var texture = Helper.TextureFromByte(o as TextAsset, TextureFormat.ARGB32, false);
+			var texture = Helper.TextureFromByte(asset as TextAsset, TextureFormat.ARGB32, false);
 			target.mainTexture = texture;
 			NGUIHelper.CorrectDimensions(target);
 			textureList.Add(texture);

@@ -75,12 +75,12 @@ public class StageSelectPanel : MonoBehaviour
         string titleName = "MainMenuItemStage" + info.TitleName + "Title";
         string lockedName = "MainMenuItemStage" + info.ThumbName + "Locked";
 
-        UnityEngine.Object o;
+        UnityEngine.Object asset;
         try
         {
-            if (uiMap.TryGetValue(thumbName, out o))
+            if (uiMap.TryGetValue(thumbName, out asset))
             {
-                var texture = Helper.TextureFromByte(o as TextAsset, TextureFormat.ARGB32, false);
+                var texture = Helper.TextureFromByte(asset as TextAsset, TextureFormat.ARGB32, false);
                 Thumbnail.mainTexture = texture;
                 NGUIHelper.CorrectDimensions(Thumbnail);
                 textureList.Add(texture);
@@ -93,9 +93,9 @@ public class StageSelectPanel : MonoBehaviour
 
         try
         {
-            if (uiMap.TryGetValue(titleName, out o))
+            if (uiMap.TryGetValue(titleName, out asset))
             {
-                var texture = Helper.TextureFromByte(o as TextAsset, TextureFormat.ARGB32, false);
+                var texture = Helper.TextureFromByte(asset as TextAsset, TextureFormat.ARGB32, false);
                 StageTitle.mainTexture = texture;
                 NGUIHelper.CorrectDimensions(StageTitle);
                 textureList.Add(texture);
@@ -108,9 +108,9 @@ public class StageSelectPanel : MonoBehaviour
 
         try
         {
-            if (uiMap.TryGetValue(lockedName, out o))
+            if (uiMap.TryGetValue(lockedName, out asset))
             {
-                var texture = Helper.TextureFromByte(o as TextAsset, TextureFormat.ARGB32, false);
+                var texture = Helper.TextureFromByte(asset as TextAsset, TextureFormat.ARGB32, false);
                 LockedIcon.mainTexture = texture;
                 NGUIHelper.CorrectDimensions(LockedIcon);
                 textureList.Add(texture);
