@@ -354,8 +354,8 @@ public class SceneMainMenu : AbstractSceneBase
 		}
 
 		//ターゲットのポイントを左端にもってくる
-		foreach (var itr in PanelList) {
-			Helper.AddPosX(itr.gameObject, -targetPos);
+		foreach (var panel in PanelList) {
+			Helper.AddPosX(panel.gameObject, -targetPos);
 		}
 		
 		if (aOfflineFlag || (needBannerCount == 0)) {
@@ -522,8 +522,8 @@ public class SceneMainMenu : AbstractSceneBase
 		}
 
 		//ターゲットのポイントを左端にもってくる
-		foreach (var itr in PanelList) {
-			Helper.AddPosX(itr.gameObject, -targetPos);
+		foreach (var panel in PanelList) {
+			Helper.AddPosX(panel.gameObject, -targetPos);
 		}
 
 		BannerReady();
