@@ -146,8 +146,8 @@ public class SceneCourseSelect : AbstractSceneBase
 	/// </summary>
 	public override void OpenScene()
 	{
-		int sceneCount = SceneCourseSelect.GetStageCourceCount(MainGame.stageNo);
-		if (SceneCourseSelect.StaticPosList.Length >= sceneCount)
+		int courseCount = SceneCourseSelect.GetStageCourceCount(MainGame.stageNo);
+		if (SceneCourseSelect.StaticPosList.Length >= courseCount)
 		{
 			foreach (GameObject emptyParent in this.EmptyParentList)
 			{
@@ -176,7 +176,7 @@ public class SceneCourseSelect : AbstractSceneBase
 		bool isUpper = true;
 		float ListIndexPositionX = ListBeginX;
 		
-		for (int i = 0; i < sceneCount; i++)
+		for (int i = 0; i < courseCount; i++)
 		{
 			Helper.SetPos(this.EmptyParentList[i], ListIndexPositionX, isUpper ? SceneCourseSelect.ListPosUpperY : SceneCourseSelect.ListPosLowerY);
 			ListIndexPositionX += SceneCourseSelect.ListSpaceX;
@@ -185,7 +185,7 @@ public class SceneCourseSelect : AbstractSceneBase
 
 		for (int i = 0; i < this.EmptyParentList.Count; i++)
 		{
-			this.EmptyParentList[i].SetActive(i < sceneCount);
+			this.EmptyParentList[i].SetActive(i < courseCount);
 		}
 		
 		// ちゃり前進ｱﾆﾒｰｼｮﾝを壊した時の残骸
