@@ -108,8 +108,7 @@ public class SceneCourseSelect : AbstractSceneBase
 		
 		for (int i = 0; i < ListMax; i++)
 		{
-			int num = i + 1;
-			GameObject empty = new GameObject("item" + num);
+			GameObject empty = new GameObject("item" + (i + 1));
 			Helper.SetParent(empty, this.ListRoot, true);
 			EmptyParentList.Add(empty);
 			
