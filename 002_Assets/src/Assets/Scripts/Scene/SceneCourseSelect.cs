@@ -290,7 +290,7 @@ public class SceneCourseSelect : AbstractSceneBase
 		yield return 0;
 		
 		int index = DataManager.SaveData.GetLastPlayCourse(MainGame.stageNo) - 1;
-		float targetPos = index * 136f + 104;
+		float targetPos = index * ListSpaceX + 104;
 		float targetValue = targetPos / this.TotalWidth;
 		this.ScrollBar.value = targetValue;
 		
