@@ -108,8 +108,7 @@ public class SceneCourseSelect : AbstractSceneBase
 		
 		for (int i = 0; i < ListMax; i++)
 		{
-			int num = i + 1;
-			GameObject empty = new GameObject("item" + num);
+			GameObject empty = new GameObject("item" + (i + 1));
 			Helper.SetParent(empty, this.ListRoot, true);
 			EmptyParentList.Add(empty);
 			
@@ -146,8 +145,8 @@ public class SceneCourseSelect : AbstractSceneBase
 	/// </summary>
 	public override void OpenScene()
 	{
-		int sceneCount = SceneCourseSelect.GetStageCourceCount(MainGame.stageNo);
-		if (SceneCourseSelect.StaticPosList.Length >= sceneCount)
+		int courseCount = SceneCourseSelect.GetStageCourceCount(MainGame.stageNo);
+		if (SceneCourseSelect.StaticPosList.Length >= courseCount)
 		{
 			foreach (GameObject emptyParent in this.EmptyParentList)
 			{
@@ -176,7 +175,7 @@ public class SceneCourseSelect : AbstractSceneBase
 		bool isUpper = true;
 		float ListIndexPositionX = ListBeginX;
 		
-		for (int i = 0; i < sceneCount; i++)
+		for (int i = 0; i < courseCount; i++)
 		{
 			Helper.SetPos(this.EmptyParentList[i], ListIndexPositionX, isUpper ? SceneCourseSelect.ListPosUpperY : SceneCourseSelect.ListPosLowerY);
 			ListIndexPositionX += SceneCourseSelect.ListSpaceX;
@@ -185,7 +184,7 @@ public class SceneCourseSelect : AbstractSceneBase
 
 		for (int i = 0; i < this.EmptyParentList.Count; i++)
 		{
-			this.EmptyParentList[i].SetActive(i < sceneCount);
+			this.EmptyParentList[i].SetActive(i < courseCount);
 		}
 		
 		// ちゃり前進ｱﾆﾒｰｼｮﾝを壊した時の残骸
@@ -291,7 +290,7 @@ public class SceneCourseSelect : AbstractSceneBase
 		yield return 0;
 		
 		int index = DataManager.SaveData.GetLastPlayCourse(MainGame.stageNo) - 1;
-		float targetPos = index * 136f + 104;
+		float targetPos = index * ListSpaceX + 104;
 		float targetValue = targetPos / this.TotalWidth;
 		this.ScrollBar.value = targetValue;
 		
