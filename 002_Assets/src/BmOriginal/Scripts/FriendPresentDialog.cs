@@ -29,7 +29,7 @@ public class FriendPresentDialog : MonoBehaviour
 	IEnumerator Start ()
 	{
 		if(AppManager.CurrentSceneName == SceneName.MainGame.ToString()){	
-			Helper.ChangeLayerRecursively(this.gameObject, 10);
+			Helper.ChangeLayerRecursively(this.gameObject, (int)GameConstant.ButtonLayer.GameFront);
 		}else if(AppManager.CurrentSceneName == SceneName.SceneShop.ToString()){
 			ShopButtonObj.SetActive(false);
 		}

@@ -105,7 +105,7 @@ public class FriendRanking : MonoBehaviour
 		ColiderMask.SetActive(IsResult);
 		if (IsResult)
 		{
-			Helper.ChangeLayerRecursively(gameObject,10);
+			Helper.ChangeLayerRecursively(gameObject,(int)GameConstant.ButtonLayer.GameFront);
 		}
 		
 		FriendRankingManager.UpdateRanking();

@@ -51,7 +51,7 @@ public class ChariAnnounceDialog : MonoBehaviour
 		//シーンによるレイヤー修正
 		if(AppManager.CurrentSceneName == SceneName.MainGame.ToString())
 		{
-			Helper.ChangeLayerRecursively(this.gameObject, 10);
+			Helper.ChangeLayerRecursively(this.gameObject, (int)GameConstant.ButtonLayer.GameFront);
 		}
 		else if (AppManager.CurrentSceneName == SceneName.SceneShop.ToString() || AppManager.IsAmazonStore)
 		{

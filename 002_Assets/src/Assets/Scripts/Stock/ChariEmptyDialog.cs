@@ -50,7 +50,7 @@ public class ChariEmptyDialog : MonoBehaviour
 		//シーンによるレイヤー修正
 		if(AppManager.CurrentSceneName == SceneName.MainGame.ToString())
 		{
-			Helper.ChangeLayerRecursively(this.gameObject, 10);
+			Helper.ChangeLayerRecursively(this.gameObject, (int)GameConstant.ButtonLayer.GameFront);
 		}
 
 		this.MessageLabel.text = string.Format(MessageFormat, LifeManager.GetLifeIncrementalRestTimeString());

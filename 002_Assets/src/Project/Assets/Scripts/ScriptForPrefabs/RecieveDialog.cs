@@ -46,7 +46,7 @@ public class RecieveDialog : MonoBehaviour {
 	void Start() {
 		if (AppManager.CurrentSceneName == SceneName.MainGame.ToString()) {
 			// メインゲーム中ならレイヤー変える（あまりよくないやり方）
-			Helper.ChangeLayerRecursively(gameObject, 10);
+			Helper.ChangeLayerRecursively(gameObject, (int)GameConstant.ButtonLayer.GameFront);
 		}
 
 		// 一括送信ボタンの有効・無効
