@@ -59,11 +59,11 @@ public class FriendProgressIcon : MonoBehaviour
 			
 			Binding.cRanking ranking = (Binding.cRanking)rankingList[i];
 			string talbetoId = ranking.friend.talbetoId;
-			int itemounts    = ranking.score;
-			int stage        = itemounts / 10;
+			int score        = ranking.score;
+			int stage        = score / 10;
 			
 			if (TalbetoController.checkTalbetoIdIsMine(talbetoId)) continue;
-			if (itemounts == 0) continue; // nothing reach
+			if (score == 0) continue; // nothing reach
 			
 			if(lastStage == stage)
 			{
@@ -96,7 +96,7 @@ public class FriendProgressIcon : MonoBehaviour
 		
 		int listCount = rankingList.Count;
 		
-		int lastStage = -1;
+		int lastCourse = -1;
 		int sameLoopCount = 0;
 		
 		for (int i = 0; i < listCount; i++) 
@@ -105,22 +105,22 @@ public class FriendProgressIcon : MonoBehaviour
 			
 			Binding.cRanking ranking = (Binding.cRanking)rankingList[i];
 			string talbetoId = ranking.friend.talbetoId;
-			int itemounts    = ranking.score;
-			int course       = itemounts - itemounts/10 * 10;
-			int stage        = itemounts / 10;
+			int score        = ranking.score;
+			int course       = score - score/10 * 10;
+			int stage        = score / 10;
 			
 			
 			if (stage != stageNo) continue;
 			if (TalbetoController.checkTalbetoIdIsMine(talbetoId)) continue;
-			if (itemounts == 0) continue; // nothing reach
+			if (score == 0) continue; // nothing reach
 			
-			if(lastStage == course)
+			if(lastCourse == course)
 			{
 				sameLoopCount += 1;
 				if(sameLoopCount > 5) continue;
 			}else{
 				sameLoopCount = 0;
-				lastStage     = course;
+				lastCourse    = course;
 			}
 			
 			if(dict.TryGetValue(course, out iconList) == false)
@@ -143,9 +143,9 @@ public class FriendProgressIcon : MonoBehaviour
 	{
 		Ranking = ranking;
 		
-		int itemounts   = ranking.score;
-		this.Stage      = itemounts / 10;
-		Course          = itemounts - (this.Stage * 10);
+		int score       = ranking.score;
+		this.Stage      = score / 10;
+		Course          = score - (this.Stage * 10);
 		
 		WorkerMng.AddWorker(WorkerInitialize());
 	}
