@@ -80,13 +80,13 @@ public class FriendPresentDialog : MonoBehaviour
 		
 		for (int i = 0; i < 10; i++) 
 		{
-			Binding.cFriend obj;
-			obj		        = new Binding.cFriend();
+			Binding.cFriend friend;
+			friend		        = new Binding.cFriend();
 			
-			obj.name        = "Dummy"+i;
-			obj.talbetoId   = string.Empty;
+			friend.name      = "Dummy"+i;
+			friend.talbetoId = string.Empty;
 			
-			list.Add(obj);
+			list.Add(friend);
 		}
 		
 		return list;

@@ -56,9 +56,9 @@ public class FriendRanking : MonoBehaviour
 	public static void ShowRankingDialog(bool isResult){
 		
 		var loadedObj = Helper.LoadPrefab("FriendBattle/FriendRanking","Prefabs/");
-		GameObject obj = AppManager.Instantiate(loadedObj, (GameObject)null, true);
+		GameObject dialogObj = AppManager.Instantiate(loadedObj, (GameObject)null, true);
 		
-		obj.GetComponent<FriendRanking>().IsResult = isResult;
+		dialogObj.GetComponent<FriendRanking>().IsResult = isResult;
 	}
 	
 	public void SetRankingTerm(TermType type)
