@@ -180,7 +180,7 @@ public class RankingListItem : MonoBehaviour {
     {
         if (this.LifeButton != null)
         {
-            bool isEnable = this.LifeButton.CheckEnableSend();
+            this.LifeButton.CheckEnableSend();
         }
     }
 
