@@ -29,7 +29,7 @@ public class FriendPresentDialog : MonoBehaviour
 	IEnumerator Start ()
 	{
 		if(AppManager.CurrentSceneName == SceneName.MainGame.ToString()){	
-			Helper.ChangeLayerRecursively(this.gameObject, 10);
+			Helper.ChangeLayerRecursively(this.gameObject, (int)GameConstant.ButtonLayer.GameFront);
 		}else if(AppManager.CurrentSceneName == SceneName.SceneShop.ToString()){
 			ShopButtonObj.SetActive(false);
 		}
@@ -80,13 +80,13 @@ public class FriendPresentDialog : MonoBehaviour
 		
 		for (int i = 0; i < 10; i++) 
 		{
-			Binding.cFriend obj;
-			obj		        = new Binding.cFriend();
+			Binding.cFriend friend;
+			friend		        = new Binding.cFriend();
 			
-			obj.name        = "Dummy"+i;
-			obj.talbetoId   = string.Empty;
+			friend.name      = "Dummy"+i;
+			friend.talbetoId = string.Empty;
 			
-			list.Add(obj);
+			list.Add(friend);
 		}
 		
 		return list;
