@@ -118,42 +118,42 @@ public class SaveData
     void Initialize()
     {
         // 2次元配列作成
-        NormalCoinFlag = new int[32][];
+        NormalCoinFlag = new int[AppConst.TOUR_NORMAL_STAGE_MAX][];
         for( int i=0; i<NormalCoinFlag.Length; ++i )
         {
             NormalCoinFlag[i] = new int[(int)Course.Max];
         }
-        SpecialCoinFlag = new int[16][];
+        SpecialCoinFlag = new int[AppConst.TOUR_SPECIAL_STAGE_MAX][];
         for( int i=0; i<SpecialCoinFlag.Length; ++i )
         {
             SpecialCoinFlag[i] = new int[(int)Course.Max];
         }
-        NormalCrownFlag = new int[32][];
+        NormalCrownFlag = new int[AppConst.TOUR_NORMAL_STAGE_MAX][];
         for( int i=0; i<NormalCrownFlag.Length; ++i )
         {
             NormalCrownFlag[i] = new int[(int)Course.Max];
         }
-        SpecialCrownFlag = new int[16][];
+        SpecialCrownFlag = new int[AppConst.TOUR_SPECIAL_STAGE_MAX][];
         for( int i=0; i<SpecialCrownFlag.Length; ++i )
         {
             SpecialCrownFlag[i] = new int[(int)Course.Max];
         }
-        NormalClearFlag = new int[32][];
+        NormalClearFlag = new int[AppConst.TOUR_NORMAL_STAGE_MAX][];
         for( int i=0; i<NormalClearFlag.Length; ++i )
         {
             NormalClearFlag[i] = new int[(int)Course.Max];
         }
-        SpecialClearFlag = new int[16][];
+        SpecialClearFlag = new int[AppConst.TOUR_SPECIAL_STAGE_MAX][];
         for( int i=0; i<SpecialClearFlag.Length; ++i )
         {
             SpecialClearFlag[i] = new int[(int)Course.Max];
         }
 
-        NormalUnlockFlag = new int[32];
-        SpecialUnlockFlag = new int[16];
+        NormalUnlockFlag = new int[AppConst.TOUR_NORMAL_STAGE_MAX];
+        SpecialUnlockFlag = new int[AppConst.TOUR_SPECIAL_STAGE_MAX];
 
-        LastSelectCourse = new int[32];
-        LastSelectSpecialCourse = new int[16];
+        LastSelectCourse = new int[AppConst.TOUR_NORMAL_STAGE_MAX];
+        LastSelectSpecialCourse = new int[AppConst.TOUR_SPECIAL_STAGE_MAX];
 
         IsFirstBoot = true;
         UserName = string.Empty;
@@ -181,12 +181,12 @@ public class SaveData
         {
             Array.Clear( SpecialClearFlag[i], 0, (int)Course.Max );
         }
-        Array.Clear( NormalUnlockFlag, 0, 32 );
-        Array.Clear( SpecialUnlockFlag, 0, 16 );
+        Array.Clear( NormalUnlockFlag, 0, AppConst.TOUR_NORMAL_STAGE_MAX );
+        Array.Clear( SpecialUnlockFlag, 0, AppConst.TOUR_SPECIAL_STAGE_MAX );
         LastSelectStage = 0;
         LastSelectSpecialStage = 0;
-        Array.Clear( LastSelectCourse, 0, 32 );
-        Array.Clear( LastSelectSpecialCourse, 0, 16 );
+        Array.Clear( LastSelectCourse, 0, AppConst.TOUR_NORMAL_STAGE_MAX );
+        Array.Clear( LastSelectSpecialCourse, 0, AppConst.TOUR_SPECIAL_STAGE_MAX );
         Highscore = 0;
         Totalscore = 0;
         IsSawEnding = false;
@@ -378,7 +378,7 @@ public class SaveData
         if( AppManager.IsAddonStage( stage ) )
         {
             LastSelectSpecialStage = stage;
-            LastSelectSpecialCourse[stage-100-1] = course;
+            LastSelectSpecialCourse[stage-AppConst.SpecialStageIDStart-1] = course;
         }
         else
         {
@@ -393,7 +393,7 @@ public class SaveData
     /// <param name="stageNo">ステージの番号</param>
     public void UnlockStage( int stageNo )
     {
-        if( stageNo <= 100 )
+        if( stageNo <= AppConst.SpecialStageIDStart )
         {
             //通常ステージ
             NormalUnlockFlag[stageNo-1] = 1;
@@ -401,7 +401,7 @@ public class SaveData
         else
         {
             //特別ステージ
-            SpecialUnlockFlag[stageNo-100-1] = 1;
+            SpecialUnlockFlag[stageNo-AppConst.SpecialStageIDStart-1] = 1;
         }
     }
 
@@ -415,7 +415,7 @@ public class SaveData
         bool isFirstTime = false;
         int[] clear = null;
 
-        if( stageNo <= 100 )
+        if( stageNo <= AppConst.SpecialStageIDStart )
         {
             //通常
             clear = NormalClearFlag[stageNo-1];
@@ -423,7 +423,7 @@ public class SaveData
         else
         {
             //特別
-            clear = SpecialClearFlag[stageNo-100-1];
+            clear = SpecialClearFlag[stageNo-AppConst.SpecialStageIDStart-1];
         }
 
         isFirstTime = (clear[courseNo-1] == 0);
@@ -441,14 +441,14 @@ public class SaveData
     {
         int ret = 0;
 
-        for( int i=1; i<=32; ++i )
+        for( int i=1; i<=AppConst.TOUR_NORMAL_STAGE_MAX; ++i )
         {
             ret += GetStageCoinCount(i);
         }
 
-        for( int i=1; i<=16; ++i )
+        for( int i=1; i<=AppConst.TOUR_SPECIAL_STAGE_MAX; ++i )
         {
-            ret += GetStageCoinCount(i+100);
+            ret += GetStageCoinCount(i+AppConst.SpecialStageIDStart);
         }
 
         return ret;
@@ -465,7 +465,7 @@ public class SaveData
         int ret = 0;
         int[] coin;
 
-        if( stageNo <= 100 )
+        if( stageNo <= AppConst.SpecialStageIDStart )
         {
             //通常
             coin = NormalCoinFlag[stageNo-1];
@@ -473,7 +473,7 @@ public class SaveData
         else
         {
             //特別
-            coin = SpecialCoinFlag[stageNo-100-1];
+            coin = SpecialCoinFlag[stageNo-AppConst.SpecialStageIDStart-1];
         }
 
         for( int i=0; i<coin.Length; ++i )
@@ -494,7 +494,7 @@ public class SaveData
     public int GetCourseCoinCount( int stageNo, int courseNo )
     {
         int coin;
-        if( stageNo <= 100 )
+        if( stageNo <= AppConst.SpecialStageIDStart )
         {
             //通常
             coin = NormalCoinFlag[stageNo-1][courseNo-1];
@@ -502,7 +502,7 @@ public class SaveData
         else
         {
             //特別
-            coin = SpecialCoinFlag[stageNo-100-1][courseNo-1];
+            coin = SpecialCoinFlag[stageNo-AppConst.SpecialStageIDStart-1][courseNo-1];
         }
 
         return CountFlag( coin, (int)MedalType.Max );
@@ -519,7 +519,7 @@ public class SaveData
         int ret = 0;
         int[] crown;
 
-        if( stageNo <= 100 )
+        if( stageNo <= AppConst.SpecialStageIDStart )
         {
             //通常
             crown = NormalCrownFlag[stageNo-1];
@@ -527,7 +527,7 @@ public class SaveData
         else
         {
             //特別
-            crown = SpecialCrownFlag[stageNo-100-1];
+            crown = SpecialCrownFlag[stageNo-AppConst.SpecialStageIDStart-1];
         }
 
         for( int i=0; i<crown.Length; ++i )
@@ -547,7 +547,7 @@ public class SaveData
     public bool IsGetCrown( int stageNo, int courseNo )
     {
         int crown;
-        if( stageNo <= 100 )
+        if( stageNo <= AppConst.SpecialStageIDStart )
         {
             //通常
             crown = NormalCrownFlag[stageNo-1][courseNo-1];
@@ -555,7 +555,7 @@ public class SaveData
         else
         {
             //特別
-            crown = SpecialCrownFlag[stageNo-100-1][courseNo-1];
+            crown = SpecialCrownFlag[stageNo-AppConst.SpecialStageIDStart-1][courseNo-1];
         }
 
         return CheckFlag( crown, (int)MedalType.Crown );
@@ -574,7 +574,7 @@ public class SaveData
         }
 
         int unlock;
-        if( stageNo <= 100 )
+        if( stageNo <= AppConst.SpecialStageIDStart )
         {
             //通常
             unlock = NormalUnlockFlag[stageNo-1];
@@ -582,7 +582,7 @@ public class SaveData
         else
         {
             //特別
-            unlock = SpecialUnlockFlag[stageNo-100-1];
+            unlock = SpecialUnlockFlag[stageNo-AppConst.SpecialStageIDStart-1];
         }
 
         return CheckFlag( unlock, (int)MedalType.Crown );
@@ -603,7 +603,7 @@ public class SaveData
         }
 
         int clear;
-        if( stageNo <= 100 )
+        if( stageNo <= AppConst.SpecialStageIDStart )
         {
             //通常
             clear = NormalClearFlag[stageNo-1][courseNo-1];
@@ -611,7 +611,7 @@ public class SaveData
         else
         {
             //特別
-            clear = SpecialClearFlag[stageNo-100-1][courseNo-1];
+            clear = SpecialClearFlag[stageNo-AppConst.SpecialStageIDStart-1][courseNo-1];
         }
 
         return CheckFlag( clear, (int)MedalType.Crown );
@@ -694,7 +694,7 @@ public class SaveData
         int index = stage - 1;
         if( AppManager.IsAddonStage( stage ) )
         {
-            index -= 100;
+            index -= AppConst.SpecialStageIDStart;
             return LastSelectSpecialCourse[index];
         }
         return LastSelectCourse[index];
