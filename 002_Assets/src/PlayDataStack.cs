@@ -44,7 +44,7 @@ public class PlayDataStack{
 			return;
 		}
 
-		SaveData saveD = DataManager.SaveData;
+		SaveData saveData = DataManager.SaveData;
 
 		if (isGoalOrGrandprix) {
 
@@ -53,14 +53,14 @@ public class PlayDataStack{
 				bool      isSpecial = false;
 				int       adjustedStageNo = MainGame.stageNo;
 				int[][]   coinFlag, crownFlag;
-				if (adjustedStageNo <= 100) {
-					coinFlag  = saveD.NormalCoinFlag;
-					crownFlag = saveD.NormalCrownFlag;
+				if (adjustedStageNo <= AppConst.SpecialStageIDStart) {
+					coinFlag  = saveData.NormalCoinFlag;
+					crownFlag = saveData.NormalCrownFlag;
 				} else {
 					isSpecial = true;
-					adjustedStageNo -= 100;
-					coinFlag  = saveD.SpecialCoinFlag;
-					crownFlag = saveD.SpecialCrownFlag;
+					adjustedStageNo -= AppConst.SpecialStageIDStart;
+					coinFlag  = saveData.SpecialCoinFlag;
+					crownFlag = saveData.SpecialCrownFlag;
 				}
 				int oldCoinFlag       = coinFlag[adjustedStageNo - 1][MainGame.courseNo - 1];
 				int oldCrownFlag      = crownFlag[adjustedStageNo - 1][MainGame.courseNo - 1];
@@ -72,7 +72,7 @@ public class PlayDataStack{
 				if (oldCrownFlag < currentCrownFlag) {
 					crownFlag[adjustedStageNo - 1][MainGame.courseNo - 1] = currentCrownFlag;
 				}
-				bool isFirstClear   = saveD.ClearCourse(MainGame.stageNo, MainGame.courseNo);
+				bool isFirstClear   = saveData.ClearCourse(MainGame.stageNo, MainGame.courseNo);
 
                 // Talbetoにスコアを送信
 				if (!isSpecial) {
@@ -94,7 +94,7 @@ public class PlayDataStack{
 
 		}
 
-		saveD.Save();
+		saveData.Save();
 
 		IsWrote = true;
 	}
