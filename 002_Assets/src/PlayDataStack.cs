@@ -105,7 +105,7 @@ public class PlayDataStack{
 	/// <returns>コイン数。0～3</returns>
 	public int CountCoin() {
 		int count = 0;
-		for (int i = 0; i < 3; ++i) {
+		for (int i = 0; i < (int)MedalType.Max; ++i) {
 			count += ((CoinGetFlag & (1 << i)) != 0 ? 1 : 0);
 		}
 		return count;
@@ -130,7 +130,7 @@ public class PlayDataStack{
 	/// <returns></returns>
 	public int CheckCrownAchieve() {
 		int flag = 0;
-		if (CountCoin() >= 3) {
+		if (CountCoin() >= (int)MedalType.Max) {
 			flag |= (1 << 0);
 			if (IsAchieveSpecial) {
 				flag |= (1 << 1);
