@@ -30,9 +30,9 @@ public class ChariGoogleAnalytics
 	private static string MakeCourseLabel(int stageNo, int courseNo)
 	{
 		string str;
-		if (stageNo >= 100)
+		if (stageNo >= AppConst.SpecialStageIDStart)
 		{
-			Dictionary<int, string> nums = new Dictionary<int, string>()
+			Dictionary<int, string> specialStageNames = new Dictionary<int, string>()
 			{
 				{ 101, "MOON" },
 				{ 102, "GAIM" },
@@ -40,13 +40,13 @@ public class ChariGoogleAnalytics
 				{ 104, "TATSUJIN" },
 				{ 105, "COSMOPIC" }
 			};
-			if (!nums.ContainsKey(stageNo))
+			if (!specialStageNames.ContainsKey(stageNo))
 			{
 				str = string.Format("(unknown stage {0}) {1}", stageNo, courseNo);
 			}
 			else
 			{
-				str = string.Format("{0} {1}", nums[stageNo], courseNo);
+				str = string.Format("{0} {1}", specialStageNames[stageNo], courseNo);
 			}
 		}
 		else
@@ -58,7 +58,7 @@ public class ChariGoogleAnalytics
 
 	public static void SendCoursePlayEvent(int stageNo, int courseNo)
 	{
-		GoogleAnalyticsUtils.SendEvent("CharisoDX2", "PlayCourse", ChariGoogleAnalytics.MakeCourseLabel(stageNo, courseNo), (long)0);
+		GoogleAnalyticsUtils.SendEvent("CharisoDX2", "PlayCourse", ChariGoogleAnalytics.MakeCourseLabel(stageNo, courseNo), 0);
 	}
 
 	public static void SendDatabaseLoadingTime(string label, long value)
@@ -68,12 +68,12 @@ public class ChariGoogleAnalytics
 
 	public static void SendGrandPrixPlayEvent()
 	{
-		GoogleAnalyticsUtils.SendEvent("CharisoDX2", "PlayGrandPrix", "PlayGrandPrix", (long)0);
+		GoogleAnalyticsUtils.SendEvent("CharisoDX2", "PlayGrandPrix", "PlayGrandPrix", 0);
 	}
 
 	public static void SendInitialCourseClearEvent(int stageNo, int courseNo)
 	{
-		GoogleAnalyticsUtils.SendEvent("CharisoDX2", "ClearCourseInitially", ChariGoogleAnalytics.MakeCourseLabel(stageNo, courseNo), (long)0);
+		GoogleAnalyticsUtils.SendEvent("CharisoDX2", "ClearCourseInitially", ChariGoogleAnalytics.MakeCourseLabel(stageNo, courseNo), 0);
 	}
 
 	public static void SendMainMenuLoadingTime(string label, long value)
@@ -133,30 +133,30 @@ public class ChariGoogleAnalytics
 			if (!MainGame.IsGrandPrix)
 			{
 				str = string.Concat(new object[] { "/", screenName, "/", MainGame.stageNo, "/", MainGame.courseNo });
-				GoogleAnalyticsUtils.SendEvent("Life", "Play Course", ChariGoogleAnalytics.MakeCourseLabel(MainGame.stageNo, MainGame.courseNo), (long)LifeManager.Life());
+				GoogleAnalyticsUtils.SendEvent("Life", "Play Course", ChariGoogleAnalytics.MakeCourseLabel(MainGame.stageNo, MainGame.courseNo), LifeManager.Life());
 			}
 			else
 			{
 				str = "/PlayGrandPrix";
-				GoogleAnalyticsUtils.SendEvent("Life", "Play GranPrix", "GranPrix", (long)LifeManager.Life());
+				GoogleAnalyticsUtils.SendEvent("Life", "Play GranPrix", "GranPrix", LifeManager.Life());
 			}
 		}
 		else if (screenName == "GoalCource")
 		{
 			str = string.Concat(new object[] { "/GoalCourceDialog/", MainGame.stageNo, "/", MainGame.courseNo });
-			GoogleAnalyticsUtils.SendEvent("Life", "Goal Course", ChariGoogleAnalytics.MakeCourseLabel(MainGame.stageNo, MainGame.courseNo), (long)LifeManager.Life());
+			GoogleAnalyticsUtils.SendEvent("Life", "Goal Course", ChariGoogleAnalytics.MakeCourseLabel(MainGame.stageNo, MainGame.courseNo), LifeManager.Life());
 		}
 		else if (screenName == "MissPlay")
 		{
 			if (!MainGame.IsGrandPrix)
 			{
 				str = string.Concat(new object[] { "/MissCourceDialog/", MainGame.stageNo, "/", MainGame.courseNo });
-				GoogleAnalyticsUtils.SendEvent("Life", "Miss Course", ChariGoogleAnalytics.MakeCourseLabel(MainGame.stageNo, MainGame.courseNo), (long)LifeManager.Life());
+				GoogleAnalyticsUtils.SendEvent("Life", "Miss Course", ChariGoogleAnalytics.MakeCourseLabel(MainGame.stageNo, MainGame.courseNo), LifeManager.Life());
 			}
 			else
 			{
 				str = "/GrandPrixResultDialog";
-				GoogleAnalyticsUtils.SendEvent("Life", "Finish GranPrix", "GranPrix", (long)LifeManager.Life());
+				GoogleAnalyticsUtils.SendEvent("Life", "Finish GranPrix", "GranPrix", LifeManager.Life());
 			}
 		}
 		UnityEngine.Debug.Log(string.Concat("++++++++++++++++++", str, "++++++++++++++++++++++"));
@@ -165,11 +165,11 @@ public class ChariGoogleAnalytics
 
 	public static void SendSocialEvent(string action, string label)
 	{
-		GoogleAnalyticsUtils.SendEvent("Social", action, label, (long)0);
+		GoogleAnalyticsUtils.SendEvent("Social", action, label, 0);
 	}
 
 	public static void SendSocialEvent(string action, string label, int score)
 	{
-		GoogleAnalyticsUtils.SendEvent("Social", action, label, (long)score);
+		GoogleAnalyticsUtils.SendEvent("Social", action, label, score);
 	}
 }
