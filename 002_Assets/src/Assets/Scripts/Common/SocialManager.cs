@@ -156,15 +156,15 @@ public class SocialManager : MonoBehaviour
 		}
 		//スコアを記録して報告する
 		Social.ReportScore (score, id, (bool success) => {
+			string action;
+			action = "Leaderboard";
 			string label;
-			label = "Leaderboard";
-			string category;
 			if( success ) {
-				category = "GrandPrix";
+				label = "GrandPrix";
 			} else {
-				category = "Error";
+				label = "Error";
 			}
-			ChariGoogleAnalytics.SendSocialEvent( label, category, score );
+			ChariGoogleAnalytics.SendSocialEvent( action, label, score );
 		} );
 	}
 	
