@@ -18,18 +18,18 @@ public class AdXController
 	public static void init()
 	{
 		// Create a 320x50 banner at the bottom right of the screen.
-		string adUnitId = "YOUR_AD_UNIT_ID_HOME";
-		commonView = new BannerView(adUnitId, AdSize.Banner, AdPosition.BottomRight);
+		string commonAdUnitId = "YOUR_AD_UNIT_ID_HOME";
+		commonView = new BannerView(commonAdUnitId, AdSize.Banner, AdPosition.BottomRight);
 		AdRequest request = new AdRequest.Builder().Build();
 		commonView.LoadAd(request);
 
-		string adUnitId2 = "YOUR_AD_UNIT_ID_FOOTER";
-		playingView = new BannerView(adUnitId2, AdSize.Banner, AdPosition.BottomRight);
+		string playingAdUnitId = "YOUR_AD_UNIT_ID_FOOTER";
+		playingView = new BannerView(playingAdUnitId, AdSize.Banner, AdPosition.BottomRight);
 		request = new AdRequest.Builder().Build();
 		playingView.LoadAd(request);
 
-		string adUnitId3 = "YOUR_AD_UNIT_ID_GAMEEND";
-		resultView = new BannerView(adUnitId3, AdSize.Banner, AdPosition.BottomRight);
+		string resultAdUnitId = "YOUR_AD_UNIT_ID_GAMEEND";
+		resultView = new BannerView(resultAdUnitId, AdSize.Banner, AdPosition.BottomRight);
 		request = new AdRequest.Builder().Build();
 		resultView.LoadAd(request);
 
