@@ -108,16 +108,16 @@ public class AppendUILoader : MonoBehaviour
                     return;
                 }
 
-                var mp = new Dictionary<string, UnityEngine.Object>();
+                var map = new Dictionary<string, UnityEngine.Object>();
                 var assets = www.assetBundle.LoadAllAssets();
                 foreach(var asset in assets)
                 {
-                    mp[asset.name] = asset;
+                    map[asset.name] = asset;
                 }
 
                 if (finishCallback != null)
                 {
-                    finishCallback(mp);
+                    finishCallback(map);
                 }
             },
             (www) =>
