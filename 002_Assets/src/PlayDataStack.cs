@@ -44,7 +44,7 @@ public class PlayDataStack{
 			return;
 		}
 
-		SaveData saveD = DataManager.SaveData;
+		SaveData saveData = DataManager.SaveData;
 
 		if (isGoalOrGrandprix) {
 
@@ -53,14 +53,14 @@ public class PlayDataStack{
 				bool      isSpecial = false;
 				int       adjustedStageNo = MainGame.stageNo;
 				int[][]   coinFlag, crownFlag;
-				if (adjustedStageNo <= 100) {
-					coinFlag  = saveD.NormalCoinFlag;
-					crownFlag = saveD.NormalCrownFlag;
+				if (adjustedStageNo <= AppConst.SpecialStageIDStart) {
+					coinFlag  = saveData.NormalCoinFlag;
+					crownFlag = saveData.NormalCrownFlag;
 				} else {
 					isSpecial = true;
-					adjustedStageNo -= 100;
-					coinFlag  = saveD.SpecialCoinFlag;
-					crownFlag = saveD.SpecialCrownFlag;
+					adjustedStageNo -= AppConst.SpecialStageIDStart;
+					coinFlag  = saveData.SpecialCoinFlag;
+					crownFlag = saveData.SpecialCrownFlag;
 				}
 				int oldCoinFlag       = coinFlag[adjustedStageNo - 1][MainGame.courseNo - 1];
 				int oldCrownFlag      = crownFlag[adjustedStageNo - 1][MainGame.courseNo - 1];
@@ -72,7 +72,7 @@ public class PlayDataStack{
 				if (oldCrownFlag < currentCrownFlag) {
 					crownFlag[adjustedStageNo - 1][MainGame.courseNo - 1] = currentCrownFlag;
 				}
-				bool isFirstClear   = saveD.ClearCourse(MainGame.stageNo, MainGame.courseNo);
+				bool isFirstClear   = saveData.ClearCourse(MainGame.stageNo, MainGame.courseNo);
 
                 // Talbetoにスコアを送信
 				if (!isSpecial) {
@@ -94,7 +94,7 @@ public class PlayDataStack{
 
 		}
 
-		saveD.Save();
+		saveData.Save();
 
 		IsWrote = true;
 	}
@@ -105,7 +105,7 @@ public class PlayDataStack{
 	/// <returns>コイン数。0～3</returns>
 	public int CountCoin() {
 		int count = 0;
-		for (int i = 0; i < 3; ++i) {
+		for (int i = 0; i < (int)MedalType.Max; ++i) {
 			count += ((CoinGetFlag & (1 << i)) != 0 ? 1 : 0);
 		}
 		return count;
@@ -130,7 +130,7 @@ public class PlayDataStack{
 	/// <returns></returns>
 	public int CheckCrownAchieve() {
 		int flag = 0;
-		if (CountCoin() >= 3) {
+		if (CountCoin() >= (int)MedalType.Max) {
 			flag |= (1 << 0);
 			if (IsAchieveSpecial) {
 				flag |= (1 << 1);
