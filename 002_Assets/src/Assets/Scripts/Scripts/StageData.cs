@@ -97,8 +97,8 @@ public		float	mechaMoveTiming;
 		// インデックス位置にあるデータが負値(-1)であればデータ終了。
 
 
-		int		oldY;
-		int		nextY;
+		int		pointX;
+		int		pointY;
 		int		lastLoopStartX = offsetX;
 		int		lastLoopStartY = -100000;
 
@@ -106,18 +106,18 @@ public		float	mechaMoveTiming;
 			lastX = (int)course1[course1.Count - 1].x;
 			lastY = (int)course1[course1.Count - 1].y;
 		}
-		while ((oldY = stageSet[i ++]) >= 0) {
-			nextY = stageSet[i ++];
-			if (nextY == -100000) {
-				if (oldY + offsetX != lastX || nextY != lastY) {
-					course1.Add(new Vector2(oldY + offsetX, nextY));
-					lastX = lastLoopStartX = oldY + offsetX;
-					lastY = lastLoopStartY = nextY;
+		while ((pointX = stageSet[i ++]) >= 0) {
+			pointY = stageSet[i ++];
+			if (pointY == -100000) {
+				if (pointX + offsetX != lastX || pointY != lastY) {
+					course1.Add(new Vector2(pointX + offsetX, pointY));
+					lastX = lastLoopStartX = pointX + offsetX;
+					lastY = lastLoopStartY = pointY;
 				}
-			} else if (oldY + offsetX != lastX || nextY + offsetY != lastY) {
-				course1.Add(new Vector2(oldY + offsetX, nextY + offsetY));
-				lastX = lastLoopStartX = oldY + offsetX;
-				lastY = lastLoopStartY = nextY + offsetY;
+			} else if (pointX + offsetX != lastX || pointY + offsetY != lastY) {
+				course1.Add(new Vector2(pointX + offsetX, pointY + offsetY));
+				lastX = lastLoopStartX = pointX + offsetX;
+				lastY = lastLoopStartY = pointY + offsetY;
 			}
 		}
 
@@ -144,25 +144,25 @@ public		float	mechaMoveTiming;
 			course2.Add(new Vector2(p0 + offsetX, -100000));
 			lastLoopStartX = p0 + offsetX;
 		}
-		while ((oldY = stageSet[i ++]) >= 0) {
-			nextY = stageSet[i ++];
-			if (nextY == -100000) {
-				if (oldY + offsetX != lastX || nextY != lastY) {
-					course2.Add(new Vector2(oldY + offsetX, nextY));
-					lastX = lastLoopStartX = oldY + offsetX;
+		while ((pointX = stageSet[i ++]) >= 0) {
+			pointY = stageSet[i ++];
+			if (pointY == -100000) {
+				if (pointX + offsetX != lastX || pointY != lastY) {
+					course2.Add(new Vector2(pointX + offsetX, pointY));
+					lastX = lastLoopStartX = pointX + offsetX;
 					lastY = lastLoopStartY = -100000;
 				}
-			} else if (oldY + offsetX != lastX || nextY + offsetY != lastY) {
+			} else if (pointX + offsetX != lastX || pointY + offsetY != lastY) {
 				if (course2.Count == 0) {
-					course2.Add(new Vector2(oldY + offsetX, -100000));
+					course2.Add(new Vector2(pointX + offsetX, -100000));
 				} else if (course2[course2.Count - 1].y <= -100000f) {
-					if (course2[course2.Count - 1].x < oldY + offsetX) {
-						course2.Add(new Vector2(oldY + offsetX, -100000f));
+					if (course2[course2.Count - 1].x < pointX + offsetX) {
+						course2.Add(new Vector2(pointX + offsetX, -100000f));
 					}
 				}
-				course2.Add(new Vector2(oldY + offsetX, nextY + offsetY));
-				lastX = lastLoopStartX = oldY + offsetX;
-				lastY = lastLoopStartY = nextY + offsetY;
+				course2.Add(new Vector2(pointX + offsetX, pointY + offsetY));
+				lastX = lastLoopStartX = pointX + offsetX;
+				lastY = lastLoopStartY = pointY + offsetY;
 			}
 		}
 
@@ -183,25 +183,25 @@ public		float	mechaMoveTiming;
 			course3.Add(new Vector2(p0 + offsetX, -100000));
 			lastLoopStartX = p0 + offsetX;
 		}
-		while ((oldY = stageSet[i ++]) >= 0) {
-			nextY = stageSet[i ++];
-			if (nextY == -100000) {
-				if (oldY + offsetX != lastX || nextY != lastY) {
-					course3.Add(new Vector2(oldY + offsetX, nextY));
-					lastX = lastLoopStartX = oldY + offsetX;
+		while ((pointX = stageSet[i ++]) >= 0) {
+			pointY = stageSet[i ++];
+			if (pointY == -100000) {
+				if (pointX + offsetX != lastX || pointY != lastY) {
+					course3.Add(new Vector2(pointX + offsetX, pointY));
+					lastX = lastLoopStartX = pointX + offsetX;
 					lastY = lastLoopStartY = -100000;
 				}
-			} else if (oldY + offsetX != lastX || nextY + offsetY != lastY) {
+			} else if (pointX + offsetX != lastX || pointY + offsetY != lastY) {
 				if (course3.Count == 0) {
-					course3.Add(new Vector2(oldY + offsetX, -100000));
+					course3.Add(new Vector2(pointX + offsetX, -100000));
 				} else if (course3[course3.Count - 1].y <= -100000f) {
-					if (course3[course3.Count - 1].x < oldY + offsetX) {
-						course3.Add(new Vector2(oldY + offsetX, -100000f));
+					if (course3[course3.Count - 1].x < pointX + offsetX) {
+						course3.Add(new Vector2(pointX + offsetX, -100000f));
 					}
 				}
-				course3.Add(new Vector2(oldY + offsetX, nextY + offsetY));
-				lastX = lastLoopStartX = oldY + offsetX;
-				lastY = lastLoopStartY = nextY + offsetY;
+				course3.Add(new Vector2(pointX + offsetX, pointY + offsetY));
+				lastX = lastLoopStartX = pointX + offsetX;
+				lastY = lastLoopStartY = pointY + offsetY;
 			}
 		}
 
