@@ -230,9 +230,9 @@ public		float	mechaMoveTiming;
 			} else if (p == 1300) {
 				i += 2;
 
-				int		sx = stageSet[i ++];
-				int		sy = stageSet[i ++];
-				mMainGame.SetLimit(sx, sy);
+				int		upLimit = stageSet[i ++];
+				int		downLimit = stageSet[i ++];
+				mMainGame.SetLimit(upLimit, downLimit);
 
 			} else {
 				Mechanics	m = new Mechanics();
