@@ -2325,9 +2325,9 @@ case 0:
 							AudioManager.SeOut(SeDataIndex.SE_SPLASH);
 							mechanics[i].paraf[1] = mechanics[i].paraf[2];
 						} else if (mechanics[i].parameters[6] > mechanics[i].parameters[3]) {
-							mechanics[i].topLeft.y += (mechanics[i].paraf[1] - 0.5f * 3000 * sFixedTime) * sFixedTime;
+							mechanics[i].topLeft.y += (mechanics[i].paraf[1] - 0.5f * FISH_B_GRAVITY * sFixedTime) * sFixedTime;
 							mechanics[i].topRight.y = mechanics[i].topLeft.y;
-							mechanics[i].paraf[1] -= 3000 * sFixedTime;
+							mechanics[i].paraf[1] -= FISH_B_GRAVITY * sFixedTime;
 							mechanics[i].paraf[0] = Mathf.Atan2(-mechanics[i].paraf[1], -mechanics[i].parameters[2] * 2) * Mathf.Rad2Deg;
 							if (mechanics[i].topLeft.y <= mechanics[i].parameters[1]) {
 								mechanics[i].parameters[6] = 0;
