@@ -849,7 +849,7 @@ case 0:
 	{
 		if (mechanics[ptr].mechanicsId == 4
 			|| mechanics[ptr].mechanicsId == 8
-			|| mechanics[ptr].mechanicsId == HANAMIZU_DEPTH
+			|| mechanics[ptr].mechanicsId == 60
 			|| mechanics[ptr].mechanicsId == 72
 			|| mechanics[ptr].mechanicsId == 1600
 			) {
@@ -875,7 +875,7 @@ case 0:
 	{
 		if (mechanics[ptr].mechanicsId == 4
 			|| mechanics[ptr].mechanicsId == 8
-			|| mechanics[ptr].mechanicsId == HANAMIZU_DEPTH
+			|| mechanics[ptr].mechanicsId == 60
 			|| mechanics[ptr].mechanicsId == 72
 			|| mechanics[ptr].mechanicsId == 1600
 		) {
@@ -1198,11 +1198,11 @@ case 0:
 							}
 						}
 					}
-				} else if (mechanics[j].mechanicsId == 9 || mechanics[j].mechanicsId == 37 || mechanics[j].mechanicsId == 38 || mechanics[j].mechanicsId == 39 || mechanics[j].mechanicsId == HANAMIZU_DEPTH) {		// 浮き輪のある魚(9)・パラボラ(37)・ロケット(38)・水面(39)・水面(60)
+				} else if (mechanics[j].mechanicsId == 9 || mechanics[j].mechanicsId == 37 || mechanics[j].mechanicsId == 38 || mechanics[j].mechanicsId == 39 || mechanics[j].mechanicsId == 60) {		// 浮き輪のある魚(9)・パラボラ(37)・ロケット(38)・水面(39)・水面(60)
 					float	width = mechanics[j].topRight.x - mechanics[j].topLeft.x;
 					float	diameter = width;
 					float	offset = mechanics[j].topLeft.y;
-					if( mechanics[j].mechanicsId == HANAMIZU_DEPTH ) {
+					if( mechanics[j].mechanicsId == 60 ) {
 						offset += width * 0.5f;
 						diameter *= 2;
 					}
@@ -1296,7 +1296,7 @@ case 0:
 						if (y + 2f > offset && y <= offset + 160f) {
 							return mechanics[j];
 						}
-					} else if (mechanics[j].mechanicsId == 8 || mechanics[j].mechanicsId == HANAMIZU_DEPTH || mechanics[j].mechanicsId == 72) {	// ボール
+					} else if (mechanics[j].mechanicsId == 8 || mechanics[j].mechanicsId == 60 || mechanics[j].mechanicsId == 72) {	// ボール
 						float width = mechanics[j].topRight.x - mechanics[j].topLeft.x;
 						if (y < offset && y + 40f >= offset - width * 0.5f) {
 							float	dy = y + 50 - mechanics[j].topLeft.y;
@@ -1504,7 +1504,7 @@ case 0:
 						if (offset2 - oy1 + oy2 - 10 <= y + 25 && offset2 > offset) {
 							offset = offset2;
 						}
-					} else if (mechanics[i].mechanicsId == 8 || mechanics[i].mechanicsId == HANAMIZU_DEPTH || mechanics[i].mechanicsId == 72) {// 丸太
+					} else if (mechanics[i].mechanicsId == 8 || mechanics[i].mechanicsId == 60 || mechanics[i].mechanicsId == 72) {// 丸太
 						dx = (mechanics[i].topRight.x - mechanics[i].topLeft.x) * 0.5f;
 						float	px = x - mechanics[i].topLeft.x - dx;
 						offset2 = mechanics[i].topLeft.y + Mathf.Sqrt(dx * dx - px * px);
@@ -1526,7 +1526,7 @@ case 0:
 							offset = offset2;
 						} else if (mechanics[i].mechanicsId == 12) {	// 動く床
 							if (mechanics[i].parameters[5] >= 0 && mechanics[i].parameters[7] > 0) {
-								dy = mechanics[i].parameters[4] * HANAMIZU_DEPTH * sFixedTime;
+								dy = mechanics[i].parameters[4] * 60 * sFixedTime;
 								if (offset2 - dy <= y + 25 && offset2 > offset) {
 									offset = offset2;
 								}
@@ -1824,7 +1824,7 @@ case 0:
 					} else if (mechanics[i].mechanicsId == 5 || mechanics[i].mechanicsId == 35) {	// 波(5・35)
 						offset = mechanics[i].topLeft.y;
 
-					} else if (mechanics[i].mechanicsId == 8 || mechanics[i].mechanicsId == HANAMIZU_DEPTH || mechanics[i].mechanicsId == 72) {// 丸太
+					} else if (mechanics[i].mechanicsId == 8 || mechanics[i].mechanicsId == 60 || mechanics[i].mechanicsId == 72) {// 丸太
 						dx *= 0.5f;
 						float	px = x - mechanics[i].topLeft.x - dx;
 						offset = mechanics[i].topLeft.y + Mathf.Sqrt(dx * dx - px * px);
@@ -1844,7 +1844,7 @@ case 0:
 						}
 						if (mechanics[i].mechanicsId == 12) {	// 動く床だけ特別な処理
 							if (mechanics[i].parameters[5] >= 0 && mechanics[i].parameters[7] > 0) {
-								dy = mechanics[i].parameters[4] * HANAMIZU_DEPTH * sFixedTime;
+								dy = mechanics[i].parameters[4] * 60 * sFixedTime;
 								if (offset - dy <= y + 25f && y - offset < distance) {
 									useMechaIndex = i;
 									useLayer = 4;
@@ -1957,7 +1957,7 @@ case 0:
 					if (mechanics[i].parameters[5] < 0 || mechanics[i].parameters[7] <= 0) {
 						;
 					} else {
-						ofsY = mechanics[i].parameters[4] * HANAMIZU_DEPTH * sFixedTime;
+						ofsY = mechanics[i].parameters[4] * 60 * sFixedTime;
 					}
 					if (mechanics[i].topLeft.x >= startX && mechanics[i].topLeft.x <= endX && mechanics[i].topLeft.y - ofsY >= ary) {
 						return mechanics[i].topLeft.x;
@@ -2210,7 +2210,7 @@ case 0:
 							mechanics[i].topLeft.x += p;
 							mechanics[i].topRight.x += p;
 						} else {
-							p = (p - 15) * HANAMIZU_DEPTH;
+							p = (p - 15) * 60;
 							mechanics[i].topLeft.y -= p * sFixedTime;
 							mechanics[i].topRight.y -= p * sFixedTime;
 				}
