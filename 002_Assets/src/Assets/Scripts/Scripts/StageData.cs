@@ -89,7 +89,7 @@ public		float	mechaMoveTiming;
 		int		i = startPos;
 
 		// インデックス0に次のポイントが来る。
-		int		p0 = stageSet[i++];
+		int		stageWidth = stageSet[i++];
 		int		nextOffsetY = offsetY + stageSet[i++];
 		int		lastX = -100000;
 		int		lastY = -100000;
@@ -121,7 +121,7 @@ public		float	mechaMoveTiming;
 			}
 		}
 
-		if( lastLoopStartX < p0 + offsetX ) {
+		if( lastLoopStartX < stageWidth + offsetX ) {
 
 			if( lastLoopStartY > -100000 ) {
 
@@ -129,7 +129,7 @@ public		float	mechaMoveTiming;
 
 			}
 
-			course1.Add(new Vector2(p0 + offsetX, -100000f));
+			course1.Add(new Vector2(stageWidth + offsetX, -100000f));
 
 		}
 
@@ -141,8 +141,8 @@ public		float	mechaMoveTiming;
 			lastY = (int)course2[course2.Count - 1].y;
 		}
 		if (stageSet[i] < 0) {
-			course2.Add(new Vector2(p0 + offsetX, -100000));
-			lastLoopStartX = p0 + offsetX;
+			course2.Add(new Vector2(stageWidth + offsetX, -100000));
+			lastLoopStartX = stageWidth + offsetX;
 		}
 		while ((pointX = stageSet[i ++]) >= 0) {
 			pointY = stageSet[i ++];
@@ -166,9 +166,9 @@ public		float	mechaMoveTiming;
 			}
 		}
 
-		if( lastLoopStartY > -100000 && lastLoopStartX < p0 + offsetX ) {
+		if( lastLoopStartY > -100000 && lastLoopStartX < stageWidth + offsetX ) {
 			course2.Add(new Vector2(lastLoopStartX, -100000f));
-			course2.Add(new Vector2(p0 + offsetX, -100000f));
+			course2.Add(new Vector2(stageWidth + offsetX, -100000f));
 		}
 
 		if (course3.Count > 0) {
@@ -180,8 +180,8 @@ public		float	mechaMoveTiming;
 		lastLoopStartY = -100000;
 
 		if (stageSet[i] < 0) {
-			course3.Add(new Vector2(p0 + offsetX, -100000));
-			lastLoopStartX = p0 + offsetX;
+			course3.Add(new Vector2(stageWidth + offsetX, -100000));
+			lastLoopStartX = stageWidth + offsetX;
 		}
 		while ((pointX = stageSet[i ++]) >= 0) {
 			pointY = stageSet[i ++];
@@ -205,9 +205,9 @@ public		float	mechaMoveTiming;
 			}
 		}
 
-		if( lastLoopStartY > -100000 && lastLoopStartX < p0 + offsetX ) {
+		if( lastLoopStartY > -100000 && lastLoopStartX < stageWidth + offsetX ) {
 			course3.Add(new Vector2(lastLoopStartX, -100000f));
-			course3.Add(new Vector2(p0 + offsetX, -100000f));
+			course3.Add(new Vector2(stageWidth + offsetX, -100000f));
 		}
 
 		int	p;
@@ -837,7 +837,7 @@ case 0:
 			SetSwitchTarget(targetList[j]);
 		}
 		targetList.Clear();
-		offsetX += p0;
+		offsetX += stageWidth;
 		offsetY = nextOffsetY;
 
 		if (MainGame.IsGrandPrix) {
