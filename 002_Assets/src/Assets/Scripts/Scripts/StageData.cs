@@ -89,7 +89,7 @@ public		float	mechaMoveTiming;
 		int		i = startPos;
 
 		// インデックス0に次のポイントが来る。
-		int		p0 = stageSet[i++];
+		int		stageWidth = stageSet[i++];
 		int		nextOffsetY = offsetY + stageSet[i++];
 		int		lastX = -100000;
 		int		lastY = -100000;
@@ -97,8 +97,8 @@ public		float	mechaMoveTiming;
 		// インデックス位置にあるデータが負値(-1)であればデータ終了。
 
 
-		int		oldY;
-		int		nextY;
+		int		pointX;
+		int		pointY;
 		int		lastLoopStartX = offsetX;
 		int		lastLoopStartY = -100000;
 
@@ -106,22 +106,22 @@ public		float	mechaMoveTiming;
 			lastX = (int)course1[course1.Count - 1].x;
 			lastY = (int)course1[course1.Count - 1].y;
 		}
-		while ((oldY = stageSet[i ++]) >= 0) {
-			nextY = stageSet[i ++];
-			if (nextY == -100000) {
-				if (oldY + offsetX != lastX || nextY != lastY) {
-					course1.Add(new Vector2(oldY + offsetX, nextY));
-					lastX = lastLoopStartX = oldY + offsetX;
-					lastY = lastLoopStartY = nextY;
+		while ((pointX = stageSet[i ++]) >= 0) {
+			pointY = stageSet[i ++];
+			if (pointY == -100000) {
+				if (pointX + offsetX != lastX || pointY != lastY) {
+					course1.Add(new Vector2(pointX + offsetX, pointY));
+					lastX = lastLoopStartX = pointX + offsetX;
+					lastY = lastLoopStartY = pointY;
 				}
-			} else if (oldY + offsetX != lastX || nextY + offsetY != lastY) {
-				course1.Add(new Vector2(oldY + offsetX, nextY + offsetY));
-				lastX = lastLoopStartX = oldY + offsetX;
-				lastY = lastLoopStartY = nextY + offsetY;
+			} else if (pointX + offsetX != lastX || pointY + offsetY != lastY) {
+				course1.Add(new Vector2(pointX + offsetX, pointY + offsetY));
+				lastX = lastLoopStartX = pointX + offsetX;
+				lastY = lastLoopStartY = pointY + offsetY;
 			}
 		}
 
-		if( lastLoopStartX < p0 + offsetX ) {
+		if( lastLoopStartX < stageWidth + offsetX ) {
 
 			if( lastLoopStartY > -100000 ) {
 
@@ -129,7 +129,7 @@ public		float	mechaMoveTiming;
 
 			}
 
-			course1.Add(new Vector2(p0 + offsetX, -100000f));
+			course1.Add(new Vector2(stageWidth + offsetX, -100000f));
 
 		}
 
@@ -141,34 +141,34 @@ public		float	mechaMoveTiming;
 			lastY = (int)course2[course2.Count - 1].y;
 		}
 		if (stageSet[i] < 0) {
-			course2.Add(new Vector2(p0 + offsetX, -100000));
-			lastLoopStartX = p0 + offsetX;
+			course2.Add(new Vector2(stageWidth + offsetX, -100000));
+			lastLoopStartX = stageWidth + offsetX;
 		}
-		while ((oldY = stageSet[i ++]) >= 0) {
-			nextY = stageSet[i ++];
-			if (nextY == -100000) {
-				if (oldY + offsetX != lastX || nextY != lastY) {
-					course2.Add(new Vector2(oldY + offsetX, nextY));
-					lastX = lastLoopStartX = oldY + offsetX;
+		while ((pointX = stageSet[i ++]) >= 0) {
+			pointY = stageSet[i ++];
+			if (pointY == -100000) {
+				if (pointX + offsetX != lastX || pointY != lastY) {
+					course2.Add(new Vector2(pointX + offsetX, pointY));
+					lastX = lastLoopStartX = pointX + offsetX;
 					lastY = lastLoopStartY = -100000;
 				}
-			} else if (oldY + offsetX != lastX || nextY + offsetY != lastY) {
+			} else if (pointX + offsetX != lastX || pointY + offsetY != lastY) {
 				if (course2.Count == 0) {
-					course2.Add(new Vector2(oldY + offsetX, -100000));
+					course2.Add(new Vector2(pointX + offsetX, -100000));
 				} else if (course2[course2.Count - 1].y <= -100000f) {
-					if (course2[course2.Count - 1].x < oldY + offsetX) {
-						course2.Add(new Vector2(oldY + offsetX, -100000f));
+					if (course2[course2.Count - 1].x < pointX + offsetX) {
+						course2.Add(new Vector2(pointX + offsetX, -100000f));
 					}
 				}
-				course2.Add(new Vector2(oldY + offsetX, nextY + offsetY));
-				lastX = lastLoopStartX = oldY + offsetX;
-				lastY = lastLoopStartY = nextY + offsetY;
+				course2.Add(new Vector2(pointX + offsetX, pointY + offsetY));
+				lastX = lastLoopStartX = pointX + offsetX;
+				lastY = lastLoopStartY = pointY + offsetY;
 			}
 		}
 
-		if( lastLoopStartY > -100000 && lastLoopStartX < p0 + offsetX ) {
+		if( lastLoopStartY > -100000 && lastLoopStartX < stageWidth + offsetX ) {
 			course2.Add(new Vector2(lastLoopStartX, -100000f));
-			course2.Add(new Vector2(p0 + offsetX, -100000f));
+			course2.Add(new Vector2(stageWidth + offsetX, -100000f));
 		}
 
 		if (course3.Count > 0) {
@@ -180,34 +180,34 @@ public		float	mechaMoveTiming;
 		lastLoopStartY = -100000;
 
 		if (stageSet[i] < 0) {
-			course3.Add(new Vector2(p0 + offsetX, -100000));
-			lastLoopStartX = p0 + offsetX;
+			course3.Add(new Vector2(stageWidth + offsetX, -100000));
+			lastLoopStartX = stageWidth + offsetX;
 		}
-		while ((oldY = stageSet[i ++]) >= 0) {
-			nextY = stageSet[i ++];
-			if (nextY == -100000) {
-				if (oldY + offsetX != lastX || nextY != lastY) {
-					course3.Add(new Vector2(oldY + offsetX, nextY));
-					lastX = lastLoopStartX = oldY + offsetX;
+		while ((pointX = stageSet[i ++]) >= 0) {
+			pointY = stageSet[i ++];
+			if (pointY == -100000) {
+				if (pointX + offsetX != lastX || pointY != lastY) {
+					course3.Add(new Vector2(pointX + offsetX, pointY));
+					lastX = lastLoopStartX = pointX + offsetX;
 					lastY = lastLoopStartY = -100000;
 				}
-			} else if (oldY + offsetX != lastX || nextY + offsetY != lastY) {
+			} else if (pointX + offsetX != lastX || pointY + offsetY != lastY) {
 				if (course3.Count == 0) {
-					course3.Add(new Vector2(oldY + offsetX, -100000));
+					course3.Add(new Vector2(pointX + offsetX, -100000));
 				} else if (course3[course3.Count - 1].y <= -100000f) {
-					if (course3[course3.Count - 1].x < oldY + offsetX) {
-						course3.Add(new Vector2(oldY + offsetX, -100000f));
+					if (course3[course3.Count - 1].x < pointX + offsetX) {
+						course3.Add(new Vector2(pointX + offsetX, -100000f));
 					}
 				}
-				course3.Add(new Vector2(oldY + offsetX, nextY + offsetY));
-				lastX = lastLoopStartX = oldY + offsetX;
-				lastY = lastLoopStartY = nextY + offsetY;
+				course3.Add(new Vector2(pointX + offsetX, pointY + offsetY));
+				lastX = lastLoopStartX = pointX + offsetX;
+				lastY = lastLoopStartY = pointY + offsetY;
 			}
 		}
 
-		if( lastLoopStartY > -100000 && lastLoopStartX < p0 + offsetX ) {
+		if( lastLoopStartY > -100000 && lastLoopStartX < stageWidth + offsetX ) {
 			course3.Add(new Vector2(lastLoopStartX, -100000f));
-			course3.Add(new Vector2(p0 + offsetX, -100000f));
+			course3.Add(new Vector2(stageWidth + offsetX, -100000f));
 		}
 
 		int	p;
@@ -230,9 +230,9 @@ public		float	mechaMoveTiming;
 			} else if (p == 1300) {
 				i += 2;
 
-				int		sx = stageSet[i ++];
-				int		sy = stageSet[i ++];
-				mMainGame.SetLimit(sx, sy);
+				int		upLimit = stageSet[i ++];
+				int		downLimit = stageSet[i ++];
+				mMainGame.SetLimit(upLimit, downLimit);
 
 			} else {
 				Mechanics	m = new Mechanics();
@@ -837,7 +837,7 @@ case 0:
 			SetSwitchTarget(targetList[j]);
 		}
 		targetList.Clear();
-		offsetX += p0;
+		offsetX += stageWidth;
 		offsetY = nextOffsetY;
 
 		if (MainGame.IsGrandPrix) {
@@ -849,7 +849,7 @@ case 0:
 	{
 		if (mechanics[ptr].mechanicsId == 4
 			|| mechanics[ptr].mechanicsId == 8
-			|| mechanics[ptr].mechanicsId == HANAMIZU_DEPTH
+			|| mechanics[ptr].mechanicsId == 60
 			|| mechanics[ptr].mechanicsId == 72
 			|| mechanics[ptr].mechanicsId == 1600
 			) {
@@ -875,7 +875,7 @@ case 0:
 	{
 		if (mechanics[ptr].mechanicsId == 4
 			|| mechanics[ptr].mechanicsId == 8
-			|| mechanics[ptr].mechanicsId == HANAMIZU_DEPTH
+			|| mechanics[ptr].mechanicsId == 60
 			|| mechanics[ptr].mechanicsId == 72
 			|| mechanics[ptr].mechanicsId == 1600
 		) {
@@ -1198,11 +1198,11 @@ case 0:
 							}
 						}
 					}
-				} else if (mechanics[j].mechanicsId == 9 || mechanics[j].mechanicsId == 37 || mechanics[j].mechanicsId == 38 || mechanics[j].mechanicsId == 39 || mechanics[j].mechanicsId == HANAMIZU_DEPTH) {		// 浮き輪のある魚(9)・パラボラ(37)・ロケット(38)・水面(39)・水面(60)
+				} else if (mechanics[j].mechanicsId == 9 || mechanics[j].mechanicsId == 37 || mechanics[j].mechanicsId == 38 || mechanics[j].mechanicsId == 39 || mechanics[j].mechanicsId == 60) {		// 浮き輪のある魚(9)・パラボラ(37)・ロケット(38)・水面(39)・水面(60)
 					float	width = mechanics[j].topRight.x - mechanics[j].topLeft.x;
 					float	diameter = width;
 					float	offset = mechanics[j].topLeft.y;
-					if( mechanics[j].mechanicsId == HANAMIZU_DEPTH ) {
+					if( mechanics[j].mechanicsId == 60 ) {
 						offset += width * 0.5f;
 						diameter *= 2;
 					}
@@ -1296,7 +1296,7 @@ case 0:
 						if (y + 2f > offset && y <= offset + 160f) {
 							return mechanics[j];
 						}
-					} else if (mechanics[j].mechanicsId == 8 || mechanics[j].mechanicsId == HANAMIZU_DEPTH || mechanics[j].mechanicsId == 72) {	// ボール
+					} else if (mechanics[j].mechanicsId == 8 || mechanics[j].mechanicsId == 60 || mechanics[j].mechanicsId == 72) {	// ボール
 						float width = mechanics[j].topRight.x - mechanics[j].topLeft.x;
 						if (y < offset && y + 40f >= offset - width * 0.5f) {
 							float	dy = y + 50 - mechanics[j].topLeft.y;
@@ -1504,7 +1504,7 @@ case 0:
 						if (offset2 - oy1 + oy2 - 10 <= y + 25 && offset2 > offset) {
 							offset = offset2;
 						}
-					} else if (mechanics[i].mechanicsId == 8 || mechanics[i].mechanicsId == HANAMIZU_DEPTH || mechanics[i].mechanicsId == 72) {// 丸太
+					} else if (mechanics[i].mechanicsId == 8 || mechanics[i].mechanicsId == 60 || mechanics[i].mechanicsId == 72) {// 丸太
 						dx = (mechanics[i].topRight.x - mechanics[i].topLeft.x) * 0.5f;
 						float	px = x - mechanics[i].topLeft.x - dx;
 						offset2 = mechanics[i].topLeft.y + Mathf.Sqrt(dx * dx - px * px);
@@ -1526,7 +1526,7 @@ case 0:
 							offset = offset2;
 						} else if (mechanics[i].mechanicsId == 12) {	// 動く床
 							if (mechanics[i].parameters[5] >= 0 && mechanics[i].parameters[7] > 0) {
-								dy = mechanics[i].parameters[4] * HANAMIZU_DEPTH * sFixedTime;
+								dy = mechanics[i].parameters[4] * 60 * sFixedTime;
 								if (offset2 - dy <= y + 25 && offset2 > offset) {
 									offset = offset2;
 								}
@@ -1824,7 +1824,7 @@ case 0:
 					} else if (mechanics[i].mechanicsId == 5 || mechanics[i].mechanicsId == 35) {	// 波(5・35)
 						offset = mechanics[i].topLeft.y;
 
-					} else if (mechanics[i].mechanicsId == 8 || mechanics[i].mechanicsId == HANAMIZU_DEPTH || mechanics[i].mechanicsId == 72) {// 丸太
+					} else if (mechanics[i].mechanicsId == 8 || mechanics[i].mechanicsId == 60 || mechanics[i].mechanicsId == 72) {// 丸太
 						dx *= 0.5f;
 						float	px = x - mechanics[i].topLeft.x - dx;
 						offset = mechanics[i].topLeft.y + Mathf.Sqrt(dx * dx - px * px);
@@ -1844,7 +1844,7 @@ case 0:
 						}
 						if (mechanics[i].mechanicsId == 12) {	// 動く床だけ特別な処理
 							if (mechanics[i].parameters[5] >= 0 && mechanics[i].parameters[7] > 0) {
-								dy = mechanics[i].parameters[4] * HANAMIZU_DEPTH * sFixedTime;
+								dy = mechanics[i].parameters[4] * 60 * sFixedTime;
 								if (offset - dy <= y + 25f && y - offset < distance) {
 									useMechaIndex = i;
 									useLayer = 4;
@@ -1957,7 +1957,7 @@ case 0:
 					if (mechanics[i].parameters[5] < 0 || mechanics[i].parameters[7] <= 0) {
 						;
 					} else {
-						ofsY = mechanics[i].parameters[4] * HANAMIZU_DEPTH * sFixedTime;
+						ofsY = mechanics[i].parameters[4] * 60 * sFixedTime;
 					}
 					if (mechanics[i].topLeft.x >= startX && mechanics[i].topLeft.x <= endX && mechanics[i].topLeft.y - ofsY >= ary) {
 						return mechanics[i].topLeft.x;
@@ -2210,7 +2210,7 @@ case 0:
 							mechanics[i].topLeft.x += p;
 							mechanics[i].topRight.x += p;
 						} else {
-							p = (p - 15) * HANAMIZU_DEPTH;
+							p = (p - 15) * 60;
 							mechanics[i].topLeft.y -= p * sFixedTime;
 							mechanics[i].topRight.y -= p * sFixedTime;
 				}
@@ -2325,9 +2325,9 @@ case 0:
 							AudioManager.SeOut(SeDataIndex.SE_SPLASH);
 							mechanics[i].paraf[1] = mechanics[i].paraf[2];
 						} else if (mechanics[i].parameters[6] > mechanics[i].parameters[3]) {
-							mechanics[i].topLeft.y += (mechanics[i].paraf[1] - 0.5f * 3000 * sFixedTime) * sFixedTime;
+							mechanics[i].topLeft.y += (mechanics[i].paraf[1] - 0.5f * FISH_B_GRAVITY * sFixedTime) * sFixedTime;
 							mechanics[i].topRight.y = mechanics[i].topLeft.y;
-							mechanics[i].paraf[1] -= 3000 * sFixedTime;
+							mechanics[i].paraf[1] -= FISH_B_GRAVITY * sFixedTime;
 							mechanics[i].paraf[0] = Mathf.Atan2(-mechanics[i].paraf[1], -mechanics[i].parameters[2] * 2) * Mathf.Rad2Deg;
 							if (mechanics[i].topLeft.y <= mechanics[i].parameters[1]) {
 								mechanics[i].parameters[6] = 0;
