@@ -492,7 +492,7 @@ public class ChariVehicle : MonoBehaviour {
 
 		onIce = mStage.IsIce(mPosX, mChariLayer);
 		bool oldInWater = inWater;
-		bool oldEIsVelocitySetBySwamp = mIsVelocitySetBySwamp;
+		bool oldIsVelocitySetBySwamp = mIsVelocitySetBySwamp;
 		bool oldOnQuickSand = onQuickSand;
 		//Hanamizu
 		bool oldIsHanamizu = mIsHanamizu;
@@ -506,14 +506,14 @@ public class ChariVehicle : MonoBehaviour {
 		mIsVelocitySetBySwamp = type == 4;
 
 		if (mIsVelocitySetBySwamp) {
-			if (!oldEIsVelocitySetBySwamp) {
+			if (!oldIsVelocitySetBySwamp) {
 				AudioManager.SeOut (SeDataIndex.SE_DIVE_IN);
 				AudioManager.SeOutWithLoop (SeDataIndex.SE_SWAMP);
 			}
 			swampFrame = (swampFrame + 1) % 7;
 			swampHeight = mStage.IsSwampHeight ();
 		}else {
-			if (oldEIsVelocitySetBySwamp) {
+			if (oldIsVelocitySetBySwamp) {
 				AudioManager.SeStop (SeDataIndex.SE_SWAMP);
 			}
 			swampFrame = 0;
