@@ -159,9 +159,9 @@ public class ChariVehicle : MonoBehaviour {
 
 	public void setGravitys(int speed, int accel, int jHeight, int upFrame, int airFrame, int downFrame) {
 		meter100 = speed;
-		CHARI_VEHICLE_DEFAULT[0] = 40 * meter100;
-		CHARI_VEHICLE_DEFAULT[1] = METER_100 * meter100;
-		CHARI_VEHICLE_DEFAULT[2] = 50 * meter100;
+		CHARI_VEHICLE_DEFAULT[VEHICLE_SPEED] = 40 * meter100;
+		CHARI_VEHICLE_DEFAULT[VEHICLE_MIN_SPEED] = METER_100 * meter100;
+		CHARI_VEHICLE_DEFAULT[VEHICLE_MAX_SPEED] = 50 * meter100;
 		sAccelerationX = accel;
 		sJumpHeight = jHeight;
 		sJumpFrames = upFrame;
