@@ -174,8 +174,8 @@ public class ChariVehicle : MonoBehaviour {
 
 		sFlightGravityY = -sNormalJumpVelocityY * 60 / sJumpFrames;
 
-		float F = sJumpHeight * 120f / sDropFrames;
-		sNormalGravityY = -F * 60 / sDropFrames;
+		float dropVelocityY = sJumpHeight * 120f / sDropFrames;
+		sNormalGravityY = -dropVelocityY * 60 / sDropFrames;
 		sSpeedDown = sNormalGravityY * 0.25f;
 	}
 
