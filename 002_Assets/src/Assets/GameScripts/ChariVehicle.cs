@@ -1265,15 +1265,15 @@ public class ChariVehicle : MonoBehaviour {
 					mMissPlayerPosY += mMissPlayerSpeedY * sFixedTime;
 					mMissPlayerSpeedY += sNormalGravityY * sFixedTime;
 
-					float missPlayerTmp = mStage.GetHeightLayer (0, mMissPlayerPosX, mMissPlayerPosY);
+					float missPlayerGroundY = mStage.GetHeightLayer (0, mMissPlayerPosX, mMissPlayerPosY);
 
-					if (missPlayerTmp < -50000) {
+					if (missPlayerGroundY < -50000) {
 						mMissPlayerSpeedX = 0;
-						missPlayerTmp = -50000;
+						missPlayerGroundY = -50000;
 					}
 
-					if (missPlayerTmp >= mMissPlayerPosY) {
-						mMissPlayerPosY = missPlayerTmp;
+					if (missPlayerGroundY >= mMissPlayerPosY) {
+						mMissPlayerPosY = missPlayerGroundY;
 						mMissPlayerSpeedX = 0;
 						mMissPlayerSpeedY = 0;
 						if (mMissPlayerAngle < 90) {
@@ -1346,7 +1346,7 @@ public class ChariVehicle : MonoBehaviour {
 			float oldPosX = mPosX;
 			float oldPosY = mPosY;
 
-			float oldEffY = mStage.GetCeiling(mPosX, oldPosY);
+			float ceilingY = mStage.GetCeiling(mPosX, oldPosY);
 
 			if (mIsJumping || mIsFlight || mIsFalling)
 			{
@@ -1508,23 +1508,23 @@ public class ChariVehicle : MonoBehaviour {
 				}
 				else if (layerWallx > 0)
 				{
-					float tmp = sFixedTimeHalf * (layerWallx - roadWidth - mPosX) / (newPosX - mPosX);
+					float timeToWall = sFixedTimeHalf * (layerWallx - roadWidth - mPosX) / (newPosX - mPosX);
 					mPosX = layerWallx - roadWidth;
-					newSpeedX = mSpeedX + Mathf.Cos(mRoadAngle * (Mathf.PI / 180f)) * sSpeedDown * sFixedTime * tmp / sFixedTimeHalf;
+					newSpeedX = mSpeedX + Mathf.Cos(mRoadAngle * (Mathf.PI / 180f)) * sSpeedDown * sFixedTime * timeToWall / sFixedTimeHalf;
 					if (newSpeedX < 0)
 					{
 						newSpeedX = 0;
 					}
-					mPosY = mPosY + (mSpeedX + newSpeedX) * tmp * Mathf.Sin(mRoadAngle * (Mathf.PI / 180f));
+					mPosY = mPosY + (mSpeedX + newSpeedX) * timeToWall * Mathf.Sin(mRoadAngle * (Mathf.PI / 180f));
 
 					mSpeedX = newSpeedX;
 
 
-					float newRoadAngle = mStage.GetHeightLayer(mChariLayer, mPosX + roadWidth, mPosY);
-					if (newRoadAngle >= -50000)
+					float newRoadHeight = mStage.GetHeightLayer(mChariLayer, mPosX + roadWidth, mPosY);
+					if (newRoadHeight >= -50000)
 					{
 						mRoadAngle = (mRoadAngle + mStage.GetAngleLayer(mChariLayer, mPosX + roadWidth, mPosY)) / 2;
-						newSpeedX = mSpeedX + Mathf.Cos(mRoadAngle * (Mathf.PI / 180f)) * sSpeedDown * sFixedTime * (sFixedTimeHalf - tmp) / sFixedTimeHalf;
+						newSpeedX = mSpeedX + Mathf.Cos(mRoadAngle * (Mathf.PI / 180f)) * sSpeedDown * sFixedTime * (sFixedTimeHalf - timeToWall) / sFixedTimeHalf;
 						if (newSpeedX < 0)
 						{
 							newSpeedX = 0;
@@ -1537,13 +1537,13 @@ public class ChariVehicle : MonoBehaviour {
 
 					if (mRoadAngle < 0)
 					{
-						mPosX += (mSpeedX + newSpeedX) * (sFixedTimeHalf - tmp);
+						mPosX += (mSpeedX + newSpeedX) * (sFixedTimeHalf - timeToWall);
 					}
 					else
 					{
-						mPosX += (mSpeedX + newSpeedX) * (sFixedTimeHalf - tmp) * Mathf.Cos(mRoadAngle * (Mathf.PI / 180f));
+						mPosX += (mSpeedX + newSpeedX) * (sFixedTimeHalf - timeToWall) * Mathf.Cos(mRoadAngle * (Mathf.PI / 180f));
 					}
-					mPosY = mPosY + (mSpeedX + newSpeedX) * (sFixedTimeHalf - tmp) * Mathf.Sin(mRoadAngle * (Mathf.PI / 180f));
+					mPosY = mPosY + (mSpeedX + newSpeedX) * (sFixedTimeHalf - timeToWall) * Mathf.Sin(mRoadAngle * (Mathf.PI / 180f));
 
 					mSpeedX = newSpeedX;
 				}
@@ -1562,11 +1562,11 @@ public class ChariVehicle : MonoBehaviour {
 			}
 			calcHeight(oldPosX, oldPosY);
 
-			if (oldEffY < mPosY + 92) {
+			if (ceilingY < mPosY + 92) {
 				if (mSpeedY > 0) {
 					mSpeedY = 0;
 				}
-				mPosY = oldEffY - 92;
+				mPosY = ceilingY - 92;
 			}
 
 			if (mPosX > oldPosX) {
@@ -1581,11 +1581,11 @@ public class ChariVehicle : MonoBehaviour {
 					float dy = mPosY - oldPosY;
 					if ((newPosX - oldPosX) / dx < 1) {
 						mPosY = oldPosY + dy * (newPosX - oldPosX) / dx;
-						if (oldEffY < mPosY + 92) {
+						if (ceilingY < mPosY + 92) {
 							if (mSpeedY > 0) {
 								mSpeedY = 0;
 							}
-							mPosY = oldEffY - 92;
+							mPosY = ceilingY - 92;
 						}
 					}
 					mPosX = newPosX;
