@@ -1665,31 +1665,31 @@ public class ChariVehicle : MonoBehaviour {
 			{
 				mChariLayer = 0;
 			}
-			float oldHeightA = a;
+			float oldHeight = a;
 			if (layerAHeight != mChariLayer && a < -50000)
 			{
 				a = mStage.GetHeightLayer(mChariLayer, mPosX + roadWidth, baseMyPosHeightMiddleBetweenWheelMyPosY + roadHeight);
 				if (a > baseMyPosHeightMiddleBetweenWheelMyPosY + 80)
 				{
-					a = oldHeightA;
+					a = oldHeight;
 				}
 			}
-			oldHeightA = b;
+			oldHeight = b;
 			if (layerBHeight != mChariLayer && b < -50000)
 			{
 				b = mStage.GetHeightLayer(mChariLayer, mPosX, baseMyPosHeightMiddleBetweenWheelMyPosY);
 				if (b > baseMyPosHeightMiddleBetweenWheelMyPosY + 80)
 				{
-					b = oldHeightA;
+					b = oldHeight;
 				}
 			}
-			oldHeightA = c;
+			oldHeight = c;
 			if (layerCHeight != mChariLayer && c < -50000)
 			{
 				c = mStage.GetHeightLayer(mChariLayer, mPosX - roadWidth, baseMyPosHeightMiddleBetweenWheelMyPosY - roadHeight);
 				if (c > baseMyPosHeightMiddleBetweenWheelMyPosY + 80)
 				{
-					c = oldHeightA;
+					c = oldHeight;
 				}
 			}
 		}
@@ -1746,7 +1746,7 @@ public class ChariVehicle : MonoBehaviour {
 		e += shitaHanteiyoBasePos;
 
 
-		int flag = 0;
+		int lowRoadFlags = 0;
 
 		if (a < ee - 100 || a < -50000)
 		{
@@ -1766,47 +1766,47 @@ public class ChariVehicle : MonoBehaviour {
 
 		if (a < e || a < -50000)
 		{
-			flag |= 1;
+			lowRoadFlags |= 1;
 		}
 
 		e = ee - 70;
 		if (b < e || b < -50000)
 		{
-			flag |= 2;
+			lowRoadFlags |= 2;
 		}
 
 		e = ee - 90;
 		if (c < e || c < -50000)
 		{
-			flag |= 4;
+			lowRoadFlags |= 4;
 		}
 
-		if ((flag & 6) == 0 && b > c && a < b)
+		if ((lowRoadFlags & 6) == 0 && b > c && a < b)
 		{
-			flag |= 1;
+			lowRoadFlags |= 1;
 		}
 
-		int flag2 = 0;
+		int touchFlags = 0;
 
 		if (mPosY + roadHeight < a + 10)
 		{
-			flag2 |= 1;
+			touchFlags |= 1;
 		}
 
 		if (mPosY < b + 10)
 		{
-			flag2 |= 2;
+			touchFlags |= 2;
 		}
 
 		if (mPosY - roadHeight < c + 10)
 		{
-			flag2 |= 4;
+			touchFlags |= 4;
 		}
 
 		float newMozNoHighPosY = 0;
 		float baseMoznoPosY = 0;
 		float newRoadAngle = 0;
-		switch (flag)
+		switch (lowRoadFlags)
 		{
 		case 0:
 		case 2:
@@ -1896,11 +1896,11 @@ public class ChariVehicle : MonoBehaviour {
 			{
 				if (mSpeedY <= 0 || mChariLayer == 0 || mChariLayer == 4 || oldLayer == mChariLayer)
 				{
-					Vector2 a2 = new Vector2(mSpeedX, mSpeedY);
+					Vector2 velocity = new Vector2(mSpeedX, mSpeedY);
 
-					Vector2 b2 = new Vector2(Mathf.Sin(-newRoadAngle * (Mathf.PI / 180f)), Mathf.Cos(-newRoadAngle * (Mathf.PI / 180f)));
+					Vector2 roadNormal = new Vector2(Mathf.Sin(-newRoadAngle * (Mathf.PI / 180f)), Mathf.Cos(-newRoadAngle * (Mathf.PI / 180f)));
 
-					if (Vector2.Dot(b2, a2) <= 0)
+					if (Vector2.Dot(roadNormal, velocity) <= 0)
 					{
 						float oldY2 = oldY;
 						if (roadHeight > 0)
@@ -1938,7 +1938,7 @@ public class ChariVehicle : MonoBehaviour {
 		{
 			mPosY = newMozNoHighPosY;
 		}
-		else if (flag2 == 0)
+		else if (touchFlags == 0)
 		{
 			mIsFalling = true;
 			mIsManualJump = false;
@@ -1978,29 +1978,29 @@ public class ChariVehicle : MonoBehaviour {
 			}
 			e = ee - 50;
 
-			flag = 0;
+			lowRoadFlags = 0;
 			if (a < e || a < -5000)
 			{
-				flag |= 1;
+				lowRoadFlags |= 1;
 			}
 
 			if (b < e || b < -5000)
 			{
-				flag |= 2;
+				lowRoadFlags |= 2;
 			}
 
 			if (c < e || c < -5000)
 			{
-				flag |= 4;
+				lowRoadFlags |= 4;
 			}
 
 			if (!mIsFalling && (mRoadAngle >= 0 || mRoadAngle == oldRoadAngle))
 			{
-				if (mPosY + roadHeight > a && mPosY + roadHeight < a + 25 && (flag & 1) == 0)
+				if (mPosY + roadHeight > a && mPosY + roadHeight < a + 25 && (lowRoadFlags & 1) == 0)
 				{
 					mPosY = a - roadHeight;
 				}
-				if (mPosY - roadHeight > c && mPosY - roadHeight < c + 25 && (flag & 4) == 0)
+				if (mPosY - roadHeight > c && mPosY - roadHeight < c + 25 && (lowRoadFlags & 4) == 0)
 				{
 					mPosY = c + roadHeight;
 				}
@@ -2670,7 +2670,7 @@ public class ChariVehicle : MonoBehaviour {
 			{
 				mAngle += sFlightAngleVelocity * sFixedTime;
 			}
-			else if (mIsFalling || flag2 == 0)
+			else if (mIsFalling || touchFlags == 0)
 			{
 				mIsFalling = true;
 				mAngle -= sFlightAngleVelocity * sFixedTime * 0.05f;
