@@ -1224,10 +1224,10 @@ public class ChariVehicle : MonoBehaviour {
 	private SeDataIndex getJumpSE(SeDataIndex orgSeNo) {
 		if (MainGame.IsRider) {
 			if (!mIsRival && isRiderTransformed()) {
-				return orgSeNo - 10 + (int)SeDataIndex.SE_RIDER_JUMP_A;
+				return orgSeNo - (int)SeDataIndex.SE_JUMP_1 + (int)SeDataIndex.SE_RIDER_JUMP_A;
 			}
 		} else if (MainGame.IsCrayon) {
-			return orgSeNo - 10 + (int)SeDataIndex.SE_CRAYON_JUMP;
+			return orgSeNo - (int)SeDataIndex.SE_JUMP_1 + (int)SeDataIndex.SE_CRAYON_JUMP;
 		}
 
 		return orgSeNo;
