@@ -2661,9 +2661,9 @@ public class ChariVehicle : MonoBehaviour {
 			}
 			else if (onQuickSand) {
 				if (mAngle <= 0) {
-					mAngle = 0+3;
+					mAngle = 3;
 				} else {
-					mAngle = 0-3;
+					mAngle = -3;
 				}
 			}
 			else if (mIsJumping)
