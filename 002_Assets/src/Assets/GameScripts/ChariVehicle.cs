@@ -159,9 +159,9 @@ public class ChariVehicle : MonoBehaviour {
 
 	public void setGravitys(int speed, int accel, int jHeight, int upFrame, int airFrame, int downFrame) {
 		meter100 = speed;
-		CHARI_VEHICLE_DEFAULT[0] = 40 * meter100;
-		CHARI_VEHICLE_DEFAULT[1] = METER_100 * meter100;
-		CHARI_VEHICLE_DEFAULT[2] = 50 * meter100;
+		CHARI_VEHICLE_DEFAULT[VEHICLE_SPEED] = 40 * meter100;
+		CHARI_VEHICLE_DEFAULT[VEHICLE_MIN_SPEED] = METER_100 * meter100;
+		CHARI_VEHICLE_DEFAULT[VEHICLE_MAX_SPEED] = 50 * meter100;
 		sAccelerationX = accel;
 		sJumpHeight = jHeight;
 		sJumpFrames = upFrame;
@@ -174,8 +174,8 @@ public class ChariVehicle : MonoBehaviour {
 
 		sFlightGravityY = -sNormalJumpVelocityY * 60 / sJumpFrames;
 
-		float F = sJumpHeight * 120f / sDropFrames;
-		sNormalGravityY = -F * 60 / sDropFrames;
+		float dropVelocityY = sJumpHeight * 120f / sDropFrames;
+		sNormalGravityY = -dropVelocityY * 60 / sDropFrames;
 		sSpeedDown = sNormalGravityY * 0.25f;
 	}
 
@@ -492,7 +492,7 @@ public class ChariVehicle : MonoBehaviour {
 
 		onIce = mStage.IsIce(mPosX, mChariLayer);
 		bool oldInWater = inWater;
-		bool oldEIsVelocitySetBySwamp = mIsVelocitySetBySwamp;
+		bool oldIsVelocitySetBySwamp = mIsVelocitySetBySwamp;
 		bool oldOnQuickSand = onQuickSand;
 		//Hanamizu
 		bool oldIsHanamizu = mIsHanamizu;
@@ -506,14 +506,14 @@ public class ChariVehicle : MonoBehaviour {
 		mIsVelocitySetBySwamp = type == 4;
 
 		if (mIsVelocitySetBySwamp) {
-			if (!oldEIsVelocitySetBySwamp) {
+			if (!oldIsVelocitySetBySwamp) {
 				AudioManager.SeOut (SeDataIndex.SE_DIVE_IN);
 				AudioManager.SeOutWithLoop (SeDataIndex.SE_SWAMP);
 			}
 			swampFrame = (swampFrame + 1) % 7;
 			swampHeight = mStage.IsSwampHeight ();
 		}else {
-			if (oldEIsVelocitySetBySwamp) {
+			if (oldIsVelocitySetBySwamp) {
 				AudioManager.SeStop (SeDataIndex.SE_SWAMP);
 			}
 			swampFrame = 0;
@@ -1224,10 +1224,10 @@ public class ChariVehicle : MonoBehaviour {
 	private SeDataIndex getJumpSE(SeDataIndex orgSeNo) {
 		if (MainGame.IsRider) {
 			if (!mIsRival && isRiderTransformed()) {
-				return orgSeNo - 10 + (int)SeDataIndex.SE_RIDER_JUMP_A;
+				return orgSeNo - (int)SeDataIndex.SE_JUMP_1 + (int)SeDataIndex.SE_RIDER_JUMP_A;
 			}
 		} else if (MainGame.IsCrayon) {
-			return orgSeNo - 10 + (int)SeDataIndex.SE_CRAYON_JUMP;
+			return orgSeNo - (int)SeDataIndex.SE_JUMP_1 + (int)SeDataIndex.SE_CRAYON_JUMP;
 		}
 
 		return orgSeNo;
@@ -1265,15 +1265,15 @@ public class ChariVehicle : MonoBehaviour {
 					mMissPlayerPosY += mMissPlayerSpeedY * sFixedTime;
 					mMissPlayerSpeedY += sNormalGravityY * sFixedTime;
 
-					float missPlayerTmp = mStage.GetHeightLayer (0, mMissPlayerPosX, mMissPlayerPosY);
+					float missPlayerGroundY = mStage.GetHeightLayer (0, mMissPlayerPosX, mMissPlayerPosY);
 
-					if (missPlayerTmp < -50000) {
+					if (missPlayerGroundY < -50000) {
 						mMissPlayerSpeedX = 0;
-						missPlayerTmp = -50000;
+						missPlayerGroundY = -50000;
 					}
 
-					if (missPlayerTmp >= mMissPlayerPosY) {
-						mMissPlayerPosY = missPlayerTmp;
+					if (missPlayerGroundY >= mMissPlayerPosY) {
+						mMissPlayerPosY = missPlayerGroundY;
 						mMissPlayerSpeedX = 0;
 						mMissPlayerSpeedY = 0;
 						if (mMissPlayerAngle < 90) {
@@ -1346,7 +1346,7 @@ public class ChariVehicle : MonoBehaviour {
 			float oldPosX = mPosX;
 			float oldPosY = mPosY;
 
-			float oldEffY = mStage.GetCeiling(mPosX, oldPosY);
+			float ceilingY = mStage.GetCeiling(mPosX, oldPosY);
 
 			if (mIsJumping || mIsFlight || mIsFalling)
 			{
@@ -1508,23 +1508,23 @@ public class ChariVehicle : MonoBehaviour {
 				}
 				else if (layerWallx > 0)
 				{
-					float tmp = sFixedTimeHalf * (layerWallx - roadWidth - mPosX) / (newPosX - mPosX);
+					float timeToWall = sFixedTimeHalf * (layerWallx - roadWidth - mPosX) / (newPosX - mPosX);
 					mPosX = layerWallx - roadWidth;
-					newSpeedX = mSpeedX + Mathf.Cos(mRoadAngle * (Mathf.PI / 180f)) * sSpeedDown * sFixedTime * tmp / sFixedTimeHalf;
+					newSpeedX = mSpeedX + Mathf.Cos(mRoadAngle * (Mathf.PI / 180f)) * sSpeedDown * sFixedTime * timeToWall / sFixedTimeHalf;
 					if (newSpeedX < 0)
 					{
 						newSpeedX = 0;
 					}
-					mPosY = mPosY + (mSpeedX + newSpeedX) * tmp * Mathf.Sin(mRoadAngle * (Mathf.PI / 180f));
+					mPosY = mPosY + (mSpeedX + newSpeedX) * timeToWall * Mathf.Sin(mRoadAngle * (Mathf.PI / 180f));
 
 					mSpeedX = newSpeedX;
 
 
-					float newRoadAngle = mStage.GetHeightLayer(mChariLayer, mPosX + roadWidth, mPosY);
-					if (newRoadAngle >= -50000)
+					float newRoadHeight = mStage.GetHeightLayer(mChariLayer, mPosX + roadWidth, mPosY);
+					if (newRoadHeight >= -50000)
 					{
 						mRoadAngle = (mRoadAngle + mStage.GetAngleLayer(mChariLayer, mPosX + roadWidth, mPosY)) / 2;
-						newSpeedX = mSpeedX + Mathf.Cos(mRoadAngle * (Mathf.PI / 180f)) * sSpeedDown * sFixedTime * (sFixedTimeHalf - tmp) / sFixedTimeHalf;
+						newSpeedX = mSpeedX + Mathf.Cos(mRoadAngle * (Mathf.PI / 180f)) * sSpeedDown * sFixedTime * (sFixedTimeHalf - timeToWall) / sFixedTimeHalf;
 						if (newSpeedX < 0)
 						{
 							newSpeedX = 0;
@@ -1537,13 +1537,13 @@ public class ChariVehicle : MonoBehaviour {
 
 					if (mRoadAngle < 0)
 					{
-						mPosX += (mSpeedX + newSpeedX) * (sFixedTimeHalf - tmp);
+						mPosX += (mSpeedX + newSpeedX) * (sFixedTimeHalf - timeToWall);
 					}
 					else
 					{
-						mPosX += (mSpeedX + newSpeedX) * (sFixedTimeHalf - tmp) * Mathf.Cos(mRoadAngle * (Mathf.PI / 180f));
+						mPosX += (mSpeedX + newSpeedX) * (sFixedTimeHalf - timeToWall) * Mathf.Cos(mRoadAngle * (Mathf.PI / 180f));
 					}
-					mPosY = mPosY + (mSpeedX + newSpeedX) * (sFixedTimeHalf - tmp) * Mathf.Sin(mRoadAngle * (Mathf.PI / 180f));
+					mPosY = mPosY + (mSpeedX + newSpeedX) * (sFixedTimeHalf - timeToWall) * Mathf.Sin(mRoadAngle * (Mathf.PI / 180f));
 
 					mSpeedX = newSpeedX;
 				}
@@ -1562,11 +1562,11 @@ public class ChariVehicle : MonoBehaviour {
 			}
 			calcHeight(oldPosX, oldPosY);
 
-			if (oldEffY < mPosY + 92) {
+			if (ceilingY < mPosY + 92) {
 				if (mSpeedY > 0) {
 					mSpeedY = 0;
 				}
-				mPosY = oldEffY - 92;
+				mPosY = ceilingY - 92;
 			}
 
 			if (mPosX > oldPosX) {
@@ -1581,11 +1581,11 @@ public class ChariVehicle : MonoBehaviour {
 					float dy = mPosY - oldPosY;
 					if ((newPosX - oldPosX) / dx < 1) {
 						mPosY = oldPosY + dy * (newPosX - oldPosX) / dx;
-						if (oldEffY < mPosY + 92) {
+						if (ceilingY < mPosY + 92) {
 							if (mSpeedY > 0) {
 								mSpeedY = 0;
 							}
-							mPosY = oldEffY - 92;
+							mPosY = ceilingY - 92;
 						}
 					}
 					mPosX = newPosX;
@@ -1665,31 +1665,31 @@ public class ChariVehicle : MonoBehaviour {
 			{
 				mChariLayer = 0;
 			}
-			float oldHeightA = a;
+			float oldHeight = a;
 			if (layerAHeight != mChariLayer && a < -50000)
 			{
 				a = mStage.GetHeightLayer(mChariLayer, mPosX + roadWidth, baseMyPosHeightMiddleBetweenWheelMyPosY + roadHeight);
 				if (a > baseMyPosHeightMiddleBetweenWheelMyPosY + 80)
 				{
-					a = oldHeightA;
+					a = oldHeight;
 				}
 			}
-			oldHeightA = b;
+			oldHeight = b;
 			if (layerBHeight != mChariLayer && b < -50000)
 			{
 				b = mStage.GetHeightLayer(mChariLayer, mPosX, baseMyPosHeightMiddleBetweenWheelMyPosY);
 				if (b > baseMyPosHeightMiddleBetweenWheelMyPosY + 80)
 				{
-					b = oldHeightA;
+					b = oldHeight;
 				}
 			}
-			oldHeightA = c;
+			oldHeight = c;
 			if (layerCHeight != mChariLayer && c < -50000)
 			{
 				c = mStage.GetHeightLayer(mChariLayer, mPosX - roadWidth, baseMyPosHeightMiddleBetweenWheelMyPosY - roadHeight);
 				if (c > baseMyPosHeightMiddleBetweenWheelMyPosY + 80)
 				{
-					c = oldHeightA;
+					c = oldHeight;
 				}
 			}
 		}
@@ -1746,7 +1746,7 @@ public class ChariVehicle : MonoBehaviour {
 		e += shitaHanteiyoBasePos;
 
 
-		int flag = 0;
+		int lowRoadFlags = 0;
 
 		if (a < ee - 100 || a < -50000)
 		{
@@ -1766,47 +1766,47 @@ public class ChariVehicle : MonoBehaviour {
 
 		if (a < e || a < -50000)
 		{
-			flag |= 1;
+			lowRoadFlags |= 1;
 		}
 
 		e = ee - 70;
 		if (b < e || b < -50000)
 		{
-			flag |= 2;
+			lowRoadFlags |= 2;
 		}
 
 		e = ee - 90;
 		if (c < e || c < -50000)
 		{
-			flag |= 4;
+			lowRoadFlags |= 4;
 		}
 
-		if ((flag & 6) == 0 && b > c && a < b)
+		if ((lowRoadFlags & 6) == 0 && b > c && a < b)
 		{
-			flag |= 1;
+			lowRoadFlags |= 1;
 		}
 
-		int flag2 = 0;
+		int touchFlags = 0;
 
 		if (mPosY + roadHeight < a + 10)
 		{
-			flag2 |= 1;
+			touchFlags |= 1;
 		}
 
 		if (mPosY < b + 10)
 		{
-			flag2 |= 2;
+			touchFlags |= 2;
 		}
 
 		if (mPosY - roadHeight < c + 10)
 		{
-			flag2 |= 4;
+			touchFlags |= 4;
 		}
 
 		float newMozNoHighPosY = 0;
 		float baseMoznoPosY = 0;
 		float newRoadAngle = 0;
-		switch (flag)
+		switch (lowRoadFlags)
 		{
 		case 0:
 		case 2:
@@ -1896,11 +1896,11 @@ public class ChariVehicle : MonoBehaviour {
 			{
 				if (mSpeedY <= 0 || mChariLayer == 0 || mChariLayer == 4 || oldLayer == mChariLayer)
 				{
-					Vector2 a2 = new Vector2(mSpeedX, mSpeedY);
+					Vector2 velocity = new Vector2(mSpeedX, mSpeedY);
 
-					Vector2 b2 = new Vector2(Mathf.Sin(-newRoadAngle * (Mathf.PI / 180f)), Mathf.Cos(-newRoadAngle * (Mathf.PI / 180f)));
+					Vector2 roadNormal = new Vector2(Mathf.Sin(-newRoadAngle * (Mathf.PI / 180f)), Mathf.Cos(-newRoadAngle * (Mathf.PI / 180f)));
 
-					if (Vector2.Dot(b2, a2) <= 0)
+					if (Vector2.Dot(roadNormal, velocity) <= 0)
 					{
 						float oldY2 = oldY;
 						if (roadHeight > 0)
@@ -1938,7 +1938,7 @@ public class ChariVehicle : MonoBehaviour {
 		{
 			mPosY = newMozNoHighPosY;
 		}
-		else if (flag2 == 0)
+		else if (touchFlags == 0)
 		{
 			mIsFalling = true;
 			mIsManualJump = false;
@@ -1978,29 +1978,29 @@ public class ChariVehicle : MonoBehaviour {
 			}
 			e = ee - 50;
 
-			flag = 0;
+			lowRoadFlags = 0;
 			if (a < e || a < -5000)
 			{
-				flag |= 1;
+				lowRoadFlags |= 1;
 			}
 
 			if (b < e || b < -5000)
 			{
-				flag |= 2;
+				lowRoadFlags |= 2;
 			}
 
 			if (c < e || c < -5000)
 			{
-				flag |= 4;
+				lowRoadFlags |= 4;
 			}
 
 			if (!mIsFalling && (mRoadAngle >= 0 || mRoadAngle == oldRoadAngle))
 			{
-				if (mPosY + roadHeight > a && mPosY + roadHeight < a + 25 && (flag & 1) == 0)
+				if (mPosY + roadHeight > a && mPosY + roadHeight < a + 25 && (lowRoadFlags & 1) == 0)
 				{
 					mPosY = a - roadHeight;
 				}
-				if (mPosY - roadHeight > c && mPosY - roadHeight < c + 25 && (flag & 4) == 0)
+				if (mPosY - roadHeight > c && mPosY - roadHeight < c + 25 && (lowRoadFlags & 4) == 0)
 				{
 					mPosY = c + roadHeight;
 				}
@@ -2661,16 +2661,16 @@ public class ChariVehicle : MonoBehaviour {
 			}
 			else if (onQuickSand) {
 				if (mAngle <= 0) {
-					mAngle = 0+3;
+					mAngle = 3;
 				} else {
-					mAngle = 0-3;
+					mAngle = -3;
 				}
 			}
 			else if (mIsJumping)
 			{
 				mAngle += sFlightAngleVelocity * sFixedTime;
 			}
-			else if (mIsFalling || flag2 == 0)
+			else if (mIsFalling || touchFlags == 0)
 			{
 				mIsFalling = true;
 				mAngle -= sFlightAngleVelocity * sFixedTime * 0.05f;
