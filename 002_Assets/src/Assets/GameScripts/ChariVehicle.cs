@@ -160,7 +160,7 @@ public class ChariVehicle : MonoBehaviour {
 	public void setGravitys(int speed, int accel, int jHeight, int upFrame, int airFrame, int downFrame) {
 		meter100 = speed;
 		CHARI_VEHICLE_DEFAULT[VEHICLE_SPEED] = 40 * meter100;
-		CHARI_VEHICLE_DEFAULT[VEHICLE_MIN_SPEED] = METER_100 * meter100;
+		CHARI_VEHICLE_DEFAULT[VEHICLE_MIN_SPEED] = 30 * meter100;
 		CHARI_VEHICLE_DEFAULT[VEHICLE_MAX_SPEED] = 50 * meter100;
 		sAccelerationX = accel;
 		sJumpHeight = jHeight;
@@ -2352,7 +2352,7 @@ public class ChariVehicle : MonoBehaviour {
 					{
 						AudioManager.SeOut(SeDataIndex.SE_CANNON_IN);
 						mIsKinematic = true;
-						mCannonWait = METER_100;
+						mCannonWait = 30;
 
 						if (!mIsRival) {
 							mMainGame.PlayingData.NumberOfEnterCanon++;
