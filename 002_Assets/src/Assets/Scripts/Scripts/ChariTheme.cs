@@ -91,9 +91,9 @@ public class ChariTheme : MonoBehaviour
 			this.bg2.mainTexture = this.workTexture;
 			this.workTexture = null;
 		}
-		catch (Exception exception1)
+		catch (Exception exception)
 		{
-			MonoBehaviour.print(string.Concat("FILE NOT FOUND Texture", str, "/", exception1.ToString()));
+			MonoBehaviour.print(string.Concat("FILE NOT FOUND Texture", str, "/", exception.ToString()));
 		}
 		try
 		{
@@ -103,9 +103,9 @@ public class ChariTheme : MonoBehaviour
 			this.bg3.mainTexture = this.workTexture;
 			this.workTexture = null;
 		}
-		catch (Exception exception2)
+		catch (Exception exception)
 		{
-			MonoBehaviour.print(string.Concat("FILE NOT FOUND Texture", str, "/", exception2.ToString()));
+			MonoBehaviour.print(string.Concat("FILE NOT FOUND Texture", str, "/", exception.ToString()));
 		}
 		if (themeNo != 15)
 		{
@@ -137,9 +137,9 @@ public class ChariTheme : MonoBehaviour
 					this.workTexture = null;
 				}
 			}
-			catch (Exception exception3)
+			catch (Exception exception)
 			{
-				MonoBehaviour.print(string.Concat("FILE NOT FOUND Texture", str, "/", exception3.ToString()));
+				MonoBehaviour.print(string.Concat("FILE NOT FOUND Texture", str, "/", exception.ToString()));
 			}
 		}
 		try
@@ -150,9 +150,9 @@ public class ChariTheme : MonoBehaviour
 			this.layer1Side.mainTexture = this.workTexture;
 			this.workTexture = null;
 		}
-		catch (Exception exception4)
+		catch (Exception exception)
 		{
-			MonoBehaviour.print(string.Concat("FILE NOT FOUND Texture", str, "/", exception4.ToString()));
+			MonoBehaviour.print(string.Concat("FILE NOT FOUND Texture", str, "/", exception.ToString()));
 		}
 		try
 		{
@@ -162,9 +162,9 @@ public class ChariTheme : MonoBehaviour
 			this.layer1Top.mainTexture = this.workTexture;
 			this.workTexture = null;
 		}
-		catch (Exception exception5)
+		catch (Exception exception)
 		{
-			MonoBehaviour.print(string.Concat("FILE NOT FOUND Texture", str, "/", exception5.ToString()));
+			MonoBehaviour.print(string.Concat("FILE NOT FOUND Texture", str, "/", exception.ToString()));
 		}
 		try
 		{
@@ -174,9 +174,9 @@ public class ChariTheme : MonoBehaviour
 			this.layer2Side.mainTexture = this.workTexture;
 			this.workTexture = null;
 		}
-		catch (Exception exception6)
+		catch (Exception exception)
 		{
-			MonoBehaviour.print(string.Concat("FILE NOT FOUND Texture", str, "/", exception6.ToString()));
+			MonoBehaviour.print(string.Concat("FILE NOT FOUND Texture", str, "/", exception.ToString()));
 		}
 		try
 		{
@@ -186,9 +186,9 @@ public class ChariTheme : MonoBehaviour
 			this.layer2Top.mainTexture = this.workTexture;
 			this.workTexture = null;
 		}
-		catch (Exception exception7)
+		catch (Exception exception)
 		{
-			MonoBehaviour.print(string.Concat("FILE NOT FOUND Texture", str, "/", exception7.ToString()));
+			MonoBehaviour.print(string.Concat("FILE NOT FOUND Texture", str, "/", exception.ToString()));
 		}
 		try
 		{
@@ -198,10 +198,10 @@ public class ChariTheme : MonoBehaviour
 			this.goalFlag.mainTexture = this.workTexture;
 			this.workTexture = null;
 		}
-		catch (Exception exception8)
+		catch (Exception exception)
 		{
-			MonoBehaviour.print(exception8.ToString());
-			MonoBehaviour.print(string.Concat("FILE NOT FOUND Goal Texture", str, "Goalx4/", exception8.ToString()));
+			MonoBehaviour.print(exception.ToString());
+			MonoBehaviour.print(string.Concat("FILE NOT FOUND Goal Texture", str, "Goalx4/", exception.ToString()));
 		}
 		return str;
 	}
@@ -232,9 +232,9 @@ public class ChariTheme : MonoBehaviour
 			this.bg1.mainTexture = this.workTexture;
 			this.workTexture = null;
 		}
-		catch (Exception exception1)
+		catch (Exception exception)
 		{
-			Debug.Log(string.Concat("FILE NOT FOUND Texture", themeName, "/", exception1.ToString()));
+			Debug.Log(string.Concat("FILE NOT FOUND Texture", themeName, "/", exception.ToString()));
 		}
 		try
 		{
@@ -245,9 +245,9 @@ public class ChariTheme : MonoBehaviour
 			this.bg2.mainTexture = this.workTexture;
 			this.workTexture = null;
 		}
-		catch (Exception exception2)
+		catch (Exception exception)
 		{
-			Debug.Log(string.Concat("FILE NOT FOUND Texture", themeName, "/", exception2.ToString()));
+			Debug.Log(string.Concat("FILE NOT FOUND Texture", themeName, "/", exception.ToString()));
 		}
 		try
 		{
@@ -258,9 +258,9 @@ public class ChariTheme : MonoBehaviour
 			this.bg3.mainTexture = this.workTexture;
 			this.workTexture = null;
 		}
-		catch (Exception exception3)
+		catch (Exception exception)
 		{
-			Debug.Log(string.Concat("FILE NOT FOUND Texture", themeName, "/", exception3.ToString()));
+			Debug.Log(string.Concat("FILE NOT FOUND Texture", themeName, "/", exception.ToString()));
 		}
 		if (!MainGame.IsCrayon)
 		{
@@ -284,9 +284,9 @@ public class ChariTheme : MonoBehaviour
 				this.fg.mainTexture = this.workTexture;
 				this.workTexture = null;
 			}
-			catch (Exception exception4)
+			catch (Exception exception)
 			{
-				Debug.Log(string.Concat("FILE NOT FOUND Texture", themeName, "/", exception4.ToString()));
+				Debug.Log(string.Concat("FILE NOT FOUND Texture", themeName, "/", exception.ToString()));
 			}
 		}
 		try
@@ -298,9 +298,9 @@ public class ChariTheme : MonoBehaviour
 			this.layer1Side.mainTexture = this.workTexture;
 			this.workTexture = null;
 		}
-		catch (Exception exception5)
+		catch (Exception exception)
 		{
-			Debug.Log(string.Concat("FILE NOT FOUND Texture", themeName, "/", exception5.ToString()));
+			Debug.Log(string.Concat("FILE NOT FOUND Texture", themeName, "/", exception.ToString()));
 		}
 		try
 		{
@@ -311,9 +311,9 @@ public class ChariTheme : MonoBehaviour
 			this.layer1Top.mainTexture = this.workTexture;
 			this.workTexture = null;
 		}
-		catch (Exception exception6)
+		catch (Exception exception)
 		{
-			Debug.Log(string.Concat("FILE NOT FOUND Texture", themeName, "/", exception6.ToString()));
+			Debug.Log(string.Concat("FILE NOT FOUND Texture", themeName, "/", exception.ToString()));
 		}
 		try
 		{
@@ -324,9 +324,9 @@ public class ChariTheme : MonoBehaviour
 			this.layer2Side.mainTexture = this.workTexture;
 			this.workTexture = null;
 		}
-		catch (Exception exception7)
+		catch (Exception exception)
 		{
-			Debug.Log(string.Concat("FILE NOT FOUND Texture", themeName, "/", exception7.ToString()));
+			Debug.Log(string.Concat("FILE NOT FOUND Texture", themeName, "/", exception.ToString()));
 		}
 		try
 		{
@@ -337,9 +337,9 @@ public class ChariTheme : MonoBehaviour
 			this.layer2Top.mainTexture = this.workTexture;
 			this.workTexture = null;
 		}
-		catch (Exception exception8)
+		catch (Exception exception)
 		{
-			Debug.Log(string.Concat("FILE NOT FOUND Texture", themeName, "/", exception8.ToString()));
+			Debug.Log(string.Concat("FILE NOT FOUND Texture", themeName, "/", exception.ToString()));
 		}
 		try
 		{
@@ -350,9 +350,9 @@ public class ChariTheme : MonoBehaviour
 			this.goalFlag.mainTexture = this.workTexture;
 			this.workTexture = null;
 		}
-		catch (Exception exception9)
+		catch (Exception exception)
 		{
-			Debug.Log(string.Concat("FILE NOT FOUND Goal Texture", themeName, "Goalx4/", exception9.ToString()));
+			Debug.Log(string.Concat("FILE NOT FOUND Goal Texture", themeName, "Goalx4/", exception.ToString()));
 		}
 		return themeName;
 	}
