@@ -31,12 +31,9 @@ public class ChariTheme : MonoBehaviour
 
 	public ChariTheme()
 	{
-		int[] numArray = new int[] { 1, 2, 5, 10, 4, 8, 9, 6, 11, 10, 7, 1, 11, 9, 3, 6, 8, 9, 4, 2, 5, 3, 7, 6, 1, 12, 12, 12, 12, 12 };
-		this.extraThemeTable = numArray;
-		BgmDataIndex[] bgmDataIndexArray = new BgmDataIndex[] { BgmDataIndex.STAGE_01, BgmDataIndex.STAGE_01, BgmDataIndex.STAGE_02, BgmDataIndex.STAGE_03, BgmDataIndex.STAGE_04, BgmDataIndex.STAGE_05, BgmDataIndex.STAGE_06, BgmDataIndex.STAGE_07, BgmDataIndex.STAGE_08, BgmDataIndex.STAGE_09, BgmDataIndex.STAGE_10, BgmDataIndex.STAGE_11, BgmDataIndex.STAGE_12, BgmDataIndex.STAGE_08, BgmDataIndex.STAGE_14, BgmDataIndex.STAGE_15, BgmDataIndex.STAGE_16, BgmDataIndex.STAGE_17 };
-		this.ChariThemeBgmId = bgmDataIndexArray;
-		string[] strArrays = new string[] { "Taurus", "Sagittarius", "Aquarius", "Scorpius", "Aries", "Gemini", "Virgo", "Libra", "Capricorn", "Pisces", "Cancer", "Leo", "Moon", "Gaim", "ShinChan", "Megwin" };
-		this.THEME_NAME = strArrays;
+		this.extraThemeTable = new int[] { 1, 2, 5, 10, 4, 8, 9, 6, 11, 10, 7, 1, 11, 9, 3, 6, 8, 9, 4, 2, 5, 3, 7, 6, 1, 12, 12, 12, 12, 12 };
+		this.ChariThemeBgmId = new BgmDataIndex[] { BgmDataIndex.STAGE_01, BgmDataIndex.STAGE_01, BgmDataIndex.STAGE_02, BgmDataIndex.STAGE_03, BgmDataIndex.STAGE_04, BgmDataIndex.STAGE_05, BgmDataIndex.STAGE_06, BgmDataIndex.STAGE_07, BgmDataIndex.STAGE_08, BgmDataIndex.STAGE_09, BgmDataIndex.STAGE_10, BgmDataIndex.STAGE_11, BgmDataIndex.STAGE_12, BgmDataIndex.STAGE_08, BgmDataIndex.STAGE_14, BgmDataIndex.STAGE_15, BgmDataIndex.STAGE_16, BgmDataIndex.STAGE_17 };
+		this.THEME_NAME = new string[] { "Taurus", "Sagittarius", "Aquarius", "Scorpius", "Aries", "Gemini", "Virgo", "Libra", "Capricorn", "Pisces", "Cancer", "Leo", "Moon", "Gaim", "ShinChan", "Megwin" };
 	}
 
 	public int GetTheme(int stage, int course)
@@ -70,10 +67,10 @@ public class ChariTheme : MonoBehaviour
 
 	public string GetThemeName(int themeNo)
 	{
-		string str = this.THEME_NAME[themeNo - 1];
+		string themeName = this.THEME_NAME[themeNo - 1];
 		try
 		{
-			TextAsset textAsset = Resources.Load(string.Concat("Texture/Texture", str, "Background01")) as TextAsset;
+			TextAsset textAsset = Resources.Load(string.Concat("Texture/Texture", themeName, "Background01")) as TextAsset;
 			this.workTexture = new Texture2D(2, 2, TextureFormat.ARGB32, false);
 			this.workTexture.LoadImage(textAsset.bytes);
 			this.bg1.mainTexture = this.workTexture;
@@ -81,31 +78,31 @@ public class ChariTheme : MonoBehaviour
 		}
 		catch (Exception exception)
 		{
-			MonoBehaviour.print(string.Concat("FILE NOT FOUND Texture", str, "/", exception.ToString()));
+			MonoBehaviour.print(string.Concat("FILE NOT FOUND Texture", themeName, "/", exception.ToString()));
 		}
 		try
 		{
-			TextAsset textAsset1 = Resources.Load(string.Concat("Texture/Texture", str, "Background02")) as TextAsset;
+			TextAsset textAsset = Resources.Load(string.Concat("Texture/Texture", themeName, "Background02")) as TextAsset;
 			this.workTexture = new Texture2D(2, 2, TextureFormat.ARGB32, false);
-			this.workTexture.LoadImage(textAsset1.bytes);
+			this.workTexture.LoadImage(textAsset.bytes);
 			this.bg2.mainTexture = this.workTexture;
 			this.workTexture = null;
 		}
 		catch (Exception exception)
 		{
-			MonoBehaviour.print(string.Concat("FILE NOT FOUND Texture", str, "/", exception.ToString()));
+			MonoBehaviour.print(string.Concat("FILE NOT FOUND Texture", themeName, "/", exception.ToString()));
 		}
 		try
 		{
-			TextAsset textAsset2 = Resources.Load(string.Concat("Texture/Texture", str, "Background03")) as TextAsset;
+			TextAsset textAsset = Resources.Load(string.Concat("Texture/Texture", themeName, "Background03")) as TextAsset;
 			this.workTexture = new Texture2D(2, 2, TextureFormat.ARGB32, false);
-			this.workTexture.LoadImage(textAsset2.bytes);
+			this.workTexture.LoadImage(textAsset.bytes);
 			this.bg3.mainTexture = this.workTexture;
 			this.workTexture = null;
 		}
 		catch (Exception exception)
 		{
-			MonoBehaviour.print(string.Concat("FILE NOT FOUND Texture", str, "/", exception.ToString()));
+			MonoBehaviour.print(string.Concat("FILE NOT FOUND Texture", themeName, "/", exception.ToString()));
 		}
 		if (themeNo != 15)
 		{
@@ -113,9 +110,9 @@ public class ChariTheme : MonoBehaviour
 			{
 				if (themeNo != 14)
 				{
-					TextAsset textAsset3 = Resources.Load(string.Concat("Texture/Texture", str, "Foreground")) as TextAsset;
+					TextAsset textAsset = Resources.Load(string.Concat("Texture/Texture", themeName, "Foreground")) as TextAsset;
 					this.workTexture = new Texture2D(2, 2, TextureFormat.ARGB32, false);
-					this.workTexture.LoadImage(textAsset3.bytes);
+					this.workTexture.LoadImage(textAsset.bytes);
 					if (themeNo == 9 || themeNo == 10)
 					{
 						this.workTexture.wrapMode = TextureWrapMode.Repeat;
@@ -129,9 +126,9 @@ public class ChariTheme : MonoBehaviour
 				}
 				else
 				{
-					TextAsset textAsset4 = Resources.Load(string.Concat("Texture/Texture", str, "Background01_effect")) as TextAsset;
+					TextAsset textAsset = Resources.Load(string.Concat("Texture/Texture", themeName, "Background01_effect")) as TextAsset;
 					this.workTexture = new Texture2D(2, 2, TextureFormat.ARGB32, false);
-					this.workTexture.LoadImage(textAsset4.bytes);
+					this.workTexture.LoadImage(textAsset.bytes);
 					this.workTexture.wrapMode = TextureWrapMode.Repeat;
 					this.fg.mainTexture = this.workTexture;
 					this.workTexture = null;
@@ -139,71 +136,71 @@ public class ChariTheme : MonoBehaviour
 			}
 			catch (Exception exception)
 			{
-				MonoBehaviour.print(string.Concat("FILE NOT FOUND Texture", str, "/", exception.ToString()));
+				MonoBehaviour.print(string.Concat("FILE NOT FOUND Texture", themeName, "/", exception.ToString()));
 			}
 		}
 		try
 		{
-			TextAsset textAsset5 = Resources.Load(string.Concat("Texture/Texture", str, "Road01SideSkin")) as TextAsset;
+			TextAsset textAsset = Resources.Load(string.Concat("Texture/Texture", themeName, "Road01SideSkin")) as TextAsset;
 			this.workTexture = new Texture2D(2, 2, TextureFormat.ARGB32, false);
-			this.workTexture.LoadImage(textAsset5.bytes);
+			this.workTexture.LoadImage(textAsset.bytes);
 			this.layer1Side.mainTexture = this.workTexture;
 			this.workTexture = null;
 		}
 		catch (Exception exception)
 		{
-			MonoBehaviour.print(string.Concat("FILE NOT FOUND Texture", str, "/", exception.ToString()));
+			MonoBehaviour.print(string.Concat("FILE NOT FOUND Texture", themeName, "/", exception.ToString()));
 		}
 		try
 		{
-			TextAsset textAsset6 = Resources.Load(string.Concat("Texture/Texture", str, "Road01TopSkin")) as TextAsset;
+			TextAsset textAsset = Resources.Load(string.Concat("Texture/Texture", themeName, "Road01TopSkin")) as TextAsset;
 			this.workTexture = new Texture2D(2, 2, TextureFormat.ARGB32, false);
-			this.workTexture.LoadImage(textAsset6.bytes);
+			this.workTexture.LoadImage(textAsset.bytes);
 			this.layer1Top.mainTexture = this.workTexture;
 			this.workTexture = null;
 		}
 		catch (Exception exception)
 		{
-			MonoBehaviour.print(string.Concat("FILE NOT FOUND Texture", str, "/", exception.ToString()));
+			MonoBehaviour.print(string.Concat("FILE NOT FOUND Texture", themeName, "/", exception.ToString()));
 		}
 		try
 		{
-			TextAsset textAsset7 = Resources.Load(string.Concat("Texture/Texture", str, "Road02SideSkin")) as TextAsset;
+			TextAsset textAsset = Resources.Load(string.Concat("Texture/Texture", themeName, "Road02SideSkin")) as TextAsset;
 			this.workTexture = new Texture2D(2, 2, TextureFormat.ARGB32, false);
-			this.workTexture.LoadImage(textAsset7.bytes);
+			this.workTexture.LoadImage(textAsset.bytes);
 			this.layer2Side.mainTexture = this.workTexture;
 			this.workTexture = null;
 		}
 		catch (Exception exception)
 		{
-			MonoBehaviour.print(string.Concat("FILE NOT FOUND Texture", str, "/", exception.ToString()));
+			MonoBehaviour.print(string.Concat("FILE NOT FOUND Texture", themeName, "/", exception.ToString()));
 		}
 		try
 		{
-			TextAsset textAsset8 = Resources.Load(string.Concat("Texture/Texture", str, "Road02TopSkin")) as TextAsset;
+			TextAsset textAsset = Resources.Load(string.Concat("Texture/Texture", themeName, "Road02TopSkin")) as TextAsset;
 			this.workTexture = new Texture2D(2, 2, TextureFormat.ARGB32, false);
-			this.workTexture.LoadImage(textAsset8.bytes);
+			this.workTexture.LoadImage(textAsset.bytes);
 			this.layer2Top.mainTexture = this.workTexture;
 			this.workTexture = null;
 		}
 		catch (Exception exception)
 		{
-			MonoBehaviour.print(string.Concat("FILE NOT FOUND Texture", str, "/", exception.ToString()));
+			MonoBehaviour.print(string.Concat("FILE NOT FOUND Texture", themeName, "/", exception.ToString()));
 		}
 		try
 		{
-			TextAsset textAsset9 = Resources.Load(string.Concat("Texture/Texture", str, "Goalx4")) as TextAsset;
+			TextAsset textAsset = Resources.Load(string.Concat("Texture/Texture", themeName, "Goalx4")) as TextAsset;
 			this.workTexture = new Texture2D(2, 2, TextureFormat.ARGB32, false);
-			this.workTexture.LoadImage(textAsset9.bytes);
+			this.workTexture.LoadImage(textAsset.bytes);
 			this.goalFlag.mainTexture = this.workTexture;
 			this.workTexture = null;
 		}
 		catch (Exception exception)
 		{
 			MonoBehaviour.print(exception.ToString());
-			MonoBehaviour.print(string.Concat("FILE NOT FOUND Goal Texture", str, "Goalx4/", exception.ToString()));
+			MonoBehaviour.print(string.Concat("FILE NOT FOUND Goal Texture", themeName, "Goalx4/", exception.ToString()));
 		}
-		return str;
+		return themeName;
 	}
 
 	public string GetThemeNameFromPack(PackedTheme pack)
@@ -238,10 +235,10 @@ public class ChariTheme : MonoBehaviour
 		}
 		try
 		{
-			TextAsset textAsset1 = null;
-			pack.Data.TryGetValue(string.Concat("Texture", themeName, "Background02"), out textAsset1);
+			TextAsset textAsset = null;
+			pack.Data.TryGetValue(string.Concat("Texture", themeName, "Background02"), out textAsset);
 			this.workTexture = new Texture2D(2, 2);
-			this.workTexture.LoadImage(textAsset1.bytes);
+			this.workTexture.LoadImage(textAsset.bytes);
 			this.bg2.mainTexture = this.workTexture;
 			this.workTexture = null;
 		}
@@ -251,10 +248,10 @@ public class ChariTheme : MonoBehaviour
 		}
 		try
 		{
-			TextAsset textAsset2 = null;
-			pack.Data.TryGetValue(string.Concat("Texture", themeName, "Background03"), out textAsset2);
+			TextAsset textAsset = null;
+			pack.Data.TryGetValue(string.Concat("Texture", themeName, "Background03"), out textAsset);
 			this.workTexture = new Texture2D(2, 2);
-			this.workTexture.LoadImage(textAsset2.bytes);
+			this.workTexture.LoadImage(textAsset.bytes);
 			this.bg3.mainTexture = this.workTexture;
 			this.workTexture = null;
 		}
@@ -266,17 +263,17 @@ public class ChariTheme : MonoBehaviour
 		{
 			try
 			{
-				TextAsset textAsset3 = null;
+				TextAsset textAsset = null;
 				if (!MainGame.IsRider)
 				{
-					pack.Data.TryGetValue(string.Concat("Texture", themeName, "Foreground"), out textAsset3);
+					pack.Data.TryGetValue(string.Concat("Texture", themeName, "Foreground"), out textAsset);
 				}
 				else
 				{
-					pack.Data.TryGetValue(string.Concat("Texture", themeName, "Background01_effect"), out textAsset3);
+					pack.Data.TryGetValue(string.Concat("Texture", themeName, "Background01_effect"), out textAsset);
 				}
 				this.workTexture = new Texture2D(2, 2);
-				this.workTexture.LoadImage(textAsset3.bytes);
+				this.workTexture.LoadImage(textAsset.bytes);
 				if (themeNumber != 9 && themeNumber != 10)
 				{
 					this.workTexture.wrapMode = TextureWrapMode.Clamp;
@@ -291,10 +288,10 @@ public class ChariTheme : MonoBehaviour
 		}
 		try
 		{
-			TextAsset textAsset4 = null;
-			pack.Data.TryGetValue(string.Concat("Texture", themeName, "Road01SideSkin"), out textAsset4);
+			TextAsset textAsset = null;
+			pack.Data.TryGetValue(string.Concat("Texture", themeName, "Road01SideSkin"), out textAsset);
 			this.workTexture = new Texture2D(2, 2);
-			this.workTexture.LoadImage(textAsset4.bytes);
+			this.workTexture.LoadImage(textAsset.bytes);
 			this.layer1Side.mainTexture = this.workTexture;
 			this.workTexture = null;
 		}
@@ -304,10 +301,10 @@ public class ChariTheme : MonoBehaviour
 		}
 		try
 		{
-			TextAsset textAsset5 = null;
-			pack.Data.TryGetValue(string.Concat("Texture", themeName, "Road01TopSkin"), out textAsset5);
+			TextAsset textAsset = null;
+			pack.Data.TryGetValue(string.Concat("Texture", themeName, "Road01TopSkin"), out textAsset);
 			this.workTexture = new Texture2D(2, 2);
-			this.workTexture.LoadImage(textAsset5.bytes);
+			this.workTexture.LoadImage(textAsset.bytes);
 			this.layer1Top.mainTexture = this.workTexture;
 			this.workTexture = null;
 		}
@@ -317,10 +314,10 @@ public class ChariTheme : MonoBehaviour
 		}
 		try
 		{
-			TextAsset textAsset6 = null;
-			pack.Data.TryGetValue(string.Concat("Texture", themeName, "Road02SideSkin"), out textAsset6);
+			TextAsset textAsset = null;
+			pack.Data.TryGetValue(string.Concat("Texture", themeName, "Road02SideSkin"), out textAsset);
 			this.workTexture = new Texture2D(2, 2);
-			this.workTexture.LoadImage(textAsset6.bytes);
+			this.workTexture.LoadImage(textAsset.bytes);
 			this.layer2Side.mainTexture = this.workTexture;
 			this.workTexture = null;
 		}
@@ -330,10 +327,10 @@ public class ChariTheme : MonoBehaviour
 		}
 		try
 		{
-			TextAsset textAsset7 = null;
-			pack.Data.TryGetValue(string.Concat("Texture", themeName, "Road02TopSkin"), out textAsset7);
+			TextAsset textAsset = null;
+			pack.Data.TryGetValue(string.Concat("Texture", themeName, "Road02TopSkin"), out textAsset);
 			this.workTexture = new Texture2D(2, 2);
-			this.workTexture.LoadImage(textAsset7.bytes);
+			this.workTexture.LoadImage(textAsset.bytes);
 			this.layer2Top.mainTexture = this.workTexture;
 			this.workTexture = null;
 		}
@@ -343,10 +340,10 @@ public class ChariTheme : MonoBehaviour
 		}
 		try
 		{
-			TextAsset textAsset8 = null;
-			pack.Data.TryGetValue(string.Concat("Texture", themeName, "Goalx4"), out textAsset8);
+			TextAsset textAsset = null;
+			pack.Data.TryGetValue(string.Concat("Texture", themeName, "Goalx4"), out textAsset);
 			this.workTexture = new Texture2D(2, 2);
-			this.workTexture.LoadImage(textAsset8.bytes);
+			this.workTexture.LoadImage(textAsset.bytes);
 			this.goalFlag.mainTexture = this.workTexture;
 			this.workTexture = null;
 		}
