@@ -665,16 +665,16 @@ public class PartsSet : SimpleSprite
 
   public void AdjustLeft(int dY)
   {
-    UnityEngine.Vector3[] vector3s3 = m_spriteMesh.vertices;
-    vector3s3[0].y += dY;
-    vector3s3[3].y += dY;
-    if (vector3s3.Length >= 4 && vertices.Length >= 4)
+    UnityEngine.Vector3[] meshVertices = m_spriteMesh.vertices;
+    meshVertices[0].y += dY;
+    meshVertices[3].y += dY;
+    if (meshVertices.Length >= 4 && vertices.Length >= 4)
     {
-      for (int num = 0; num < 4; num++)
+      for (int i = 0; i < 4; i++)
       {
-        vertices[num].x = vector3s3[num].x;
-        vertices[num].y = vector3s3[num].y;
-        vertices[num].z = vector3s3[num].z;
+        vertices[i].x = meshVertices[i].x;
+        vertices[i].y = meshVertices[i].y;
+        vertices[i].z = meshVertices[i].z;
       }
     }
     m_spriteMesh.UpdateVerts();
@@ -684,15 +684,15 @@ public class PartsSet : SimpleSprite
 
   public void AdjustRight(int dY)
   {
-    UnityEngine.Vector3[] vector3s3 = m_spriteMesh.vertices;
-    vector3s3[3].y += dY;
-    if (vector3s3.Length >= 4 && vertices.Length >= 4)
+    UnityEngine.Vector3[] meshVertices = m_spriteMesh.vertices;
+    meshVertices[3].y += dY;
+    if (meshVertices.Length >= 4 && vertices.Length >= 4)
     {
-      for (int num = 0; num < 4; num++)
+      for (int i = 0; i < 4; i++)
       {
-        vertices[num].x = vector3s3[num].x;
-        vertices[num].y = vector3s3[num].y;
-        vertices[num].z = vector3s3[num].z;
+        vertices[i].x = meshVertices[i].x;
+        vertices[i].y = meshVertices[i].y;
+        vertices[i].z = meshVertices[i].z;
       }
     }
     m_spriteMesh.UpdateVerts();
