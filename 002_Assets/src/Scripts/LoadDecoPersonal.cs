@@ -22,10 +22,10 @@ public class LoadDecoPersonal : MonoBehaviour {
 		try {
 			TextAsset mapData = Resources.Load("_table" + filename)as TextAsset;
 			for (int i=0; i<mapData.bytes.Length/4; i++) {
-				int s0 = (int)mapData.bytes [i * 4 + 0]&0xff;
-				int s1 = (int)mapData.bytes [i * 4 + 1]&0xff;
-				int s2 = (int)mapData.bytes [i * 4 + 2]&0xff;
-				int s3 = (int)mapData.bytes [i * 4 + 3]&0xff;
+				int s0 = mapData.bytes [i * 4 + 0]&0xff;
+				int s1 = mapData.bytes [i * 4 + 1]&0xff;
+				int s2 = mapData.bytes [i * 4 + 2]&0xff;
+				int s3 = mapData.bytes [i * 4 + 3]&0xff;
 				PartsSet.PARTS_TABLE_05[i] = (s0 << 24) + (s1 << 16) + (s2 << 8) + s3;
 			}
 		} catch (System.Exception e) {
@@ -48,10 +48,10 @@ public class LoadDecoPersonal : MonoBehaviour {
 		try {
 			pack.Data.TryGetValue("_table" + filename, out mapData);
 			for (int i=0; i<mapData.bytes.Length/4; i++) {
-				int s0 = (int)mapData.bytes [i * 4 + 0]&0xff;
-				int s1 = (int)mapData.bytes [i * 4 + 1]&0xff;
-				int s2 = (int)mapData.bytes [i * 4 + 2]&0xff;
-				int s3 = (int)mapData.bytes [i * 4 + 3]&0xff;
+				int s0 = mapData.bytes [i * 4 + 0]&0xff;
+				int s1 = mapData.bytes [i * 4 + 1]&0xff;
+				int s2 = mapData.bytes [i * 4 + 2]&0xff;
+				int s3 = mapData.bytes [i * 4 + 3]&0xff;
 				PartsSet.PARTS_TABLE_05[i] = (s0 << 24) + (s1 << 16) + (s2 << 8) + s3;
 			}
 		} catch (System.Exception e) {
