@@ -159,7 +159,7 @@ public class HelpScreen : MonoBehaviour {
 		if (MainGame.IsGrandPrix || !DataManager.IsReadyDatabase){
 		}else{
 			StageInfo stageInfo = DataManager.GetStageInfo(stage);
-			if ((int)stageInfo.HelpIDs.Count > (course - 1) * 2 + helpIndex) {
+			if (stageInfo.HelpIDs.Count > (course - 1) * 2 + helpIndex) {
 				helpId = stageInfo.HelpIDs[(course - 1) * 2 + helpIndex];
 			}
 		}
@@ -182,14 +182,14 @@ public class HelpScreen : MonoBehaviour {
 
 			HelpImage = Instantiate(prefabHelpImage, new Vector3(0f, 0f, 0.9f), Quaternion.identity) as GameObject;
 			HelpImage.layer = 9;
-			SimpleSprite HelpImageSprite = HelpImage.GetComponent<SimpleSprite>() as SimpleSprite;
+			SimpleSprite HelpImageSprite = HelpImage.GetComponent<SimpleSprite>();
 			HelpImageSprite.SetSize(helpTextureWidth, helpTextureHeight);
 			HelpImageSprite.SetPixelDimensions(helpTextureWidth, helpTextureHeight);
 			HelpImageSprite.SetLowerLeftPixel(0, helpTextureHeight);
 			
 			BlackScreen = Instantiate(prefabHelpImage, new Vector3(0f, 0f, 0.95f), Quaternion.identity) as GameObject;
 			BlackScreen.layer = 9;
-			HelpImageSprite = BlackScreen.GetComponent<SimpleSprite>() as SimpleSprite;
+			HelpImageSprite = BlackScreen.GetComponent<SimpleSprite>();
 			HelpImageSprite.SetSize(900f, 480f);
 			HelpImageSprite.SetPixelDimensions(1, 1);
 			HelpImageSprite.SetLowerLeftPixel(0, helpTextureHeight);
