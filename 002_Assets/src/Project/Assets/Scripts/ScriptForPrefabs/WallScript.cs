@@ -103,7 +103,7 @@ public class WallScript : SpriteRoot {
 	/// <param name="material">Material.</param>
 	public void Setup(Vector3[] vertices, Vector2[] uvs, Material material) {
 		this.uvsInitialized = false;
-		if (!this.@managed) {
+		if (!this.managed) {
 			this.m_spriteMesh.material = material;
 		}
 		this.Init();
