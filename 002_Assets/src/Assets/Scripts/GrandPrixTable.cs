@@ -1,5 +1,5 @@
 /// <summary>
-/// グランプリのコース表（GrandPrix の残り半分）
+/// グランプリのコース表
 /// 各表は stage/GrandPrixSet のチャンク番号（1始まり）を並べたもので、MainGame が順番に繰り返して使う。
 /// </summary>
 public partial class GrandPrix
