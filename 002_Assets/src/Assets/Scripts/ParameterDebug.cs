@@ -54,12 +54,12 @@ public class ParameterDebug : MonoBehaviour
             }
             else
             {
-                GUI.Window(0, new Rect(xctr - 360, 20, 720, 440), MyDialog, "PARAMETER CHANGE");
+                GUI.Window(0, new Rect(xctr - 360, 20, 720, 440), ChangeParameter, "PARAMETER CHANGE");
             }
         }
     }
 
-    private void MyDialog(int windowId)
+    private void ChangeParameter(int windowId)
     {
         GUI.skin = newSkin;
 
