@@ -59,7 +59,7 @@ public class MechanicsDisp : MonoBehaviour
 			gposY = mecha.topLeft.y - 100;
 			mechaParts[ 0 ] = ( GameObject ) Instantiate( prefabPartsSets[ 0 ], new Vector3( gposX, gposY, distanceZ + 0.1f ), Quaternion.identity );
 			mechaParts[ 0 ].GetComponent<PartsSet>().SetAnchor( SpriteRoot.ANCHOR_METHOD.BOTTOM_LEFT );
-			mechaParts[ 0 ].GetComponent<PartsSet>().SetParts( 0, 36 );
+			mechaParts[ 0 ].GetComponent<PartsSet>().SetParts( 0, PartsSet.P_TRAMPOLINE );
 			break;
 
 		// 動く床
@@ -71,7 +71,7 @@ public class MechanicsDisp : MonoBehaviour
 			gposX = mecha.topLeft.x;
 			for ( int j = 0; j < 2; j++ ) {
 				mechaParts[ max + j ] = ( GameObject ) Instantiate( prefabPartsSets[ 0 ], new Vector3( gposX, gposY, distanceZ ), Quaternion.identity );
-				mechaParts[ max + j ].GetComponent<PartsSet>().SetParts( 0, 61 );
+				mechaParts[ max + j ].GetComponent<PartsSet>().SetParts( 0, PartsSet.P_BRIDGE_POLE );
 				gposX = mecha.topRight.x;	// 右もやる
 			}
 			for ( i = 0; i < max; i++ ) {
@@ -80,9 +80,9 @@ public class MechanicsDisp : MonoBehaviour
 
 				mechaParts[ i ] = ( GameObject ) Instantiate( prefabPartsSets[ 0 ], new Vector3( gposX, gposY, distanceZ + 0.1f ), Quaternion.identity );
 				if ( i == mecha.parameters[ 2 ] && mecha.parameters[ 0 ] == 1 ) {
-					mechaParts[ i ].GetComponent<PartsSet>().SetParts( 0, 60 );
+					mechaParts[ i ].GetComponent<PartsSet>().SetParts( 0, PartsSet.P_BRIDGE_BROKEN );
 				} else {
-					mechaParts[ i ].GetComponent<PartsSet>().SetParts( 0, 59 );
+					mechaParts[ i ].GetComponent<PartsSet>().SetParts( 0, PartsSet.P_BRIDGE_NORMAL );
 				}
 				mechaParts[ i ].transform.eulerAngles = new Vector3( 0, 0, mecha.paraf[ 6 + i * 3 ] );
 			}
@@ -97,9 +97,9 @@ public class MechanicsDisp : MonoBehaviour
 			mechaParts[ 0 ] = ( GameObject ) Instantiate( prefabPartsSets[ 0 ], new Vector3( gposX, gposY, distanceZ + 0.1f ), Quaternion.identity );
 			mechaParts[ 0 ].GetComponent<PartsSet>().SetAnchor( SpriteRoot.ANCHOR_METHOD.UPPER_CENTER );
 			if ( mecha.mechanicsId == 2 ) {
-				mechaParts[ 0 ].GetComponent<PartsSet>().SetParts( 0, 41 );
+				mechaParts[ 0 ].GetComponent<PartsSet>().SetParts( 0, PartsSet.P_FALLING_BLOCKS );
 			} else {
-				mechaParts[ 0 ].GetComponent<PartsSet>().SetParts( 0, 42 );
+				mechaParts[ 0 ].GetComponent<PartsSet>().SetParts( 0, PartsSet.P_FALLING_BLOCK );
 			}
 			break;
 
@@ -114,16 +114,16 @@ public class MechanicsDisp : MonoBehaviour
 			blockMinimumSize = mecha.topRight.x - mecha.topLeft.x;
 			mechaParts[ 0 ] = ( GameObject ) Instantiate( prefabPartsSets[ 0 ], new Vector3( gposX, gposY, distanceZ + 0.1f ), Quaternion.identity );
 			mechaParts[ 0 ].GetComponent<PartsSet>().SetAnchor( SpriteRoot.ANCHOR_METHOD.UPPER_LEFT );
-			mechaParts[ 0 ].GetComponent<PartsSet>().SetParts( 0, 55, 0, kBlockWidth, kBlockWidth );
+			mechaParts[ 0 ].GetComponent<PartsSet>().SetParts( 0, PartsSet.P_MOVING_BLOCK, 0, kBlockWidth, kBlockWidth );
 			gposX += kBlockWidth;
 			int bmidlle = ( int )( mecha.topRight.x - mecha.topLeft.x - 2 * 8.0f );
 			mechaParts[ 1 ] = ( GameObject ) Instantiate( prefabPartsSets[ 0 ], new Vector3( gposX, gposY, distanceZ + 0.1f ), Quaternion.identity );
 			mechaParts[ 1 ].GetComponent<PartsSet>().SetAnchor( SpriteRoot.ANCHOR_METHOD.UPPER_LEFT );
-			mechaParts[ 1 ].GetComponent<PartsSet>().SetParts( 0, 55, 0 + kBlockWidth, 24, bmidlle );
+			mechaParts[ 1 ].GetComponent<PartsSet>().SetParts( 0, PartsSet.P_MOVING_BLOCK, 0 + kBlockWidth, 24, bmidlle );
 			gposX += bmidlle;
 			mechaParts[ 2 ] = ( GameObject ) Instantiate( prefabPartsSets[ 0 ], new Vector3( gposX, gposY, distanceZ + 0.1f ), Quaternion.identity );
 			mechaParts[ 2 ].GetComponent<PartsSet>().SetAnchor( SpriteRoot.ANCHOR_METHOD.UPPER_LEFT );
-			mechaParts[ 2 ].GetComponent<PartsSet>().SetParts( 0, 55, 0 + kBlockWidth * 4, kBlockWidth, kBlockWidth );
+			mechaParts[ 2 ].GetComponent<PartsSet>().SetParts( 0, PartsSet.P_MOVING_BLOCK, 0 + kBlockWidth * 4, kBlockWidth, kBlockWidth );
 			break;
 		
 		// 金のブタさん
@@ -144,9 +144,9 @@ public class MechanicsDisp : MonoBehaviour
 			gposY = mecha.topLeft.y;
 			mechaParts[ 0 ] = ( GameObject ) Instantiate( prefabPartsSets[ 0 ], new Vector3( gposX, gposY, distanceZ - 0.1f ), Quaternion.identity );
 			mechaParts[ 0 ].GetComponent<PartsSet>().SetAnchor( SpriteRoot.ANCHOR_METHOD.BOTTOM_CENTER );
-			mechaParts[ 0 ].GetComponent<PartsSet>().SetParts( 0, 72 );
+			mechaParts[ 0 ].GetComponent<PartsSet>().SetParts( 0, PartsSet.P_CANNON_BASE );
 			mechaParts[ 1 ] = ( GameObject ) Instantiate( prefabPartsSets[ 0 ], new Vector3( gposX, gposY + 100, distanceZ ), Quaternion.identity );
-			mechaParts[ 1 ].GetComponent<PartsSet>().SetParts( 0, 71 );
+			mechaParts[ 1 ].GetComponent<PartsSet>().SetParts( 0, PartsSet.P_CANNON );
 			mechaParts[ 1 ].transform.eulerAngles = new Vector3( 0, 0, mecha.angle );
 			break;
 		
@@ -156,7 +156,7 @@ public class MechanicsDisp : MonoBehaviour
 			gposX = ( mecha.topLeft.x + mecha.topRight.x ) * 0.5f;
 			gposY = mecha.topLeft.y;
 			mechaParts[ 0 ] = ( GameObject ) Instantiate( prefabPartsSets[ 0 ], new Vector3( gposX, gposY, distanceZ ), Quaternion.identity );
-			mechaParts[ 0 ].GetComponent<PartsSet>().SetParts( 0, 56 );
+			mechaParts[ 0 ].GetComponent<PartsSet>().SetParts( 0, PartsSet.P_ROCK );
 			mechaParts[ 0 ].transform.localScale = new Vector3( blockMinimumSize / 312f, blockMinimumSize / 312f, 1.0f );
 			if ( mecha.parameters[ 0 ] == 0 ) {
 				AudioManager.SeOut( SeDataIndex.SE_RUMBLE );
@@ -170,7 +170,7 @@ public class MechanicsDisp : MonoBehaviour
 			gposX = ( mecha.topLeft.x + mecha.topRight.x ) * 0.5f;
 			gposY = mecha.topLeft.y;
 			mechaParts[ 0 ] = ( GameObject ) Instantiate( prefabPartsSets[ 0 ], new Vector3( gposX, gposY, distanceZ ), Quaternion.identity );
-			mechaParts[ 0 ].GetComponent<PartsSet>().SetParts( 0, 73 + mecha.parameters[ 4 ] );
+			mechaParts[ 0 ].GetComponent<PartsSet>().SetParts( 0, PartsSet.P_BIRD + mecha.parameters[ 4 ] );
 			mechaParts[ 0 ].transform.localScale = new Vector3( blockMinimumSize / 80f, blockMinimumSize / 80f, 1.0f );
 			if ( mecha.parameters[ 0 ] == 0 ) {
 				AudioManager.SeOut( SeDataIndex.SE_BIRD );
@@ -184,7 +184,7 @@ public class MechanicsDisp : MonoBehaviour
 			gposX = ( mecha.topLeft.x + mecha.topRight.x ) * 0.5f;
 			gposY = mecha.topLeft.y - blockMinimumSize * 0.5f;
 			mechaParts[ 0 ] = ( GameObject ) Instantiate( prefabPartsSets[ 0 ], new Vector3( gposX, gposY, distanceZ - 0.1f ), Quaternion.identity );
-			mechaParts[ 0 ].GetComponent<PartsSet>().SetParts( 0, 85 );
+			mechaParts[ 0 ].GetComponent<PartsSet>().SetParts( 0, PartsSet.P_CRASHABLE_BLOCK );
 			mechaParts[ 0 ].transform.localScale = new Vector3( blockMinimumSize / 128f, blockMinimumSize / 128f, 1.0f );
 			break;
 		
@@ -242,36 +242,36 @@ public class MechanicsDisp : MonoBehaviour
 			int kFinalBlockWidth = 32;
 			mechaParts[ 0 ] = ( GameObject ) Instantiate( prefabPartsSets[ 0 ], new Vector3( gposX, gposY, distanceZ + 0.1f ), Quaternion.identity );
 			mechaParts[ 0 ].GetComponent<PartsSet>().SetAnchor( SpriteRoot.ANCHOR_METHOD.UPPER_LEFT );
-			mechaParts[ 0 ].GetComponent<PartsSet>().SetParts( 0, 83, 0, 32, kFinalBlockWidth );
+			mechaParts[ 0 ].GetComponent<PartsSet>().SetParts( 0, PartsSet.P_BALANCE_PLATE, 0, 32, kFinalBlockWidth );
 			gposX += kFinalBlockWidth;
 			i = mecha.parameters[ 0 ] - 64;
 			mechaParts[ 1 ] = ( GameObject ) Instantiate( prefabPartsSets[ 0 ], new Vector3( gposX, gposY, distanceZ + 0.1f ), Quaternion.identity );
 			mechaParts[ 1 ].GetComponent<PartsSet>().SetAnchor( SpriteRoot.ANCHOR_METHOD.UPPER_LEFT );
-			mechaParts[ 1 ].GetComponent<PartsSet>().SetParts( 0, 83, 0 + kFinalBlockWidth, 26, i );
+			mechaParts[ 1 ].GetComponent<PartsSet>().SetParts( 0, PartsSet.P_BALANCE_PLATE, 0 + kFinalBlockWidth, 26, i );
 			gposX += i;
 			mechaParts[ 2 ] = ( GameObject ) Instantiate( prefabPartsSets[ 0 ], new Vector3( gposX, gposY, distanceZ + 0.1f ), Quaternion.identity );
 			mechaParts[ 2 ].GetComponent<PartsSet>().SetAnchor( SpriteRoot.ANCHOR_METHOD.UPPER_LEFT );
-			mechaParts[ 2 ].GetComponent<PartsSet>().SetParts( 0, 83, 0 + kFinalBlockWidth + 26, kFinalBlockWidth, kFinalBlockWidth );
+			mechaParts[ 2 ].GetComponent<PartsSet>().SetParts( 0, PartsSet.P_BALANCE_PLATE, 0 + kFinalBlockWidth + 26, kFinalBlockWidth, kFinalBlockWidth );
 			gposX = mecha.topRight.x - mecha.parameters[ 0 ];
 			gposY = mecha.topLeft.y;
 			mechaParts[ 3 ] = ( GameObject ) Instantiate( prefabPartsSets[ 0 ], new Vector3( gposX, gposY, distanceZ + 0.1f ), Quaternion.identity );
 			mechaParts[ 3 ].GetComponent<PartsSet>().SetAnchor( SpriteRoot.ANCHOR_METHOD.UPPER_LEFT );
-			mechaParts[ 3 ].GetComponent<PartsSet>().SetParts( 0, 83, 0, kFinalBlockWidth, kFinalBlockWidth );
+			mechaParts[ 3 ].GetComponent<PartsSet>().SetParts( 0, PartsSet.P_BALANCE_PLATE, 0, kFinalBlockWidth, kFinalBlockWidth );
 			gposX += kFinalBlockWidth;
 			i = mecha.parameters[ 0 ] - 64;
 			mechaParts[ 4 ] = ( GameObject ) Instantiate( prefabPartsSets[ 0 ], new Vector3( gposX, gposY, distanceZ + 0.1f ), Quaternion.identity );
 			mechaParts[ 4 ].GetComponent<PartsSet>().SetAnchor( SpriteRoot.ANCHOR_METHOD.UPPER_LEFT );
-			mechaParts[ 4 ].GetComponent<PartsSet>().SetParts( 0, 83, kFinalBlockWidth, 26, i );
+			mechaParts[ 4 ].GetComponent<PartsSet>().SetParts( 0, PartsSet.P_BALANCE_PLATE, kFinalBlockWidth, 26, i );
 			gposX += i;
 			mechaParts[ 5 ] = ( GameObject ) Instantiate( prefabPartsSets[ 0 ], new Vector3( gposX, gposY, distanceZ + 0.1f ), Quaternion.identity );
 			mechaParts[ 5 ].GetComponent<PartsSet>().SetAnchor( SpriteRoot.ANCHOR_METHOD.UPPER_LEFT );
-			mechaParts[ 5 ].GetComponent<PartsSet>().SetParts( 0, 83, kFinalBlockWidth + 26, kFinalBlockWidth, kFinalBlockWidth );
+			mechaParts[ 5 ].GetComponent<PartsSet>().SetParts( 0, PartsSet.P_BALANCE_PLATE, kFinalBlockWidth + 26, kFinalBlockWidth, kFinalBlockWidth );
 			gposX = ( mecha.topLeft.x + mecha.topRight.x ) * 0.5f;
 			gposY = mecha.topLeft.y - 20;
 			mechaParts[ 6 ] = ( GameObject ) Instantiate( prefabPartsSets[ 0 ], new Vector3( gposX, gposY, distanceZ + 0.2f ), Quaternion.identity );
-			mechaParts[ 6 ].GetComponent<PartsSet>().SetParts( 0, 82, 0, 14, ( int )( mecha.topRight.x - mecha.topLeft.x ) - mecha.parameters[ 0 ] );
+			mechaParts[ 6 ].GetComponent<PartsSet>().SetParts( 0, PartsSet.P_BALANCE_POLE, 0, 14, ( int )( mecha.topRight.x - mecha.topLeft.x ) - mecha.parameters[ 0 ] );
 			mechaParts[ 7 ] = ( GameObject ) Instantiate( prefabPartsSets[ 0 ], new Vector3( gposX, gposY, distanceZ + 0.1f ), Quaternion.identity );
-			mechaParts[ 7 ].GetComponent<PartsSet>().SetParts( 0, 84 );
+			mechaParts[ 7 ].GetComponent<PartsSet>().SetParts( 0, PartsSet.P_BALANCE_CENTER );
 			mecha.parameters[ 4 ] = 1;
 			break;
 		
@@ -287,11 +287,11 @@ public class MechanicsDisp : MonoBehaviour
 			mechaParts = new GameObject[ bridgePartsCount + 2 ];	// [bridgePartsCount] ROPE PARTS [ bridgePartsCount + 1 ] COVERING
 			mechaParts[ bridgePartsCount + 1 ] = ( GameObject ) Instantiate( prefabPartsSets[ 0 ], new Vector3( 0, 0, 0 ), Quaternion.identity );
 			mechaParts[ bridgePartsCount + 1 ].GetComponent<PartsSet>().SetAnchor( SpriteRoot.ANCHOR_METHOD.UPPER_LEFT );
-			mechaParts[ bridgePartsCount + 1 ].GetComponent<PartsSet>().SetParts( 0, 105 );
+			mechaParts[ bridgePartsCount + 1 ].GetComponent<PartsSet>().SetParts( 0, PartsSet.P_BELTCONVEYOR_L );
 			// right end
 			mechaParts[ bridgePartsCount ] = ( GameObject ) Instantiate( prefabPartsSets[ 0 ], new Vector3( bridgeLength - BRIDGE_SIZE, 0, 0 ), Quaternion.identity );
 			mechaParts[ bridgePartsCount ].GetComponent<PartsSet>().SetAnchor( SpriteRoot.ANCHOR_METHOD.UPPER_LEFT );
-			mechaParts[ bridgePartsCount ].GetComponent<PartsSet>().SetParts( 0, 106 );
+			mechaParts[ bridgePartsCount ].GetComponent<PartsSet>().SetParts( 0, PartsSet.P_BELTCONVEYOR_R );
 			mechaParts[ bridgePartsCount ].transform.parent = mechaParts[ bridgePartsCount + 1 ].transform;
 				
 			for ( int j = 0; j < bridgePartsCount; j++ ) {
@@ -299,18 +299,18 @@ public class MechanicsDisp : MonoBehaviour
 					mechaParts[ j ] = ( GameObject ) Instantiate( prefabPartsSets[ 0 ], new Vector3( BRIDGE_SIZE + j * bridgePostSizeOnePiece, 0, 0 ), Quaternion.identity );
 					mechaParts[ j ].GetComponent<PartsSet>().SetAnchor( SpriteRoot.ANCHOR_METHOD.UPPER_LEFT );
 					if ( bridgeLength - bridgePostAddLimit - j * bridgePostSizeOnePiece >= bridgePostSizeOnePiece ) {
-						mechaParts[ j ].GetComponent<PartsSet>().SetParts( 0, 107, 0, bridgePostSizeOnePiece, bridgePostSizeOnePiece );
+						mechaParts[ j ].GetComponent<PartsSet>().SetParts( 0, PartsSet.P_BELTCONVEYOR, 0, bridgePostSizeOnePiece, bridgePostSizeOnePiece );
 					} else {
-						mechaParts[ j ].GetComponent<PartsSet>().SetParts( 0, 107, 0, bridgeLength - bridgePostAddLimit - j * bridgePostSizeOnePiece, bridgeLength - bridgePostAddLimit - j * bridgePostSizeOnePiece );
+						mechaParts[ j ].GetComponent<PartsSet>().SetParts( 0, PartsSet.P_BELTCONVEYOR, 0, bridgeLength - bridgePostAddLimit - j * bridgePostSizeOnePiece, bridgeLength - bridgePostAddLimit - j * bridgePostSizeOnePiece );
 					}
 					mechaParts[ j ].transform.parent = mechaParts[ bridgePartsCount + 1 ].transform;
 				} else {
 					mechaParts[ j ] = ( GameObject ) Instantiate( prefabPartsSets[ 0 ], new Vector3( bridgeLength - BRIDGE_SIZE - j * bridgePostSizeOnePiece, 0, 0 ), Quaternion.identity );
 					mechaParts[ j ].GetComponent<PartsSet>().SetAnchor( SpriteRoot.ANCHOR_METHOD.UPPER_LEFT );
 					if ( bridgeLength - bridgePostAddLimit - j * bridgePostSizeOnePiece >= bridgePostSizeOnePiece ) {
-						mechaParts[ j ].GetComponent<PartsSet>().SetParts( 0, 107, 0, bridgePostSizeOnePiece, bridgePostSizeOnePiece );
+						mechaParts[ j ].GetComponent<PartsSet>().SetParts( 0, PartsSet.P_BELTCONVEYOR, 0, bridgePostSizeOnePiece, bridgePostSizeOnePiece );
 					} else {
-						mechaParts[ j ].GetComponent<PartsSet>().SetParts( 0, 107, 0, bridgeLength - bridgePostAddLimit - j * bridgePostSizeOnePiece, bridgeLength - bridgePostAddLimit - j * bridgePostSizeOnePiece );
+						mechaParts[ j ].GetComponent<PartsSet>().SetParts( 0, PartsSet.P_BELTCONVEYOR, 0, bridgeLength - bridgePostAddLimit - j * bridgePostSizeOnePiece, bridgeLength - bridgePostAddLimit - j * bridgePostSizeOnePiece );
 					}
 					mechaParts[ j ].transform.eulerAngles = new Vector3( 0, 180, 0 );
 					mechaParts[ j ].transform.parent = mechaParts[ bridgePartsCount + 1 ].transform;
@@ -352,7 +352,7 @@ public class MechanicsDisp : MonoBehaviour
 			gposY = mecha.topLeft.y;
 			mechaParts[ 0 ] = ( GameObject ) Instantiate( prefabPartsSets[ 0 ], new Vector3( gposX, gposY, distanceZ + 0.1f ), Quaternion.identity );
 			mechaParts[ 0 ].GetComponent<PartsSet>().SetAnchor( SpriteRoot.ANCHOR_METHOD.UPPER_CENTER );
-			mechaParts[ 0 ].GetComponent<PartsSet>().SetParts( 0, 123 );
+			mechaParts[ 0 ].GetComponent<PartsSet>().SetParts( 0, PartsSet.P_FRAIL_BLOCK );
 			break;
 
 		case 20:
@@ -610,7 +610,7 @@ public class MechanicsDisp : MonoBehaviour
 			gposX = ( mecha.topLeft.x + mecha.topRight.x ) * 0.5f;
 			gposY = mecha.topLeft.y;
 			mechaParts[ 0 ] = ( GameObject ) Instantiate( prefabPartsSets[ 0 ], new Vector3( gposX, gposY, distanceZ + 0.1f ), Quaternion.identity );
-			mechaParts[ 0 ].GetComponent<PartsSet>().SetParts( 0, 43 + mecha.parameters[ 0 ] / 2 % 12 );
+			mechaParts[ 0 ].GetComponent<PartsSet>().SetParts( 0, PartsSet.P_MEDAL + mecha.parameters[ 0 ] / 2 % 12 );
 			mechaParts[ 0 ].transform.localScale = new Vector3( 0.5f, 0.5f, 1.0f );
 			break;
 
@@ -619,7 +619,7 @@ public class MechanicsDisp : MonoBehaviour
 			gposX = ( mecha.topLeft.x + mecha.topRight.x ) * 0.5f;
 			gposY = mecha.topLeft.y;
 			mechaParts[ 0 ] = ( GameObject ) Instantiate( prefabPartsSets[ 0 ], new Vector3( gposX, gposY, distanceZ + 0.1f ), Quaternion.identity );
-			mechaParts[ 0 ].GetComponent<PartsSet>().SetParts( 0, 43 + mecha.parameters[ 0 ] / 2 % 12 );
+			mechaParts[ 0 ].GetComponent<PartsSet>().SetParts( 0, PartsSet.P_MEDAL + mecha.parameters[ 0 ] / 2 % 12 );
 			mechaParts[ 1 ] = ( GameObject ) Instantiate( prefabEffect[ 1 ], new Vector3( gposX, gposY, distanceZ ), Quaternion.identity );
 			if ( mecha.parameters[ 1 ] < 0 ) {
 				mechaParts[ 0 ].SetActive( false );
@@ -651,7 +651,7 @@ public class MechanicsDisp : MonoBehaviour
 			gposX = ( mecha.topLeft.x + mecha.topRight.x ) * 0.5f;
 			gposY = mecha.topLeft.y;
 			mechaParts[ 0 ] = ( GameObject ) Instantiate( prefabPartsSets[ 0 ], new Vector3( gposX, gposY, distanceZ + 0.1f ), Quaternion.identity );
-			mechaParts[ 0 ].GetComponent<PartsSet>().SetParts( 0, 15, 0, 96, 192, 96, 192 );
+			mechaParts[ 0 ].GetComponent<PartsSet>().SetParts( 0, PartsSet.P_COBWEB, 0, 96, 192, 96, 192 );
 			break;
 
 		// 種取
@@ -719,7 +719,7 @@ public class MechanicsDisp : MonoBehaviour
 			gposX = ( mecha.topLeft.x + mecha.topRight.x ) * 0.5f;
 			gposY = mecha.topLeft.y - 160;
 			mechaParts[ 0 ] = ( GameObject ) Instantiate( prefabPartsSets[ 0 ], new Vector3( gposX, gposY, distanceZ + 0.1f ), Quaternion.identity );
-			mechaParts[ 0 ].GetComponent<PartsSet>().SetParts( 0, 66 + mecha.parameters[ 1 ] / 6 % 5, 0, 320, 1280, 80, 320 );
+			mechaParts[ 0 ].GetComponent<PartsSet>().SetParts( 0, PartsSet.P_WIND + mecha.parameters[ 1 ] / 6 % 5, 0, 320, 1280, 80, 320 );
 			if ( mecha.parameters[ 0 ] <= 0 ) {
 				mechaParts[ 0 ].transform.eulerAngles = new Vector3( 0, 0, 180 );
 			}
@@ -731,7 +731,7 @@ public class MechanicsDisp : MonoBehaviour
 			gposX = ( mecha.topLeft.x + mecha.topRight.x ) * 0.5f;
 			gposY = mecha.topLeft.y - 640;
 			mechaParts[ 0 ] = ( GameObject ) Instantiate( prefabPartsSets[ 0 ], new Vector3( gposX, gposY, distanceZ + 0.1f ), Quaternion.identity );
-			mechaParts[ 0 ].GetComponent<PartsSet>().SetParts( 0, 66 + mecha.parameters[ 1 ] / 6 % 5, 0, 320, 1280, 80, 320 );
+			mechaParts[ 0 ].GetComponent<PartsSet>().SetParts( 0, PartsSet.P_WIND + mecha.parameters[ 1 ] / 6 % 5, 0, 320, 1280, 80, 320 );
 			if ( mecha.parameters[ 0 ] < 0 ) {
 				mechaParts[ 0 ].transform.eulerAngles = new Vector3( 0, 0, 270 );
 			} else {
@@ -748,7 +748,7 @@ public class MechanicsDisp : MonoBehaviour
 					mecha.topLeft.x, mecha.topLeft.y, mecha.topRight.x, mecha.topRight.y, wallHeight, 2.0f );
 			mechaParts[ 1 ] = ( GameObject ) Instantiate( prefabPartsSets[ 0 ], new Vector3( mecha.topLeft.x, mecha.topLeft.y, 1.999f ), Quaternion.identity );
 			mechaParts[ 1 ].GetComponent<PartsSet>().SetAnchor( SpriteRoot.ANCHOR_METHOD.UPPER_LEFT );
-			mechaParts[ 1 ].GetComponent<PartsSet>().SetParts( 0, 150, 1, 6, ( int )( mecha.topRight.x - mecha.topLeft.x ), 8, 32 );
+			mechaParts[ 1 ].GetComponent<PartsSet>().SetParts( 0, PartsSet.P_WATER_SCREEN_TOP, 1, 6, ( int )( mecha.topRight.x - mecha.topLeft.x ), 8, 32 );
 			break;
 
 		// 溶岩
@@ -1022,7 +1022,7 @@ public class MechanicsDisp : MonoBehaviour
 			gposX = ( thisMecha.topLeft.x + thisMecha.topRight.x ) * 0.5f;
 			gposY = thisMecha.topLeft.y;
 			mechaParts[ 0 ].transform.position = new Vector3( gposX, gposY, distZ );
-			mechaParts[ 0 ].GetComponent<PartsSet>().SetParts( 0, 73 + thisMecha.parameters[ 4 ] / 2 % 9 );
+			mechaParts[ 0 ].GetComponent<PartsSet>().SetParts( 0, PartsSet.P_BIRD + thisMecha.parameters[ 4 ] / 2 % 9 );
 			if ( thisMecha.parameters[ 0 ] == 0 ) {
 				AudioManager.SeOut( SeDataIndex.SE_BIRD );
 				thisMecha.parameters[ 0 ] = 1;
@@ -1033,7 +1033,7 @@ public class MechanicsDisp : MonoBehaviour
 		case 10:
 			if ( thisMecha.parameters[ 0 ] > 0 ) {
 				if ( thisMecha.parameters[ 0 ] / 5 < 5 ) {
-					mechaParts[ 0 ].GetComponent<PartsSet>().SetParts( 0, 85 + thisMecha.parameters[ 0 ] / 5 );
+					mechaParts[ 0 ].GetComponent<PartsSet>().SetParts( 0, PartsSet.P_CRASHABLE_BLOCK + thisMecha.parameters[ 0 ] / 5 );
 				} else {
 					thisMecha.topLeft.y = thisMecha.topRight.y = -100000;
 					mechaParts[ 0 ].SetActive( false );
@@ -1120,7 +1120,7 @@ public class MechanicsDisp : MonoBehaviour
 			}
 			float rodAngle = Mathf.Atan2( swing * 2, thisMecha.topRight.x - thisMecha.topLeft.x - thisMecha.parameters[ 0 ] );
 			float ropeLength = Mathf.Sqrt( swing * swing * 4 + ( thisMecha.topRight.x - thisMecha.topLeft.x - thisMecha.parameters[ 0 ] ) * ( thisMecha.topRight.x - thisMecha.topLeft.x - thisMecha.parameters[ 0 ] ) );
-			mechaParts[ 6 ].GetComponent<PartsSet>().SetParts( 0, 82, 0, 10, ( int )ropeLength );
+			mechaParts[ 6 ].GetComponent<PartsSet>().SetParts( 0, PartsSet.P_BALANCE_POLE, 0, 10, ( int )ropeLength );
 			mechaParts[ 6 ].transform.eulerAngles = new Vector3( 0, 0, rodAngle * Mathf.Rad2Deg );
 			break;
 		case 17:
@@ -1138,7 +1138,7 @@ public class MechanicsDisp : MonoBehaviour
 					thisMecha.parameters[ 3 ] = ( thisMecha.parameters[ 3 ] + bridgeMoveCount / 2 ) & 127;
 				}
 				for ( int j = 0; j < bridgePartsCount; j++ ) {
-					mechaParts[ j ].GetComponent<PartsSet>().SetPartsLeft( 0, 107, thisMecha.parameters[ 3 ] );
+					mechaParts[ j ].GetComponent<PartsSet>().SetPartsLeft( 0, PartsSet.P_BELTCONVEYOR, thisMecha.parameters[ 3 ] );
 				}
 			}
 			break;
@@ -1309,7 +1309,7 @@ public class MechanicsDisp : MonoBehaviour
 				Destroy( mechaParts[ 1 ], 1 );
 			}
 			mechaParts[ 0 ].SetActive( thisMecha.parameters[ 1 ] >= 0 );
-			mechaParts[ 0 ].GetComponent<PartsSet>().SetParts( 0, 43 + thisMecha.parameters[ 0 ] / 2 );
+			mechaParts[ 0 ].GetComponent<PartsSet>().SetParts( 0, PartsSet.P_MEDAL + thisMecha.parameters[ 0 ] / 2 );
 			if ( ! mechaParts[ 0 ].activeSelf && thisMecha.parameters[ 1 ] >= 0 ) {
 				mechaParts[ 1 ].SetActive( true );
 			}
@@ -1364,7 +1364,7 @@ public class MechanicsDisp : MonoBehaviour
 		// リバーススイッチ
 		case 400:
 		case 401:
-			mechaParts[ 0 ].GetComponent<PartsSet>().SetParts( 0, 66 + thisMecha.parameters[ 1 ] / 6 % 5, 0, 320, 1280, 80, 320 );
+			mechaParts[ 0 ].GetComponent<PartsSet>().SetParts( 0, PartsSet.P_WIND + thisMecha.parameters[ 1 ] / 6 % 5, 0, 320, 1280, 80, 320 );
 			mechaParts[ 0 ].SetActive( thisMecha.parameters[ 3 ] == 0 );
 			break;
 		
