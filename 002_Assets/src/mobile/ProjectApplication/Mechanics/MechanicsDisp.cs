@@ -116,11 +116,11 @@ public class MechanicsDisp : MonoBehaviour
 			mechaParts[ 0 ].GetComponent<PartsSet>().SetAnchor( SpriteRoot.ANCHOR_METHOD.UPPER_LEFT );
 			mechaParts[ 0 ].GetComponent<PartsSet>().SetParts( 0, PartsSet.P_MOVING_BLOCK, 0, kBlockWidth, kBlockWidth );
 			gposX += kBlockWidth;
-			int bmidlle = ( int )( mecha.topRight.x - mecha.topLeft.x - 2 * 8.0f );
+			int middleWidth = ( int )( mecha.topRight.x - mecha.topLeft.x - 2 * kBlockWidth );
 			mechaParts[ 1 ] = ( GameObject ) Instantiate( prefabPartsSets[ 0 ], new Vector3( gposX, gposY, distanceZ + 0.1f ), Quaternion.identity );
 			mechaParts[ 1 ].GetComponent<PartsSet>().SetAnchor( SpriteRoot.ANCHOR_METHOD.UPPER_LEFT );
-			mechaParts[ 1 ].GetComponent<PartsSet>().SetParts( 0, PartsSet.P_MOVING_BLOCK, 0 + kBlockWidth, 24, bmidlle );
-			gposX += bmidlle;
+			mechaParts[ 1 ].GetComponent<PartsSet>().SetParts( 0, PartsSet.P_MOVING_BLOCK, 0 + kBlockWidth, 24, middleWidth );
+			gposX += middleWidth;
 			mechaParts[ 2 ] = ( GameObject ) Instantiate( prefabPartsSets[ 0 ], new Vector3( gposX, gposY, distanceZ + 0.1f ), Quaternion.identity );
 			mechaParts[ 2 ].GetComponent<PartsSet>().SetAnchor( SpriteRoot.ANCHOR_METHOD.UPPER_LEFT );
 			mechaParts[ 2 ].GetComponent<PartsSet>().SetParts( 0, PartsSet.P_MOVING_BLOCK, 0 + kBlockWidth * 4, kBlockWidth, kBlockWidth );
@@ -1372,13 +1372,13 @@ public class MechanicsDisp : MonoBehaviour
 		case 1002:
 			WallScript WWS = mechaParts[ 0 ].GetComponent<WallScript>();
 			thisMecha.parameters[ 1 ]++;
-			int tt = thisMecha.parameters[ 0 ] + thisMecha.parameters[ 1 ];
-			int tt2 = ( int )thisMecha.topLeft.y + thisMecha.parameters[ 1 ];
-			int tt3 = ( int )thisMecha.topRight.y + thisMecha.parameters[ 1 ];
-			WWS.uvs[ 1 ].y = tt / 512.0f;
-			WWS.uvs[ 2 ].y = tt / 512.0f;
-			WWS.uvs[ 0 ].y = tt2 / 512.0f;
-			WWS.uvs[ 3 ].y = tt3 / 512.0f;
+			int bottomY = thisMecha.parameters[ 0 ] + thisMecha.parameters[ 1 ];
+			int topLeftY = ( int )thisMecha.topLeft.y + thisMecha.parameters[ 1 ];
+			int topRightY = ( int )thisMecha.topRight.y + thisMecha.parameters[ 1 ];
+			WWS.uvs[ 1 ].y = bottomY / 512.0f;
+			WWS.uvs[ 2 ].y = bottomY / 512.0f;
+			WWS.uvs[ 0 ].y = topLeftY / 512.0f;
+			WWS.uvs[ 3 ].y = topRightY / 512.0f;
 			WWS.SetUp();
 			break;
 
