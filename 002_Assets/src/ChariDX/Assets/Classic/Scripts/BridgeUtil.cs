@@ -33,7 +33,7 @@ public class BridgeUtil
 	/// </summary>
 	static public bool ChackColSegments(Vector2 s1,Vector2 v1,Vector2 s2,Vector2 v2)
 	{
-		const float aa=0.00001f;
+		const float EPS=0.00001f;
 		Vector2 di = s2 - s1;
 		
 		float div = Vec2Cross( v1, v2 );
@@ -43,12 +43,12 @@ public class BridgeUtil
 			return false;
 		}
 		
-		float cameraSidex = Vec2Cross( di, v1 );
-		float ev1Sidex =  Vec2Cross( di, v2 );
+		float cross1 = Vec2Cross( di, v1 );
+		float cross2 =  Vec2Cross( di, v2 );
 	
-		float brVal = ev1Sidex / div;
-		float cpVal = cameraSidex / div;
-		if( brVal + aa < 0 || brVal - aa > 1 || cpVal + aa < 0 || cpVal - aa > 1 )
+		float ratio1 = cross2 / div;
+		float ratio2 = cross1 / div;
+		if( ratio1 + EPS < 0 || ratio1 - EPS > 1 || ratio2 + EPS < 0 || ratio2 - EPS > 1 )
 		{
 			//線分外で当たってる
 			return false;
