@@ -511,7 +511,7 @@ public class MainGame : MonoBehaviour {
 
 		// 画面設定
 		// myChariObj
-		bottomY = (int)-HALF_HEIGHT;
+		bottomY = -HALF_HEIGHT;
 
 		myChariObj = Instantiate(prefabChari, new Vector3(0f, 0f, 0f), Quaternion.identity) as GameObject;
 		
