@@ -1590,8 +1590,8 @@ public class MainGame : MonoBehaviour {
 		mChariPos.y = myChari.GetPosY();
 		mChariAngle.z = myChari.GetAngle();
 		if (IsCrayon) {
-			mChariPos.x += 8 * Mathf.Sin(mChariAngle.z * 0.017453292f);
-			mChariPos.y -= 8 * Mathf.Cos(mChariAngle.z * 0.017453292f);
+			mChariPos.x += 8 * Mathf.Sin(mChariAngle.z * Mathf.Deg2Rad);
+			mChariPos.y -= 8 * Mathf.Cos(mChariAngle.z * Mathf.Deg2Rad);
 		}
 		myChariObj.transform.position = mChariPos;
 		myChariObj.transform.eulerAngles = mChariAngle;
@@ -1945,7 +1945,7 @@ public class MainGame : MonoBehaviour {
 				if (reason == 1) {
 					// WATER
 					mChariPlayerPos.x = myChari.GetPlayerPosX();
-					mChariPlayerPos.y = myChari.GetPlayerPosY() + 32 * Mathf.Sin(myChari.GetPlayerAngle() * 0.017453292f);
+					mChariPlayerPos.y = myChari.GetPlayerPosY() + 32 * Mathf.Sin(myChari.GetPlayerAngle() * Mathf.Deg2Rad);
 					myChariPlayerObj.transform.position = mChariPlayerPos;
 					myChariPlayerObj.transform.eulerAngles = new Vector3 (0f, 0f, myChari.GetPlayerAngle());
 					SimpleSprite playerSprite = myChariPlayerObj.GetComponent<SimpleSprite>();
@@ -2336,7 +2336,7 @@ public class MainGame : MonoBehaviour {
 				} else if (mecha.mechanicsId == 5 || 
 						   mecha.mechanicsId == 34 ||
 						   mecha.mechanicsId == 35) { // ヒトデ
-					float rad = stage.mechaMoveTiming * 3.1415927f / mecha.parameters[6];
+					float rad = stage.mechaMoveTiming * Mathf.PI / mecha.parameters[6];
 					float tmpX = Mathf.Cos(rad) * mecha.parameters[4];
 					float tmpY = Mathf.Sin(rad) * mecha.parameters[5];
 					mecha.topLeft.x  = mecha.parameters[0] + tmpX;
