@@ -519,7 +519,7 @@ public class MainGame : MonoBehaviour {
 		myChariPlayerObj.SetActive(false);
 
 		myChariJet = Instantiate(prefabPartsSet[0], new Vector3(-75f, 25f, -0.1f), Quaternion.identity) as GameObject;
-		myChariJet.GetComponent<PartsSet>().SetParts(0, 9);
+		myChariJet.GetComponent<PartsSet>().SetParts(0, PartsSet.P_BIKE_ROCKET);
 		myChariJet.transform.parent = myChariObj.transform;
 		myChariJet.SetActive(false);
 
@@ -642,25 +642,25 @@ public class MainGame : MonoBehaviour {
 
 		// 水中エフェクト
 		myChariWater = Instantiate(prefabPartsSet[0], new Vector3(1.0f, 86f, -0.15f), Quaternion.identity) as GameObject;
-		myChariWater.GetComponent<PartsSet>().SetParts(0, 131);
+		myChariWater.GetComponent<PartsSet>().SetParts(0, PartsSet.P_WATER_HELMET_1);
 		myChariWater.transform.parent = myChariObj.transform;
 		myChariWater.SetActive(false);
 		
 		// カエルメーター
 		frogMeterBase = Instantiate(prefabPartsSet[0], new Vector3(-54f, 45f, -0.11f), Quaternion.identity) as GameObject;
 		frogMeterBase.GetComponent<PartsSet>().SetAnchor(SpriteRoot.ANCHOR_METHOD.BOTTOM_CENTER);
-		frogMeterBase.GetComponent<PartsSet>().SetParts(0, 129);
+		frogMeterBase.GetComponent<PartsSet>().SetParts(0, PartsSet.P_FROG_METER);
 		frogMeterBase.transform.parent = myChariObj.transform;
 		frogMeterBase.SetActive(false);
 		frogMeter = Instantiate(prefabPartsSet[0], new Vector3(-54f, 45f, -0.12f), Quaternion.identity) as GameObject;
 		frogMeter.GetComponent<PartsSet>().SetAnchor(SpriteRoot.ANCHOR_METHOD.BOTTOM_CENTER);
-		frogMeter.GetComponent<PartsSet>().SetParts(0, 130);
+		frogMeter.GetComponent<PartsSet>().SetParts(0, PartsSet.P_FROG_METER_FULL);
 		frogMeter.GetComponent<PartsSet>().SetSize(32, 108);
 		frogMeter.transform.parent = myChariObj.transform;
 		frogMeter.SetActive(false);
 
 		myChariSwamp = Instantiate(prefabPartsSet[0], new Vector3(0, 0f, 0f), Quaternion.identity) as GameObject;
-		myChariSwamp.GetComponent<PartsSet>().SetParts(0, 124);
+		myChariSwamp.GetComponent<PartsSet>().SetParts(0, PartsSet.P_SWAMP);
 		myChariSwamp.SetActive(false);
 
 		// START
@@ -1229,14 +1229,14 @@ public class MainGame : MonoBehaviour {
 					}
 					if (MeterDisp[i] != null) {
 						MeterDisp[i].transform.localPosition = new Vector3(-JOYPOS_X + 32*i, posY, 10f);
-						MeterDisp[i].GetComponent<PartsSet>().SetParts(0, 136 + (myRuns / decaL) % 10);
+						MeterDisp[i].GetComponent<PartsSet>().SetParts(0, PartsSet.P_NUMBER_0 + (myRuns / decaL) % 10);
 					}
 					decaL /= 10;
 				}
 				if (MeterDisp[KETASU] == null) {
 					MeterDisp[KETASU] = Instantiate(prefabPartsSet[0], new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
 					MeterDisp[KETASU].layer = 9;
-					MeterDisp[KETASU].GetComponent<PartsSet>().SetParts(0, 146);
+					MeterDisp[KETASU].GetComponent<PartsSet>().SetParts(0, PartsSet.P_METER);
 				}
 				MeterDisp[KETASU].transform.localPosition = new Vector3(-JOYPOS_X + 24 * 8 + 3, posY, 10f);
 				if (MeterDisp[KETASU + 1] == null) {
@@ -1264,7 +1264,7 @@ public class MainGame : MonoBehaviour {
 					if (MeterDisp[i] == null) {
 						MeterDisp[i] = Instantiate(prefabPartsSet[0], new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
 						MeterDisp[i].layer = 9;
-						MeterDisp[i].GetComponent<PartsSet>().SetParts(0, 58);
+						MeterDisp[i].GetComponent<PartsSet>().SetParts(0, PartsSet.P_GET_COIN_BASE);
 						MeterDisp[i].transform.localScale = new Vector3(0.73f, 0.73f, 1f);
 					}
 					if (MeterDisp[i] != null) {
@@ -1274,7 +1274,7 @@ public class MainGame : MonoBehaviour {
 						if (MeterDisp[i + 3] == null) {
 							MeterDisp[i + 3] = Instantiate(prefabPartsSet[0], new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
 							MeterDisp[i + 3].layer = 9;
-							MeterDisp[i + 3].GetComponent<PartsSet>().SetParts(0, 57);
+							MeterDisp[i + 3].GetComponent<PartsSet>().SetParts(0, PartsSet.P_GET_COIN);
 							MeterDisp[i + 3].transform.localScale = new Vector3(0.73f, 0.73f, 1f);
 						}
 						if (MeterDisp[i + 3] != null) {
@@ -1566,7 +1566,7 @@ public class MainGame : MonoBehaviour {
 			}
 			
 			if (mWaterAnimeNo > 0) {
-				myChariWater.GetComponent<PartsSet>().SetParts(0, 131 + (mWaterAnimeNo - 1) / 3);
+				myChariWater.GetComponent<PartsSet>().SetParts(0, PartsSet.P_WATER_HELMET_1 + (mWaterAnimeNo - 1) / 3);
 			}
 			PowerUpAnime();
 		} // END of PLAY CONTROL
@@ -1627,7 +1627,7 @@ public class MainGame : MonoBehaviour {
 			if (IsRider || IsCrayon) {} else {
 				myChariJet.transform.localPosition = new Vector3(-75f, 25f, -0.1f);
 				myChariJet.SetActive(true);
-				myChariJet.GetComponent<PartsSet>().SetParts(0, 9 + (jetCounter&3));
+				myChariJet.GetComponent<PartsSet>().SetParts(0, PartsSet.P_BIKE_ROCKET + (jetCounter&3));
 			}
 			if (jetTimer >= 3.5f) {
 				if (IsRider) {
@@ -1644,7 +1644,7 @@ public class MainGame : MonoBehaviour {
 					myChariInfo.SetActive(true);
 				}
 			} else if (jetTimer < 3f) {
-				myChariInfo.GetComponent<PartsSet>().SetParts(0, 16 + (int)(jetTimer * 1.667f), 0, 123, 246, 125, 250);
+				myChariInfo.GetComponent<PartsSet>().SetParts(0, PartsSet.P_COUNTDOWN_1 + (int)(jetTimer * 1.667f), 0, 123, 246, 125, 250);
 				Vector3 millPos = myChariInfo.transform.localPosition;
 				millPos = new Vector3(0.0f, 256.0f, infoZ);
 				myChariInfo.transform.localPosition = millPos;
@@ -1655,7 +1655,7 @@ public class MainGame : MonoBehaviour {
 		} else if (gliderTimer > 0) {
 			myChariJet.transform.localPosition = new Vector3(10f, 32f, -0.1f);
 			myChariJet.SetActive(true);
-			myChariJet.GetComponent<PartsSet>().SetParts(0, 6);
+			myChariJet.GetComponent<PartsSet>().SetParts(0, PartsSet.P_BIKE_GLIDER);
 			if (gliderTimer >= 7) {
 				myChariInfo.GetComponent<PartsSet>().SetParts(0, 3, 0, 128, 256, 128, 256);
 				Vector3 millPos = myChariInfo.transform.localPosition;
@@ -1663,7 +1663,7 @@ public class MainGame : MonoBehaviour {
 				myChariInfo.transform.localPosition = millPos;
 				myChariInfo.SetActive(true);
 			} else if (gliderTimer < 5) {
-				myChariInfo.GetComponent<PartsSet>().SetParts(0, 16 + (int)gliderTimer, 0, 123, 246, 125, 250);
+				myChariInfo.GetComponent<PartsSet>().SetParts(0, PartsSet.P_COUNTDOWN_1 + (int)gliderTimer, 0, 123, 246, 125, 250);
 				Vector3 millPos = myChariInfo.transform.localPosition;
 				millPos = new Vector3(0.0f, 256.0f, infoZ);
 				myChariInfo.transform.localPosition = millPos;
@@ -1683,7 +1683,7 @@ public class MainGame : MonoBehaviour {
 				
 				myChariJet.SetActive(true);
 				
-				myChariJet.GetComponent<PartsSet>().SetParts(0, 7 + (jetCounter&1));
+				myChariJet.GetComponent<PartsSet>().SetParts(0, PartsSet.P_BIKE_PROPELLER + (jetCounter&1));
 			}
 			if (propellerTimer >= 7) {
 				if (IsRider) {
@@ -1700,7 +1700,7 @@ public class MainGame : MonoBehaviour {
 					myChariInfo.SetActive(true);
 				}
 			} else if (propellerTimer < 5) {
-				myChariInfo.GetComponent<PartsSet>().SetParts(0, 16 + (int)propellerTimer, 0, 123, 246, 125, 250);
+				myChariInfo.GetComponent<PartsSet>().SetParts(0, PartsSet.P_COUNTDOWN_1 + (int)propellerTimer, 0, 123, 246, 125, 250);
 				Vector3 millPos = myChariInfo.transform.localPosition;
 				millPos = new Vector3(0.0f, 256.0f, infoZ);
 				myChariInfo.transform.localPosition = millPos;
@@ -1720,7 +1720,7 @@ public class MainGame : MonoBehaviour {
 			myChariJet.SetActive(true);
 			int wingAnime = jetCounter / 3 % 5;
 			if (wingAnime == 4) wingAnime = 1;
-			myChariJet.GetComponent<PartsSet>().SetParts(0, 125 + wingAnime);
+			myChariJet.GetComponent<PartsSet>().SetParts(0, PartsSet.P_BIKE_WING + wingAnime);
 			if (wingTimer >= 7) {
 				myChariInfo.GetComponent<PartsSet>().SetParts(0, 2, 0, 128, 256, 128, 256);
 				Vector3 millPos = myChariInfo.transform.localPosition;
@@ -1728,7 +1728,7 @@ public class MainGame : MonoBehaviour {
 				myChariInfo.transform.localPosition = millPos;
 				myChariInfo.SetActive(true);
 			} else if (wingTimer < 5) {
-				myChariInfo.GetComponent<PartsSet>().SetParts(0, 16 + (int)wingTimer, 0, 123, 246, 125, 250);
+				myChariInfo.GetComponent<PartsSet>().SetParts(0, PartsSet.P_COUNTDOWN_1 + (int)wingTimer, 0, 123, 246, 125, 250);
 				Vector3 millPos = myChariInfo.transform.localPosition;
 				millPos = new Vector3(0.0f, 256.0f, infoZ);
 				myChariInfo.transform.localPosition = millPos;
@@ -1745,7 +1745,7 @@ public class MainGame : MonoBehaviour {
 			}
 
 			myChariJet.SetActive(true);
-			myChariJet.GetComponent<PartsSet>().SetParts(0, 90 + myChari.GetFrogAnime());
+			myChariJet.GetComponent<PartsSet>().SetParts(0, PartsSet.P_BIKE_FROG + myChari.GetFrogAnime());
 			if (frogTimer >= 7) {
 				myChariInfo.GetComponent<PartsSet>().SetParts(0, 1, 0, 128, 256, 128, 256);
 				Vector3 millPos = myChariInfo.transform.localPosition;
@@ -1753,7 +1753,7 @@ public class MainGame : MonoBehaviour {
 				myChariInfo.transform.localPosition = millPos;
 				myChariInfo.SetActive(true);
 			} else if (frogTimer < 5) {
-				myChariInfo.GetComponent<PartsSet>().SetParts(0, 16 + (int)frogTimer, 0, 123, 246, 125, 250);
+				myChariInfo.GetComponent<PartsSet>().SetParts(0, PartsSet.P_COUNTDOWN_1 + (int)frogTimer, 0, 123, 246, 125, 250);
 				myChariInfo.transform.localPosition = new Vector3(0.0f, 256.0f, infoZ);
 				myChariInfo.SetActive(true);
 			} else {
@@ -1774,7 +1774,7 @@ public class MainGame : MonoBehaviour {
 				}
 				
 				myChariJet.SetActive(true);
-				myChariJet.GetComponent<PartsSet>().SetParts(0, 62 + (jetCounter/ 6 & 3));
+				myChariJet.GetComponent<PartsSet>().SetParts(0, PartsSet.P_BIKE_DRILL + (jetCounter/ 6 & 3));
 			}
 			if (drillTimer >= 7) {
 				if (IsRider) {
@@ -1788,7 +1788,7 @@ public class MainGame : MonoBehaviour {
 					myChariInfo.SetActive(true);
 				}
 			} else if (drillTimer < 5) {
-				myChariInfo.GetComponent<PartsSet>().SetParts(0, 16 + (int)drillTimer, 0, 123, 246, 125, 250);
+				myChariInfo.GetComponent<PartsSet>().SetParts(0, PartsSet.P_COUNTDOWN_1 + (int)drillTimer, 0, 123, 246, 125, 250);
 				Vector3 millPos = myChariInfo.transform.localPosition;
 				millPos = new Vector3(0, 256, -0.2f);
 				myChariInfo.transform.localPosition = millPos;
@@ -1799,7 +1799,7 @@ public class MainGame : MonoBehaviour {
 		} else if (webTimer > 0) {
 			myChariJet.transform.localPosition = new Vector3(5f, 100, -0.1f);
 			myChariJet.SetActive(true);
-			myChariJet.GetComponent<PartsSet>().SetParts(0, 15, 0, 96, 132, 96, 132);
+			myChariJet.GetComponent<PartsSet>().SetParts(0, PartsSet.P_COBWEB, 0, 96, 132, 96, 132);
 			myChariInfo.SetActive(false);
 		} else {
 			myChariJet.SetActive(false);
@@ -2239,7 +2239,7 @@ public class MainGame : MonoBehaviour {
 				if (targetInfo[i] != null)
 				{
 					targetInfo [i].transform.localPosition = new Vector3 (posX + 28 * i, posY, 10f);
-					targetInfo[i].GetComponent<PartsSet>().SetParts (0, 136 + (thisScore / decaL) % 10);
+					targetInfo[i].GetComponent<PartsSet>().SetParts (0, PartsSet.P_NUMBER_0 + (thisScore / decaL) % 10);
 				}
 				decaL /= 10;
 			}
@@ -2247,7 +2247,7 @@ public class MainGame : MonoBehaviour {
 			{
 				targetInfo [6] = Instantiate (prefabPartsSet [0], new Vector3 (0, 0, 0), Quaternion.identity) as GameObject;
 				targetInfo[6].layer = 9;
-				targetInfo [6].GetComponent<PartsSet> ().SetParts (0, 146);
+				targetInfo [6].GetComponent<PartsSet> ().SetParts (0, PartsSet.P_METER);
 				targetInfo [6].transform.localScale = new Vector3 (0.85f, 0.85f, 1f);
 			}
 			targetInfo [6].transform.localPosition = new Vector3 (posX + 24 * 7 + 3, posY, 10f);
