@@ -1942,7 +1942,7 @@ public class MainGame : MonoBehaviour {
 			
 			if (IsPlayer && !IsRider && myChari.IsMiss()) {
 				int reason = myChari.GetMissReason();
-				if (reason == 1) {
+				if (reason == ChariVehicle.WALL) {
 					// WATER
 					mChariPlayerPos.x = myChari.GetPlayerPosX();
 					mChariPlayerPos.y = myChari.GetPlayerPosY() + 32 * Mathf.Sin(myChari.GetPlayerAngle() * Mathf.Deg2Rad);
