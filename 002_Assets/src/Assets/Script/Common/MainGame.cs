@@ -342,9 +342,9 @@ public class MainGame : MonoBehaviour {
 						                    (map) => {
 							// header string file
 							string assetName = "Title" + sinfo.TitleName;
-							UnityEngine.Object obj;
-							if (map != null && map.TryGetValue(assetName, out obj)) {
-								thisStageHeaderSrc = obj as TextAsset;
+							UnityEngine.Object headerAsset;
+							if (map != null && map.TryGetValue(assetName, out headerAsset)) {
+								thisStageHeaderSrc = headerAsset as TextAsset;
 							}
 							thisCourseData = asset;
 							thisPack = pack;
@@ -819,7 +819,7 @@ public class MainGame : MonoBehaviour {
 	// コースを追加 => 土星までは「太陽系」一種類で組み合わせ
 	private void addCourse()
 	{
-		int isGacha = -1;
+		int gpDataIndex = -1;
 		int sou = 0;
 		int course = 0;
 		
@@ -846,8 +846,8 @@ public class MainGame : MonoBehaviour {
 			int bunkiSub = UnityEngine.Random.Range(0, bunki);
 			print (gData + 1 + " - " + bunkiSub + " (" + bunki + ")");
 			
-			isGacha = GrandPrix.grandPrixIndex[gData][bunkiSub]; // グランドプリ糸ゲームデータのインデックス
-			stage.AddStage(GrandPrix.grandPrixData, isGacha, (gData + 1) * 100 + bunkiSub );
+			gpDataIndex = GrandPrix.grandPrixIndex[gData][bunkiSub]; // グランドプリ糸ゲームデータのインデックス
+			stage.AddStage(GrandPrix.grandPrixData, gpDataIndex, (gData + 1) * 100 + bunkiSub );
 		} else {
 			stage.AddStage(Stage.stageGalaxy);
 		}
@@ -1065,18 +1065,18 @@ public class MainGame : MonoBehaviour {
 			mCount ++;
 		} else if (mStartSequence == 4) {
 			PartsSet thisObj = countText.GetComponent<PartsSet>();
-			Vector3 posData = thisObj.transform.localScale; 
+			Vector3 scaleData = thisObj.transform.localScale; 
 			if (mCount <= 8) {
-				posData.x += -1.31875f;
+				scaleData.x += -1.31875f;
 			} else if (mCount <= 10) {
-				posData.x += (1.4f - 1.2375f);
+				scaleData.x += (1.4f - 1.2375f);
 			} else if (mCount <= 12) {
-				posData.x += (1.25f - 1.3125f);
+				scaleData.x += (1.25f - 1.3125f);
 			} else {
-				posData.x =  1.0f;
+				scaleData.x =  1.0f;
 			}
-			posData.y = posData.x;
-			thisObj.transform.localScale = posData;
+			scaleData.y = scaleData.x;
+			thisObj.transform.localScale = scaleData;
 			if (mCount >= 60) {
 				FadeColor.a = (90 - mCount) / 30f;
 				countText.GetComponent<PartsSet>().SetColor(FadeColor);
@@ -1184,16 +1184,16 @@ public class MainGame : MonoBehaviour {
 			// 変量増加フレーム
 			if (IsGrandPrix) {
 				if (!myChari.IsMiss()) {
-					int posData = (int)((myChari.GetPosX() - 6600) * 3 / 100);
-					if (posData < 0) {
-						posData = 0;
+					int runDistance = (int)((myChari.GetPosX() - 6600) * 3 / 100);
+					if (runDistance < 0) {
+						runDistance = 0;
 					}
 
 					float addSpeed;
-					if (posData == 0) {
+					if (runDistance == 0) {
 						addSpeed = 0;
 					} else {
-						addSpeed = 25 * posData / 10000f;
+						addSpeed = 25 * runDistance / 10000f;
 						if (addSpeed > 25f) {
 							addSpeed = 25;
 						}
@@ -1204,8 +1204,8 @@ public class MainGame : MonoBehaviour {
 					}
 					myChari.sFixedTime = 1f / (60f - addSpeed);
 					stage.sFixedTime = 1f / (60f - addSpeed);
-					myRuns = posData;
-					TalbetoController.setScore(posData);
+					myRuns = runDistance;
+					TalbetoController.setScore(runDistance);
 				}
 				int JOYPOS_X = (Screen.width * 240 / Screen.height) - 18 - 80;
 				int tmp = myRuns;
@@ -1446,14 +1446,14 @@ public class MainGame : MonoBehaviour {
 					}
 					else
 					{
-						Vector3 thisPos = goalText.transform.localScale;
-						if (thisPos.x > 0.95f || thisPos.y > 0.95f)
+						Vector3 thisScale = goalText.transform.localScale;
+						if (thisScale.x > 0.95f || thisScale.y > 0.95f)
 						{
 							float addSize = 0.5083333f;
-							float posX = thisPos.x - addSize <= 0.95f ? 0.95f : (thisPos.x - addSize); 
-							float posY = thisPos.y - addSize <= 0.95f ? 0.95f : (thisPos.y - addSize); 
-							thisPos = new Vector3 (posX, posY, thisPos.z);
-							goalText.transform.localScale = thisPos;
+							float scaleX = thisScale.x - addSize <= 0.95f ? 0.95f : (thisScale.x - addSize); 
+							float scaleY = thisScale.y - addSize <= 0.95f ? 0.95f : (thisScale.y - addSize); 
+							thisScale = new Vector3 (scaleX, scaleY, thisScale.z);
+							goalText.transform.localScale = thisScale;
 						}
 						else
 						{
@@ -1463,14 +1463,14 @@ public class MainGame : MonoBehaviour {
 				}
 				else if (mGoalSequence == 1)
 				{
-					Vector3 thisPos = goalText.transform.localScale;
-					if (thisPos.x < 1f || thisPos.y < 1f)
+					Vector3 thisScale = goalText.transform.localScale;
+					if (thisScale.x < 1f || thisScale.y < 1f)
 					{
 						float addSize = 0.95f - 1f;
-						float posX = thisPos.x - addSize >= 1f ? 1f : (thisPos.x - addSize); 
-						float posY = thisPos.y - addSize >= 1f ? 1f : (thisPos.y - addSize); 
-						thisPos = new Vector3 (posX, posY, thisPos.z);
-						goalText.transform.localScale = thisPos;
+						float scaleX = thisScale.x - addSize >= 1f ? 1f : (thisScale.x - addSize); 
+						float scaleY = thisScale.y - addSize >= 1f ? 1f : (thisScale.y - addSize); 
+						thisScale = new Vector3 (scaleX, scaleY, thisScale.z);
+						goalText.transform.localScale = thisScale;
 					}
 					else
 					{
