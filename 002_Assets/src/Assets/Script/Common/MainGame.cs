@@ -1440,9 +1440,7 @@ public class MainGame : MonoBehaviour {
 						goalText = Instantiate (prefabPartsSet[1], new Vector3 (0, 0, 0.9f), Quaternion.identity) as GameObject; 
 						goalText.layer=9;
 						goalText.GetComponent<PartsSet> ().SetParts (1, 5);
-						Vector3 ScalePos = goalText.transform.localScale;
-						ScalePos = new Vector3 (4f, 4f, 1f);
-						goalText.transform.localScale = ScalePos;
+						goalText.transform.localScale = new Vector3 (4f, 4f, 1f);
 					}
 					else
 					{
@@ -1638,16 +1636,12 @@ public class MainGame : MonoBehaviour {
 					myChariInfoX.SetActive(true);
 				} else {
 					myChariInfo.GetComponent<PartsSet>().SetParts(0, 5, 0, 128, 256, 128, 256);
-					Vector3 millPos = myChariInfo.transform.localPosition;
-					millPos = new Vector3(80, 256, infoZ);
-					myChariInfo.transform.localPosition = millPos;
+					myChariInfo.transform.localPosition = new Vector3(80, 256, infoZ);
 					myChariInfo.SetActive(true);
 				}
 			} else if (jetTimer < 3f) {
 				myChariInfo.GetComponent<PartsSet>().SetParts(0, PartsSet.P_COUNTDOWN_1 + (int)(jetTimer * 1.667f), 0, 123, 246, 125, 250);
-				Vector3 millPos = myChariInfo.transform.localPosition;
-				millPos = new Vector3(0.0f, 256.0f, infoZ);
-				myChariInfo.transform.localPosition = millPos;
+				myChariInfo.transform.localPosition = new Vector3(0.0f, 256.0f, infoZ);
 				myChariInfo.SetActive(true);
 			} else {
 				myChariInfo.SetActive(false);
@@ -1658,15 +1652,11 @@ public class MainGame : MonoBehaviour {
 			myChariJet.GetComponent<PartsSet>().SetParts(0, PartsSet.P_BIKE_GLIDER);
 			if (gliderTimer >= 7) {
 				myChariInfo.GetComponent<PartsSet>().SetParts(0, 3, 0, 128, 256, 128, 256);
-				Vector3 millPos = myChariInfo.transform.localPosition;
-				millPos = new Vector3(80, 256, infoZ);
-				myChariInfo.transform.localPosition = millPos;
+				myChariInfo.transform.localPosition = new Vector3(80, 256, infoZ);
 				myChariInfo.SetActive(true);
 			} else if (gliderTimer < 5) {
 				myChariInfo.GetComponent<PartsSet>().SetParts(0, PartsSet.P_COUNTDOWN_1 + (int)gliderTimer, 0, 123, 246, 125, 250);
-				Vector3 millPos = myChariInfo.transform.localPosition;
-				millPos = new Vector3(0.0f, 256.0f, infoZ);
-				myChariInfo.transform.localPosition = millPos;
+				myChariInfo.transform.localPosition = new Vector3(0.0f, 256.0f, infoZ);
 				myChariInfo.SetActive(true);
 			} else {
 				myChariInfo.SetActive(false);
@@ -1694,16 +1684,12 @@ public class MainGame : MonoBehaviour {
 					myChariInfoX.SetActive(true);
 				} else {
 					myChariInfo.GetComponent<PartsSet>().SetParts(0, 4, 0, 128, 256, 128, 256);
-					Vector3 millPos = myChariInfo.transform.localPosition;
-					millPos = new Vector3(80, 256, infoZ);
-					myChariInfo.transform.localPosition = millPos;
+					myChariInfo.transform.localPosition = new Vector3(80, 256, infoZ);
 					myChariInfo.SetActive(true);
 				}
 			} else if (propellerTimer < 5) {
 				myChariInfo.GetComponent<PartsSet>().SetParts(0, PartsSet.P_COUNTDOWN_1 + (int)propellerTimer, 0, 123, 246, 125, 250);
-				Vector3 millPos = myChariInfo.transform.localPosition;
-				millPos = new Vector3(0.0f, 256.0f, infoZ);
-				myChariInfo.transform.localPosition = millPos;
+				myChariInfo.transform.localPosition = new Vector3(0.0f, 256.0f, infoZ);
 				myChariInfo.SetActive(true);
 			} else {
 				myChariInfo.SetActive(false);
@@ -1723,15 +1709,11 @@ public class MainGame : MonoBehaviour {
 			myChariJet.GetComponent<PartsSet>().SetParts(0, PartsSet.P_BIKE_WING + wingAnime);
 			if (wingTimer >= 7) {
 				myChariInfo.GetComponent<PartsSet>().SetParts(0, 2, 0, 128, 256, 128, 256);
-				Vector3 millPos = myChariInfo.transform.localPosition;
-				millPos = new Vector3(80, 256, infoZ);
-				myChariInfo.transform.localPosition = millPos;
+				myChariInfo.transform.localPosition = new Vector3(80, 256, infoZ);
 				myChariInfo.SetActive(true);
 			} else if (wingTimer < 5) {
 				myChariInfo.GetComponent<PartsSet>().SetParts(0, PartsSet.P_COUNTDOWN_1 + (int)wingTimer, 0, 123, 246, 125, 250);
-				Vector3 millPos = myChariInfo.transform.localPosition;
-				millPos = new Vector3(0.0f, 256.0f, infoZ);
-				myChariInfo.transform.localPosition = millPos;
+				myChariInfo.transform.localPosition = new Vector3(0.0f, 256.0f, infoZ);
 				myChariInfo.SetActive(true);
 			} else {
 				myChariInfo.SetActive(false);
@@ -1748,9 +1730,7 @@ public class MainGame : MonoBehaviour {
 			myChariJet.GetComponent<PartsSet>().SetParts(0, PartsSet.P_BIKE_FROG + myChari.GetFrogAnime());
 			if (frogTimer >= 7) {
 				myChariInfo.GetComponent<PartsSet>().SetParts(0, 1, 0, 128, 256, 128, 256);
-				Vector3 millPos = myChariInfo.transform.localPosition;
-				millPos = new Vector3(80, 256, infoZ);
-				myChariInfo.transform.localPosition = millPos;
+				myChariInfo.transform.localPosition = new Vector3(80, 256, infoZ);
 				myChariInfo.SetActive(true);
 			} else if (frogTimer < 5) {
 				myChariInfo.GetComponent<PartsSet>().SetParts(0, PartsSet.P_COUNTDOWN_1 + (int)frogTimer, 0, 123, 246, 125, 250);
@@ -1782,16 +1762,12 @@ public class MainGame : MonoBehaviour {
 					myChariInfoX.SetActive(true);
 				} else {
 					myChariInfo.GetComponent<PartsSet>().SetParts(0, 0, 0, 128, 256, 128, 256);
-					Vector3 millPos = myChariInfo.transform.localPosition;
-					millPos = new Vector3(80, 256, -0.2f);
-					myChariInfo.transform.localPosition = millPos;
+					myChariInfo.transform.localPosition = new Vector3(80, 256, -0.2f);
 					myChariInfo.SetActive(true);
 				}
 			} else if (drillTimer < 5) {
 				myChariInfo.GetComponent<PartsSet>().SetParts(0, PartsSet.P_COUNTDOWN_1 + (int)drillTimer, 0, 123, 246, 125, 250);
-				Vector3 millPos = myChariInfo.transform.localPosition;
-				millPos = new Vector3(0, 256, -0.2f);
-				myChariInfo.transform.localPosition = millPos;
+				myChariInfo.transform.localPosition = new Vector3(0, 256, -0.2f);
 				myChariInfo.SetActive(true);
 			} else {
 				myChariInfo.SetActive(false);
