@@ -1426,9 +1426,9 @@ public class MainGame : MonoBehaviour {
 			if (myChari.IsGoalEnd()) {
 				if (stageNo == 101) {
 					SocialManager.AchievedFirstChallengeMoon();
-				} else if (stageNo < 100) {
+				} else if (stageNo < AppConst.SpecialStageIDStart) {
 					SocialManager.AchievedFirstChallengeGalaxyTour();
-					if(stageNo>12)
+					if(stageNo>AppConst.TOUR_NORMAL_STAGE_NUM)
 					{
 						SocialManager.AchievedCompleteGalaxyTour();
 					}
