@@ -342,9 +342,9 @@ public class MainGame : MonoBehaviour {
 						                    (map) => {
 							// header string file
 							string assetName = "Title" + sinfo.TitleName;
-							UnityEngine.Object obj;
-							if (map != null && map.TryGetValue(assetName, out obj)) {
-								thisStageHeaderSrc = obj as TextAsset;
+							UnityEngine.Object headerAsset;
+							if (map != null && map.TryGetValue(assetName, out headerAsset)) {
+								thisStageHeaderSrc = headerAsset as TextAsset;
 							}
 							thisCourseData = asset;
 							thisPack = pack;
@@ -511,7 +511,7 @@ public class MainGame : MonoBehaviour {
 
 		// 画面設定
 		// myChariObj
-		bottomY = (int)-HALF_HEIGHT;
+		bottomY = -HALF_HEIGHT;
 
 		myChariObj = Instantiate(prefabChari, new Vector3(0f, 0f, 0f), Quaternion.identity) as GameObject;
 		
@@ -519,7 +519,7 @@ public class MainGame : MonoBehaviour {
 		myChariPlayerObj.SetActive(false);
 
 		myChariJet = Instantiate(prefabPartsSet[0], new Vector3(-75f, 25f, -0.1f), Quaternion.identity) as GameObject;
-		myChariJet.GetComponent<PartsSet>().SetParts(0, 9);
+		myChariJet.GetComponent<PartsSet>().SetParts(0, PartsSet.P_BIKE_ROCKET);
 		myChariJet.transform.parent = myChariObj.transform;
 		myChariJet.SetActive(false);
 
@@ -642,25 +642,25 @@ public class MainGame : MonoBehaviour {
 
 		// 水中エフェクト
 		myChariWater = Instantiate(prefabPartsSet[0], new Vector3(1.0f, 86f, -0.15f), Quaternion.identity) as GameObject;
-		myChariWater.GetComponent<PartsSet>().SetParts(0, 131);
+		myChariWater.GetComponent<PartsSet>().SetParts(0, PartsSet.P_WATER_HELMET_1);
 		myChariWater.transform.parent = myChariObj.transform;
 		myChariWater.SetActive(false);
 		
 		// カエルメーター
 		frogMeterBase = Instantiate(prefabPartsSet[0], new Vector3(-54f, 45f, -0.11f), Quaternion.identity) as GameObject;
 		frogMeterBase.GetComponent<PartsSet>().SetAnchor(SpriteRoot.ANCHOR_METHOD.BOTTOM_CENTER);
-		frogMeterBase.GetComponent<PartsSet>().SetParts(0, 129);
+		frogMeterBase.GetComponent<PartsSet>().SetParts(0, PartsSet.P_FROG_METER);
 		frogMeterBase.transform.parent = myChariObj.transform;
 		frogMeterBase.SetActive(false);
 		frogMeter = Instantiate(prefabPartsSet[0], new Vector3(-54f, 45f, -0.12f), Quaternion.identity) as GameObject;
 		frogMeter.GetComponent<PartsSet>().SetAnchor(SpriteRoot.ANCHOR_METHOD.BOTTOM_CENTER);
-		frogMeter.GetComponent<PartsSet>().SetParts(0, 130);
+		frogMeter.GetComponent<PartsSet>().SetParts(0, PartsSet.P_FROG_METER_FULL);
 		frogMeter.GetComponent<PartsSet>().SetSize(32, 108);
 		frogMeter.transform.parent = myChariObj.transform;
 		frogMeter.SetActive(false);
 
 		myChariSwamp = Instantiate(prefabPartsSet[0], new Vector3(0, 0f, 0f), Quaternion.identity) as GameObject;
-		myChariSwamp.GetComponent<PartsSet>().SetParts(0, 124);
+		myChariSwamp.GetComponent<PartsSet>().SetParts(0, PartsSet.P_SWAMP);
 		myChariSwamp.SetActive(false);
 
 		// START
@@ -819,7 +819,7 @@ public class MainGame : MonoBehaviour {
 	// コースを追加 => 土星までは「太陽系」一種類で組み合わせ
 	private void addCourse()
 	{
-		int isGacha = -1;
+		int gpDataIndex = -1;
 		int sou = 0;
 		int course = 0;
 		
@@ -846,8 +846,8 @@ public class MainGame : MonoBehaviour {
 			int bunkiSub = UnityEngine.Random.Range(0, bunki);
 			print (gData + 1 + " - " + bunkiSub + " (" + bunki + ")");
 			
-			isGacha = GrandPrix.grandPrixIndex[gData][bunkiSub]; // グランドプリ糸ゲームデータのインデックス
-			stage.AddStage(GrandPrix.grandPrixData, isGacha, (gData + 1) * 100 + bunkiSub );
+			gpDataIndex = GrandPrix.grandPrixIndex[gData][bunkiSub]; // グランドプリ糸ゲームデータのインデックス
+			stage.AddStage(GrandPrix.grandPrixData, gpDataIndex, (gData + 1) * 100 + bunkiSub );
 		} else {
 			stage.AddStage(Stage.stageGalaxy);
 		}
@@ -1065,18 +1065,18 @@ public class MainGame : MonoBehaviour {
 			mCount ++;
 		} else if (mStartSequence == 4) {
 			PartsSet thisObj = countText.GetComponent<PartsSet>();
-			Vector3 posData = thisObj.transform.localScale; 
+			Vector3 scaleData = thisObj.transform.localScale; 
 			if (mCount <= 8) {
-				posData.x += -1.31875f;
+				scaleData.x += -1.31875f;
 			} else if (mCount <= 10) {
-				posData.x += (1.4f - 1.2375f);
+				scaleData.x += (1.4f - 1.2375f);
 			} else if (mCount <= 12) {
-				posData.x += (1.25f - 1.3125f);
+				scaleData.x += (1.25f - 1.3125f);
 			} else {
-				posData.x =  1.0f;
+				scaleData.x =  1.0f;
 			}
-			posData.y = posData.x;
-			thisObj.transform.localScale = posData;
+			scaleData.y = scaleData.x;
+			thisObj.transform.localScale = scaleData;
 			if (mCount >= 60) {
 				FadeColor.a = (90 - mCount) / 30f;
 				countText.GetComponent<PartsSet>().SetColor(FadeColor);
@@ -1184,16 +1184,16 @@ public class MainGame : MonoBehaviour {
 			// 変量増加フレーム
 			if (IsGrandPrix) {
 				if (!myChari.IsMiss()) {
-					int posData = (int)((myChari.GetPosX() - 6600) * 3 / 100);
-					if (posData < 0) {
-						posData = 0;
+					int runDistance = (int)((myChari.GetPosX() - 6600) * 3 / 100);
+					if (runDistance < 0) {
+						runDistance = 0;
 					}
 
 					float addSpeed;
-					if (posData == 0) {
+					if (runDistance == 0) {
 						addSpeed = 0;
 					} else {
-						addSpeed = 25 * posData / 10000f;
+						addSpeed = 25 * runDistance / 10000f;
 						if (addSpeed > 25f) {
 							addSpeed = 25;
 						}
@@ -1204,8 +1204,8 @@ public class MainGame : MonoBehaviour {
 					}
 					myChari.sFixedTime = 1f / (60f - addSpeed);
 					stage.sFixedTime = 1f / (60f - addSpeed);
-					myRuns = posData;
-					TalbetoController.setScore(posData);
+					myRuns = runDistance;
+					TalbetoController.setScore(runDistance);
 				}
 				int JOYPOS_X = (Screen.width * 240 / Screen.height) - 18 - 80;
 				int tmp = myRuns;
@@ -1229,14 +1229,14 @@ public class MainGame : MonoBehaviour {
 					}
 					if (MeterDisp[i] != null) {
 						MeterDisp[i].transform.localPosition = new Vector3(-JOYPOS_X + 32*i, posY, 10f);
-						MeterDisp[i].GetComponent<PartsSet>().SetParts(0, 136 + (myRuns / decaL) % 10);
+						MeterDisp[i].GetComponent<PartsSet>().SetParts(0, PartsSet.P_NUMBER_0 + (myRuns / decaL) % 10);
 					}
 					decaL /= 10;
 				}
 				if (MeterDisp[KETASU] == null) {
 					MeterDisp[KETASU] = Instantiate(prefabPartsSet[0], new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
 					MeterDisp[KETASU].layer = 9;
-					MeterDisp[KETASU].GetComponent<PartsSet>().SetParts(0, 146);
+					MeterDisp[KETASU].GetComponent<PartsSet>().SetParts(0, PartsSet.P_METER);
 				}
 				MeterDisp[KETASU].transform.localPosition = new Vector3(-JOYPOS_X + 24 * 8 + 3, posY, 10f);
 				if (MeterDisp[KETASU + 1] == null) {
@@ -1264,7 +1264,7 @@ public class MainGame : MonoBehaviour {
 					if (MeterDisp[i] == null) {
 						MeterDisp[i] = Instantiate(prefabPartsSet[0], new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
 						MeterDisp[i].layer = 9;
-						MeterDisp[i].GetComponent<PartsSet>().SetParts(0, 58);
+						MeterDisp[i].GetComponent<PartsSet>().SetParts(0, PartsSet.P_GET_COIN_BASE);
 						MeterDisp[i].transform.localScale = new Vector3(0.73f, 0.73f, 1f);
 					}
 					if (MeterDisp[i] != null) {
@@ -1274,7 +1274,7 @@ public class MainGame : MonoBehaviour {
 						if (MeterDisp[i + 3] == null) {
 							MeterDisp[i + 3] = Instantiate(prefabPartsSet[0], new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
 							MeterDisp[i + 3].layer = 9;
-							MeterDisp[i + 3].GetComponent<PartsSet>().SetParts(0, 57);
+							MeterDisp[i + 3].GetComponent<PartsSet>().SetParts(0, PartsSet.P_GET_COIN);
 							MeterDisp[i + 3].transform.localScale = new Vector3(0.73f, 0.73f, 1f);
 						}
 						if (MeterDisp[i + 3] != null) {
@@ -1426,9 +1426,9 @@ public class MainGame : MonoBehaviour {
 			if (myChari.IsGoalEnd()) {
 				if (stageNo == 101) {
 					SocialManager.AchievedFirstChallengeMoon();
-				} else if (stageNo < 100) {
+				} else if (stageNo < AppConst.SpecialStageIDStart) {
 					SocialManager.AchievedFirstChallengeGalaxyTour();
-					if(stageNo>12)
+					if(stageNo>AppConst.TOUR_NORMAL_STAGE_NUM)
 					{
 						SocialManager.AchievedCompleteGalaxyTour();
 					}
@@ -1440,20 +1440,18 @@ public class MainGame : MonoBehaviour {
 						goalText = Instantiate (prefabPartsSet[1], new Vector3 (0, 0, 0.9f), Quaternion.identity) as GameObject; 
 						goalText.layer=9;
 						goalText.GetComponent<PartsSet> ().SetParts (1, 5);
-						Vector3 ScalePos = goalText.transform.localScale;
-						ScalePos = new Vector3 (4f, 4f, 1f);
-						goalText.transform.localScale = ScalePos;
+						goalText.transform.localScale = new Vector3 (4f, 4f, 1f);
 					}
 					else
 					{
-						Vector3 thisPos = goalText.transform.localScale;
-						if (thisPos.x > 0.95f || thisPos.y > 0.95f)
+						Vector3 thisScale = goalText.transform.localScale;
+						if (thisScale.x > 0.95f || thisScale.y > 0.95f)
 						{
 							float addSize = 0.5083333f;
-							float posX = thisPos.x - addSize <= 0.95f ? 0.95f : (thisPos.x - addSize); 
-							float posY = thisPos.y - addSize <= 0.95f ? 0.95f : (thisPos.y - addSize); 
-							thisPos = new Vector3 (posX, posY, thisPos.z);
-							goalText.transform.localScale = thisPos;
+							float scaleX = thisScale.x - addSize <= 0.95f ? 0.95f : (thisScale.x - addSize); 
+							float scaleY = thisScale.y - addSize <= 0.95f ? 0.95f : (thisScale.y - addSize); 
+							thisScale = new Vector3 (scaleX, scaleY, thisScale.z);
+							goalText.transform.localScale = thisScale;
 						}
 						else
 						{
@@ -1463,14 +1461,14 @@ public class MainGame : MonoBehaviour {
 				}
 				else if (mGoalSequence == 1)
 				{
-					Vector3 thisPos = goalText.transform.localScale;
-					if (thisPos.x < 1f || thisPos.y < 1f)
+					Vector3 thisScale = goalText.transform.localScale;
+					if (thisScale.x < 1f || thisScale.y < 1f)
 					{
 						float addSize = 0.95f - 1f;
-						float posX = thisPos.x - addSize >= 1f ? 1f : (thisPos.x - addSize); 
-						float posY = thisPos.y - addSize >= 1f ? 1f : (thisPos.y - addSize); 
-						thisPos = new Vector3 (posX, posY, thisPos.z);
-						goalText.transform.localScale = thisPos;
+						float scaleX = thisScale.x - addSize >= 1f ? 1f : (thisScale.x - addSize); 
+						float scaleY = thisScale.y - addSize >= 1f ? 1f : (thisScale.y - addSize); 
+						thisScale = new Vector3 (scaleX, scaleY, thisScale.z);
+						goalText.transform.localScale = thisScale;
 					}
 					else
 					{
@@ -1566,7 +1564,7 @@ public class MainGame : MonoBehaviour {
 			}
 			
 			if (mWaterAnimeNo > 0) {
-				myChariWater.GetComponent<PartsSet>().SetParts(0, 131 + (mWaterAnimeNo - 1) / 3);
+				myChariWater.GetComponent<PartsSet>().SetParts(0, PartsSet.P_WATER_HELMET_1 + (mWaterAnimeNo - 1) / 3);
 			}
 			PowerUpAnime();
 		} // END of PLAY CONTROL
@@ -1590,8 +1588,8 @@ public class MainGame : MonoBehaviour {
 		mChariPos.y = myChari.GetPosY();
 		mChariAngle.z = myChari.GetAngle();
 		if (IsCrayon) {
-			mChariPos.x += 8 * Mathf.Sin(mChariAngle.z * 0.017453292f);
-			mChariPos.y -= 8 * Mathf.Cos(mChariAngle.z * 0.017453292f);
+			mChariPos.x += 8 * Mathf.Sin(mChariAngle.z * Mathf.Deg2Rad);
+			mChariPos.y -= 8 * Mathf.Cos(mChariAngle.z * Mathf.Deg2Rad);
 		}
 		myChariObj.transform.position = mChariPos;
 		myChariObj.transform.eulerAngles = mChariAngle;
@@ -1627,7 +1625,7 @@ public class MainGame : MonoBehaviour {
 			if (IsRider || IsCrayon) {} else {
 				myChariJet.transform.localPosition = new Vector3(-75f, 25f, -0.1f);
 				myChariJet.SetActive(true);
-				myChariJet.GetComponent<PartsSet>().SetParts(0, 9 + (jetCounter&3));
+				myChariJet.GetComponent<PartsSet>().SetParts(0, PartsSet.P_BIKE_ROCKET + (jetCounter&3));
 			}
 			if (jetTimer >= 3.5f) {
 				if (IsRider) {
@@ -1638,16 +1636,12 @@ public class MainGame : MonoBehaviour {
 					myChariInfoX.SetActive(true);
 				} else {
 					myChariInfo.GetComponent<PartsSet>().SetParts(0, 5, 0, 128, 256, 128, 256);
-					Vector3 millPos = myChariInfo.transform.localPosition;
-					millPos = new Vector3(80, 256, infoZ);
-					myChariInfo.transform.localPosition = millPos;
+					myChariInfo.transform.localPosition = new Vector3(80, 256, infoZ);
 					myChariInfo.SetActive(true);
 				}
 			} else if (jetTimer < 3f) {
-				myChariInfo.GetComponent<PartsSet>().SetParts(0, 16 + (int)(jetTimer * 1.667f), 0, 123, 246, 125, 250);
-				Vector3 millPos = myChariInfo.transform.localPosition;
-				millPos = new Vector3(0.0f, 256.0f, infoZ);
-				myChariInfo.transform.localPosition = millPos;
+				myChariInfo.GetComponent<PartsSet>().SetParts(0, PartsSet.P_COUNTDOWN_1 + (int)(jetTimer * 1.667f), 0, 123, 246, 125, 250);
+				myChariInfo.transform.localPosition = new Vector3(0.0f, 256.0f, infoZ);
 				myChariInfo.SetActive(true);
 			} else {
 				myChariInfo.SetActive(false);
@@ -1655,18 +1649,14 @@ public class MainGame : MonoBehaviour {
 		} else if (gliderTimer > 0) {
 			myChariJet.transform.localPosition = new Vector3(10f, 32f, -0.1f);
 			myChariJet.SetActive(true);
-			myChariJet.GetComponent<PartsSet>().SetParts(0, 6);
+			myChariJet.GetComponent<PartsSet>().SetParts(0, PartsSet.P_BIKE_GLIDER);
 			if (gliderTimer >= 7) {
 				myChariInfo.GetComponent<PartsSet>().SetParts(0, 3, 0, 128, 256, 128, 256);
-				Vector3 millPos = myChariInfo.transform.localPosition;
-				millPos = new Vector3(80, 256, infoZ);
-				myChariInfo.transform.localPosition = millPos;
+				myChariInfo.transform.localPosition = new Vector3(80, 256, infoZ);
 				myChariInfo.SetActive(true);
 			} else if (gliderTimer < 5) {
-				myChariInfo.GetComponent<PartsSet>().SetParts(0, 16 + (int)gliderTimer, 0, 123, 246, 125, 250);
-				Vector3 millPos = myChariInfo.transform.localPosition;
-				millPos = new Vector3(0.0f, 256.0f, infoZ);
-				myChariInfo.transform.localPosition = millPos;
+				myChariInfo.GetComponent<PartsSet>().SetParts(0, PartsSet.P_COUNTDOWN_1 + (int)gliderTimer, 0, 123, 246, 125, 250);
+				myChariInfo.transform.localPosition = new Vector3(0.0f, 256.0f, infoZ);
 				myChariInfo.SetActive(true);
 			} else {
 				myChariInfo.SetActive(false);
@@ -1683,7 +1673,7 @@ public class MainGame : MonoBehaviour {
 				
 				myChariJet.SetActive(true);
 				
-				myChariJet.GetComponent<PartsSet>().SetParts(0, 7 + (jetCounter&1));
+				myChariJet.GetComponent<PartsSet>().SetParts(0, PartsSet.P_BIKE_PROPELLER + (jetCounter&1));
 			}
 			if (propellerTimer >= 7) {
 				if (IsRider) {
@@ -1694,16 +1684,12 @@ public class MainGame : MonoBehaviour {
 					myChariInfoX.SetActive(true);
 				} else {
 					myChariInfo.GetComponent<PartsSet>().SetParts(0, 4, 0, 128, 256, 128, 256);
-					Vector3 millPos = myChariInfo.transform.localPosition;
-					millPos = new Vector3(80, 256, infoZ);
-					myChariInfo.transform.localPosition = millPos;
+					myChariInfo.transform.localPosition = new Vector3(80, 256, infoZ);
 					myChariInfo.SetActive(true);
 				}
 			} else if (propellerTimer < 5) {
-				myChariInfo.GetComponent<PartsSet>().SetParts(0, 16 + (int)propellerTimer, 0, 123, 246, 125, 250);
-				Vector3 millPos = myChariInfo.transform.localPosition;
-				millPos = new Vector3(0.0f, 256.0f, infoZ);
-				myChariInfo.transform.localPosition = millPos;
+				myChariInfo.GetComponent<PartsSet>().SetParts(0, PartsSet.P_COUNTDOWN_1 + (int)propellerTimer, 0, 123, 246, 125, 250);
+				myChariInfo.transform.localPosition = new Vector3(0.0f, 256.0f, infoZ);
 				myChariInfo.SetActive(true);
 			} else {
 				myChariInfo.SetActive(false);
@@ -1720,18 +1706,14 @@ public class MainGame : MonoBehaviour {
 			myChariJet.SetActive(true);
 			int wingAnime = jetCounter / 3 % 5;
 			if (wingAnime == 4) wingAnime = 1;
-			myChariJet.GetComponent<PartsSet>().SetParts(0, 125 + wingAnime);
+			myChariJet.GetComponent<PartsSet>().SetParts(0, PartsSet.P_BIKE_WING + wingAnime);
 			if (wingTimer >= 7) {
 				myChariInfo.GetComponent<PartsSet>().SetParts(0, 2, 0, 128, 256, 128, 256);
-				Vector3 millPos = myChariInfo.transform.localPosition;
-				millPos = new Vector3(80, 256, infoZ);
-				myChariInfo.transform.localPosition = millPos;
+				myChariInfo.transform.localPosition = new Vector3(80, 256, infoZ);
 				myChariInfo.SetActive(true);
 			} else if (wingTimer < 5) {
-				myChariInfo.GetComponent<PartsSet>().SetParts(0, 16 + (int)wingTimer, 0, 123, 246, 125, 250);
-				Vector3 millPos = myChariInfo.transform.localPosition;
-				millPos = new Vector3(0.0f, 256.0f, infoZ);
-				myChariInfo.transform.localPosition = millPos;
+				myChariInfo.GetComponent<PartsSet>().SetParts(0, PartsSet.P_COUNTDOWN_1 + (int)wingTimer, 0, 123, 246, 125, 250);
+				myChariInfo.transform.localPosition = new Vector3(0.0f, 256.0f, infoZ);
 				myChariInfo.SetActive(true);
 			} else {
 				myChariInfo.SetActive(false);
@@ -1745,15 +1727,13 @@ public class MainGame : MonoBehaviour {
 			}
 
 			myChariJet.SetActive(true);
-			myChariJet.GetComponent<PartsSet>().SetParts(0, 90 + myChari.GetFrogAnime());
+			myChariJet.GetComponent<PartsSet>().SetParts(0, PartsSet.P_BIKE_FROG + myChari.GetFrogAnime());
 			if (frogTimer >= 7) {
 				myChariInfo.GetComponent<PartsSet>().SetParts(0, 1, 0, 128, 256, 128, 256);
-				Vector3 millPos = myChariInfo.transform.localPosition;
-				millPos = new Vector3(80, 256, infoZ);
-				myChariInfo.transform.localPosition = millPos;
+				myChariInfo.transform.localPosition = new Vector3(80, 256, infoZ);
 				myChariInfo.SetActive(true);
 			} else if (frogTimer < 5) {
-				myChariInfo.GetComponent<PartsSet>().SetParts(0, 16 + (int)frogTimer, 0, 123, 246, 125, 250);
+				myChariInfo.GetComponent<PartsSet>().SetParts(0, PartsSet.P_COUNTDOWN_1 + (int)frogTimer, 0, 123, 246, 125, 250);
 				myChariInfo.transform.localPosition = new Vector3(0.0f, 256.0f, infoZ);
 				myChariInfo.SetActive(true);
 			} else {
@@ -1774,7 +1754,7 @@ public class MainGame : MonoBehaviour {
 				}
 				
 				myChariJet.SetActive(true);
-				myChariJet.GetComponent<PartsSet>().SetParts(0, 62 + (jetCounter/ 6 & 3));
+				myChariJet.GetComponent<PartsSet>().SetParts(0, PartsSet.P_BIKE_DRILL + (jetCounter/ 6 & 3));
 			}
 			if (drillTimer >= 7) {
 				if (IsRider) {
@@ -1782,16 +1762,12 @@ public class MainGame : MonoBehaviour {
 					myChariInfoX.SetActive(true);
 				} else {
 					myChariInfo.GetComponent<PartsSet>().SetParts(0, 0, 0, 128, 256, 128, 256);
-					Vector3 millPos = myChariInfo.transform.localPosition;
-					millPos = new Vector3(80, 256, -0.2f);
-					myChariInfo.transform.localPosition = millPos;
+					myChariInfo.transform.localPosition = new Vector3(80, 256, -0.2f);
 					myChariInfo.SetActive(true);
 				}
 			} else if (drillTimer < 5) {
-				myChariInfo.GetComponent<PartsSet>().SetParts(0, 16 + (int)drillTimer, 0, 123, 246, 125, 250);
-				Vector3 millPos = myChariInfo.transform.localPosition;
-				millPos = new Vector3(0, 256, -0.2f);
-				myChariInfo.transform.localPosition = millPos;
+				myChariInfo.GetComponent<PartsSet>().SetParts(0, PartsSet.P_COUNTDOWN_1 + (int)drillTimer, 0, 123, 246, 125, 250);
+				myChariInfo.transform.localPosition = new Vector3(0, 256, -0.2f);
 				myChariInfo.SetActive(true);
 			} else {
 				myChariInfo.SetActive(false);
@@ -1799,7 +1775,7 @@ public class MainGame : MonoBehaviour {
 		} else if (webTimer > 0) {
 			myChariJet.transform.localPosition = new Vector3(5f, 100, -0.1f);
 			myChariJet.SetActive(true);
-			myChariJet.GetComponent<PartsSet>().SetParts(0, 15, 0, 96, 132, 96, 132);
+			myChariJet.GetComponent<PartsSet>().SetParts(0, PartsSet.P_COBWEB, 0, 96, 132, 96, 132);
 			myChariInfo.SetActive(false);
 		} else {
 			myChariJet.SetActive(false);
@@ -1942,10 +1918,10 @@ public class MainGame : MonoBehaviour {
 			
 			if (IsPlayer && !IsRider && myChari.IsMiss()) {
 				int reason = myChari.GetMissReason();
-				if (reason == 1) {
+				if (reason == ChariVehicle.WALL) {
 					// WATER
 					mChariPlayerPos.x = myChari.GetPlayerPosX();
-					mChariPlayerPos.y = myChari.GetPlayerPosY() + 32 * Mathf.Sin(myChari.GetPlayerAngle() * 0.017453292f);
+					mChariPlayerPos.y = myChari.GetPlayerPosY() + 32 * Mathf.Sin(myChari.GetPlayerAngle() * Mathf.Deg2Rad);
 					myChariPlayerObj.transform.position = mChariPlayerPos;
 					myChariPlayerObj.transform.eulerAngles = new Vector3 (0f, 0f, myChari.GetPlayerAngle());
 					SimpleSprite playerSprite = myChariPlayerObj.GetComponent<SimpleSprite>();
@@ -2239,7 +2215,7 @@ public class MainGame : MonoBehaviour {
 				if (targetInfo[i] != null)
 				{
 					targetInfo [i].transform.localPosition = new Vector3 (posX + 28 * i, posY, 10f);
-					targetInfo[i].GetComponent<PartsSet>().SetParts (0, 136 + (thisScore / decaL) % 10);
+					targetInfo[i].GetComponent<PartsSet>().SetParts (0, PartsSet.P_NUMBER_0 + (thisScore / decaL) % 10);
 				}
 				decaL /= 10;
 			}
@@ -2247,7 +2223,7 @@ public class MainGame : MonoBehaviour {
 			{
 				targetInfo [6] = Instantiate (prefabPartsSet [0], new Vector3 (0, 0, 0), Quaternion.identity) as GameObject;
 				targetInfo[6].layer = 9;
-				targetInfo [6].GetComponent<PartsSet> ().SetParts (0, 146);
+				targetInfo [6].GetComponent<PartsSet> ().SetParts (0, PartsSet.P_METER);
 				targetInfo [6].transform.localScale = new Vector3 (0.85f, 0.85f, 1f);
 			}
 			targetInfo [6].transform.localPosition = new Vector3 (posX + 24 * 7 + 3, posY, 10f);
@@ -2336,7 +2312,7 @@ public class MainGame : MonoBehaviour {
 				} else if (mecha.mechanicsId == 5 || 
 						   mecha.mechanicsId == 34 ||
 						   mecha.mechanicsId == 35) { // ヒトデ
-					float rad = stage.mechaMoveTiming * 3.1415927f / mecha.parameters[6];
+					float rad = stage.mechaMoveTiming * Mathf.PI / mecha.parameters[6];
 					float tmpX = Mathf.Cos(rad) * mecha.parameters[4];
 					float tmpY = Mathf.Sin(rad) * mecha.parameters[5];
 					mecha.topLeft.x  = mecha.parameters[0] + tmpX;
