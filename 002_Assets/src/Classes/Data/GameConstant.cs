@@ -6,6 +6,6 @@ public class GameConstant
 	public enum ButtonLayer
 	{
 		Default = 0,	// 通常のUI
-		GameFront = AppConst.NGUIDialogLayer,	// ゲーム画面の上のダイアログ (AppConst.NGUIDialogLayer)
+		GameFront = AppConst.NGUIDialogLayer,	// ゲーム画面の上のダイアログ
 	}
 }
